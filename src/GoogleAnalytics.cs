@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class GoogleAnalytics : MonoBehaviour {
+    private static GoogleAnalyticsV4 googleAnalytics;
+
+    void Awake()
+    {
+    }
+
+    void Start()
+    {
+        // Needs an object named "GAv4" in the scene; Find returns null without it.
+        GoogleAnalyticsV4 ga = GameObject.Find("GAv4").GetComponent<GoogleAnalyticsV4>();
+        ga.bundleIdentifier = "com.quavoto.snailbob2.gp";
+        // The one restrict_analytic flag sets both IP anonymizing and ad ID use.
+        ga.anonymizeIP = SavesManager.getI.restrict_analytic;
+        ga.enableAdId = SavesManager.getI.restrict_analytic;
+    }
+
+    /// <summary>
+    /// Each event opens a session, logs with value 0, closes the session and dispatches at once.
+    /// </summary>
+    public static void SendEventAnalytics(string category, string action = null, string label = null)
+    {
+        GoogleAnalyticsV4 ga = GameObject.Find("GAv4").GetComponent<GoogleAnalyticsV4>();
+        ga.StartSession();
+        ga.LogEvent(category, action, label, 0);
+        ga.StopSession();
+        ga.DispatchHits();
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class ICloudBobTest : MonoBehaviour {
+	
+	/// <summary>
+	/// Empty behaviour; attaching it has no effect.
+	/// </summary>
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

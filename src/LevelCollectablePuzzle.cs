@@ -1,0 +1,168 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Hidden puzzle piece: tapping it plays a take animation, then it flies to the level star display
+/// and is destroyed.
+/// </summary>
+public class LevelCollectablePuzzle : LevelObject
+{
+	/// <summary>
+	/// Send event indices; the two constants below are own-event indices and reuse 0 and 1.
+	/// </summary>
+	public const int EVENT_PUZZLE_IS_TOUCHED = 0;
+
+	public const int EVENT_PUZZLE_IS_COMES_TO_UI = 1;
+
+	public const int EVENT_PUZZLE_TAKEN = 2;
+
+	public const int EVENT_TO_ACTIVE = 0;
+
+	public const int EVENT_TO_UNACTIVE = 1;
+
+	public int angle;
+
+	private SkeletonAnimation anims;
+
+	public bool isActive = true;
+
+	public override void configurate()
+	{
+		base.configurate();
+		anims = base.transform.Find("anims").GetComponent<SkeletonAnimation>();
+		// The collider gates taps, so an inactive piece gets no presses.
+		GetComponent<BoxCollider>().enabled = isActive;
+		GetComponent<tk2dUIItem>().OnDown += pressed;
+	}
+
+	public override void addEventsToNotificationCenter()
+	{
+		base.addEventsToNotificationCenter();
+		if (levelItem.ownEventsEnable[0])
+		{
+			NotificationCenter.getI.addCallback(levelItem.ownEvents[0], toActive);
+		}
+		if (levelItem.ownEventsEnable[1])
+		{
+			NotificationCenter.getI.addCallback(levelItem.ownEvents[1], toUnactive);
+		}
+	}
+
+	protected override void removeEventsFromNotificationCenter()
+	{
+		base.removeEventsFromNotificationCenter();
+		if (levelItem.ownEventsEnable[0])
+		{
+			NotificationCenter.getI.removeCallback(levelItem.ownEvents[0], toActive);
+		}
+		if (levelItem.ownEventsEnable[1])
+		{
+			NotificationCenter.getI.removeCallback(levelItem.ownEvents[1], toUnactive);
+		}
+	}
+
+	private void pressed()
+	{
+		if (isActive)
+		{
+			// Cleared first so repeated taps during the animation cannot collect the piece twice.
+			isActive = false;
+			collectedAnimation();
+			PlaySound("puzzle_find");
+			if (levelItem.sendEventsEnable[0])
+			{
+				NotificationCenter.getI.postNotification(levelItem.sendEvents[0], this);
+			}
+		}
+	}
+
+	private void toActive(Object sender_in)
+	{
+		isActive = true;
+		GetComponent<BoxCollider>().enabled = isActive;
+	}
+
+	private void toUnactive(Object sender_in)
+	{
+		isActive = false;
+		GetComponent<BoxCollider>().enabled = isActive;
+	}
+
+	private void collectedAnimation()
+	{
+		// Rotating the whole object by angle sets the orientation of the take animation.
+		base.transform.Rotate(new Vector3(0f, 0f, angle));
+		if ((bool)base.transform.Find("show_hidden_puzzle_anim(Clone)"))
+		{
+			base.transform.Find("show_hidden_puzzle_anim(Clone)").gameObject.SetActive(false);
+		}
+		// Moves 5 toward the camera so the take animation draws over the level.
+		base.transform.position += new Vector3(0f, 0f, -5f);
+		base.transform.Find("graphics").gameObject.SetActive(false);
+		anims.gameObject.SetActive(true);
+		anims.state.Complete += puzzleTakeAnimIsEnded;
+	}
+
+	private void puzzleTakeAnimIsEnded(Spine.AnimationState state, int trackIndex, int loopCount)
+	{
+		anims.state.Complete -= puzzleTakeAnimIsEnded;
+		anims.loop = true;
+		anims.AnimationName = "flight";
+		StartCoroutine("moveToUI");
+	}
+
+	private IEnumerator moveToUI()
+	{
+		if (levelItem.sendEventsEnable[2])
+		{
+			NotificationCenter.getI.postNotification(levelItem.sendEvents[2], this);
+		}
+		GameObject uiLevelStars = GameObject.Find("level_stars");
+		// Kept 5 in front of the star display in depth while flying over the UI.
+		base.transform.position = new Vector3(base.transform.position.x, base.transform.position.y, uiLevelStars.transform.position.z - 5f);
+		// The offset of 2.42 right and 0.4 down from "level_stars" is the landing spot the piece
+		// flies to.
+		Vector3 targetPoint = new Vector3(uiLevelStars.transform.position.x + 2.42f, uiLevelStars.transform.position.y - 0.4f, base.transform.position.z);
+		while (true)
+		{
+			// 15 units per second; each full 360 degree rotation leaves the pose unchanged.
+			base.transform.position = Vector3.MoveTowards(base.transform.position, targetPoint, 15f * Time.deltaTime);
+			base.transform.Rotate(new Vector3(0f, 0f, 360f));
+			yield return Time.deltaTime;
+			if (base.transform.position == targetPoint)
+			{
+				break;
+			}
+		}
+		// Sent without checking sendEventsEnable[1], unlike the other send events.
+		NotificationCenter.getI.postNotification(levelItem.sendEvents[1], this);
+		anims.loop = false;
+		anims.AnimationName = "fade_in_place";
+		anims.state.Complete += destroyPuzzle;
+	}
+
+	public void showHiddenPuzzle()
+	{
+		GameObject gameObject = Object.Instantiate(Resources.Load("prefabs/UI/show_hidden_puzzle_anim"), Vector3.zero, Quaternion.identity) as GameObject;
+		gameObject.transform.parent = anims.gameObject.transform.parent.transform;
+		Vector3 position = anims.gameObject.transform.parent.transform.position;
+		gameObject.transform.localPosition = new Vector3(0f, 0f, -3f);
+		toActive(this);
+		base.transform.Find("graphics").gameObject.SetActive(false);
+		// Puts the piece 85 in front of the tk2d camera depth so it shows above the level.
+		base.transform.position = new Vector3(position.x, position.y, tk2dCamera.Instance.transform.position.z + 85f);
+		SkeletonAnimation component = gameObject.GetComponent<SkeletonAnimation>();
+		component.state.Complete += State_Complete;
+	}
+
+	private void State_Complete(Spine.AnimationState state, int trackIndex, int loopCount)
+	{
+		state.SetAnimation(0, "on_the_stage", true);
+	}
+
+	private void destroyPuzzle(Spine.AnimationState state, int trackIndex, int loopCount)
+	{
+		anims.state.Complete -= destroyPuzzle;
+		Object.Destroy(base.gameObject);
+	}
+}

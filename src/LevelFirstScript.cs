@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class LevelFirstScript : MonoBehaviour {
+	
+	/// <summary>
+	/// Empty behaviour; attaching it has no effect.
+	/// </summary>
+	void Start () {
+	}
+	
+	void Update () {
+	
+	}
+}

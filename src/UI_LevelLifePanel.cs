@@ -1,0 +1,55 @@
+using UnityEngine;
+
+public class UI_LevelLifePanel : MonoBehaviour
+{
+	private tk2dTextMesh _text;
+
+	public UI_LevelLifePanel()
+	{
+	}
+
+	private void Awake()
+	{
+		// The life panel is hidden for the first tutorial levels, chapter 0 levels 0 to 4.
+		if(Game.getI.currentChapter == 0 && Game.getI.currentLevel <= 4)
+		{
+			gameObject.SetActive(false);
+		}
+		else
+		{
+			this._text = base.transform.Find("text").GetComponent<tk2dTextMesh>();
+			// Premium players have no life count, so no refresh callback is added.
+			if (SavesManager.getI.premiumGame)
+			{
+				return;
+			}
+			NotificationCenter.getI.addCallback("restore_life_to_default", new NotificationCenter.callback(this.updateImages));
+		}
+	}
+
+	private void Start()
+	{
+		if (SavesManager.getI.premiumGame)
+		{
+			this._text.gameObject.SetActive(false);
+			// Premium shows an infinity sign instead of a count.
+			base.gameObject.transform.Find("infinity").gameObject.SetActive(true);
+		}
+		else
+		{
+			this.loadLife();
+		}
+	}
+
+	private void updateImages(Object arg)
+	{
+		this.loadLife();
+	}
+
+	private void loadLife()
+	{
+		// Shows the count as, for example, "x 3"; Commit rebuilds the tk2d text mesh.
+		this._text.text = "x " + SavesManager.getI.getLife().ToString();
+		this._text.Commit();
+	}
+}
