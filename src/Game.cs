@@ -32,7 +32,7 @@ public class Game {
 	
 	private void getSkinsConfig() {
 		
-		XmlElement config = SavesManager.getI.getSkinsNewConfig();
+		XmlNode config = SavesManager.getI.getSkinsNewConfig();
 		
 		XmlNode node  = config.SelectSingleNode("./@current_skin");
 		_currentSkin = node.Value;

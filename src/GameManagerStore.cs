@@ -306,8 +306,8 @@ public class GameManagerStore : MonoBehaviour
         SavesManager.getI.UnlockAllChaptersInSave();
         Free2PlayManager.instance.RestoreLife();
 
-        NotificationCenter.getI.postNotification("premium_game_bought",name);
-        NotificationCenter.getI.postNotification("unlock_all_chapters_bought",name);
+        NotificationCenter.getI.postNotification("premium_game_bought",Instance);
+        NotificationCenter.getI.postNotification("unlock_all_chapters_bought",Instance);
         Instance.Invoke("UnlockCostumesImages", 0.7f);
         Instance.Invoke("UnlockAllOutfitsImage", 1f);
 

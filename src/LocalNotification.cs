@@ -36,9 +36,9 @@ public class LocalNotification : MonoBehaviour
     private void Start()
     {
         // EasyMobile should be set to manual initialization
-        if (!Notifications.IsInitialized())
+        if (!EasyMobile.Notifications.IsInitialized())
         {
-            Notifications.Init();
+            EasyMobile.Notifications.Init();
         }
 
         // Set before any scheduling, so the consent state matches restrict_push when the reminders
@@ -46,7 +46,7 @@ public class LocalNotification : MonoBehaviour
         if (SavesManager.getI.restrict_push)
             EasyMobile.Notifications.RevokeDataPrivacyConsent();
         else
-            Notifications.GrantDataPrivacyConsent();
+            EasyMobile.Notifications.GrantDataPrivacyConsent();
 
         SetupLocalNotifications();
 
@@ -73,10 +73,10 @@ public class LocalNotification : MonoBehaviour
 
     public void SetupLocalNotifications()
     {
-        Debug.Log("Local NotificationsManager created " + Notifications.IsInitialized());
+        Debug.Log("Local NotificationsManager created " + EasyMobile.Notifications.IsInitialized());
         // Cancelling first keeps reminders from piling up across calls. Once every star is
         // collected, nothing is scheduled again.
-        Notifications.CancelAllPendingLocalNotifications();
+        EasyMobile.Notifications.CancelAllPendingLocalNotifications();
 
         if (SavesManager.getI.getNumOfCollectedStars() == SavesManager.getI.getNumOfTotalStars())
             return;
@@ -184,7 +184,7 @@ public class LocalNotification : MonoBehaviour
         var timeFromNow = System.DateTime.Now.AddSeconds(oneDay1);
         content0.title = title;
         content0.body = text;
-        Notifications.ScheduleLocalNotification(timeFromNow, content0);
+        EasyMobile.Notifications.ScheduleLocalNotification(timeFromNow, content0);
 
         Debug.Log(notificationType + " " + DateTime.Now + " " + timeFromNow);
 
@@ -196,12 +196,12 @@ public class LocalNotification : MonoBehaviour
         timeFromNow = System.DateTime.Now.AddSeconds(fourDays);
         content1.title = title;
         content1.body = text2;
-        Notifications.ScheduleLocalNotification(timeFromNow, content1);
+        EasyMobile.Notifications.ScheduleLocalNotification(timeFromNow, content1);
         NotificationContent content2 = new NotificationContent();
         timeFromNow = System.DateTime.Now.AddSeconds(sevenDays);
         content2.title = title;
         content2.body = text3;
-        Notifications.ScheduleLocalNotification(timeFromNow, content2);
+        EasyMobile.Notifications.ScheduleLocalNotification(timeFromNow, content2);
 
     }
 
@@ -213,7 +213,7 @@ public class LocalNotification : MonoBehaviour
     {
         if (restoreNotific != string.Empty)
         {
-            Notifications.CancelPendingLocalNotification(restoreNotific);
+            EasyMobile.Notifications.CancelPendingLocalNotification(restoreNotific);
             restoreNotific = string.Empty;
         }
 
@@ -251,7 +251,7 @@ public class LocalNotification : MonoBehaviour
         content0.title = title;
         content0.body = text;
         // The returned id is kept so the next call can cancel this notification.
-        restoreNotific = Notifications.ScheduleLocalNotification(timeFromNow, content0);
+        restoreNotific = EasyMobile.Notifications.ScheduleLocalNotification(timeFromNow, content0);
 
     }
 }

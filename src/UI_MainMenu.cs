@@ -166,7 +166,7 @@ public class UI_MainMenu : MonoBehaviour
 		// runs.
 		try
 		{
-			SavesManager.getI.setCurrentLang(text, needToASk: false);
+			SavesManager.getI.setCurrentLang(text, isByUser: false);
 		}
 		catch
 		{
@@ -291,7 +291,7 @@ public class UI_MainMenu : MonoBehaviour
 
 	private void hideRestartLayer()
 	{
-		restartLayer = RestartLayer.add(withLight: true, fromRight: false);
+		restartLayer = RestartLayer.add(isLoading: true, isToShowOnStart_in: false);
 	}
 
 	/// <summary>
@@ -440,7 +440,7 @@ public class UI_MainMenu : MonoBehaviour
 	{
 		if (!AchievementsManager.instance.GetAuthenticated())
 		{
-			AchievementsManager.instance.Authenticate(ShowAfterSuccess: true);
+			AchievementsManager.instance.Authenticate(v: true);
 		}
 		else
 		{
@@ -460,9 +460,9 @@ public class UI_MainMenu : MonoBehaviour
 			GameManagerStore.ActivatePremium();
 			UnityAnalyticsIntegration.CustomStringEvent("AppTurbo Unlock", "Scene", "MainMenu");
 			GoogleAnalytics.SendEventAnalytics("AppTurbo Unlock", "Main Menu", "Scene");
-			SavesManager.getI.setAvailableCosume("king", subscriped: false);
-			SavesManager.getI.setAvailableCosume("batman", subscriped: false);
-			SavesManager.getI.setAvailableCosume("puzzle4", subscriped: false);
+			SavesManager.getI.setAvailableCosume("king", slice: false);
+			SavesManager.getI.setAvailableCosume("batman", slice: false);
+			SavesManager.getI.setAvailableCosume("puzzle4", slice: false);
 			SavesManager.getI.isAppOfDayMessage = true;
 		}
 	}

@@ -1,0 +1,130 @@
+// Stand-in for the EasyMobile SDK parts that src lacks (purchases, game services, local
+// notifications, store review, runtime). Purchases: nothing is owned and a purchase fails; only a
+// test's own call (CompletePurchase / SetOwned) may complete one. Game services: not signed in;
+// Init raises UserLoginFailed unless a test's call (AllowSignIn) lets it succeed. Notifications keep
+// what is scheduled with its time and content.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Purchasing;
+
+namespace EasyMobile
+{
+	public static class RuntimeManager
+	{
+		static bool initialized;
+		public static void Init() { initialized = true; }
+		public static bool IsInitialized() { return initialized; }
+	}
+
+	public class IAPProduct
+	{
+		public IAPProduct(string name, string id, string price) { Name = name; Id = id; Price = price; }
+		public string Name { get; private set; }
+		public string Id { get; private set; }
+		public string Price { get; private set; }
+	}
+
+	public class IAPSettings
+	{
+		/// <summary>The store catalogue: the products that the game's scripts sell.</summary>
+		public IAPProduct[] Products { get; set; } = new IAPProduct[0];
+	}
+
+	public static class EM_Settings
+	{
+		public static IAPSettings InAppPurchasing { get; } = new IAPSettings();
+	}
+
+	public static class InAppPurchasing
+	{
+		static bool initialized;
+		static readonly HashSet<string> owned = new HashSet<string>();
+		public static event Action InitializeSucceeded;
+		public static event Action<IAPProduct> PurchaseCompleted;
+		public static event Action<IAPProduct> PurchaseFailed;
+		/// <summary>Every product name asked for by Purchase, in order.</summary>
+		public static readonly List<string> purchaseRequests = new List<string>();
+
+		public static void InitializePurchasing() { initialized = true; InitializeSucceeded?.Invoke(); }
+		public static bool IsInitialized() { return initialized; }
+		public static IAPProduct[] GetAllIAPProducts() { return EM_Settings.InAppPurchasing.Products; }
+		public static IAPProduct GetIAPProductByName(string name) { return GetAllIAPProducts().FirstOrDefault(p => p.Name == name); }
+		public static ProductMetadata GetProductLocalizedData(string productName)
+		{
+			var p = GetIAPProductByName(productName);
+			return p == null ? null : new ProductMetadata(p.Price, p.Name, "", "USD", 0m);
+		}
+		public static bool IsProductOwned(string productName) { return owned.Contains(productName); }
+		/// <summary>The store answers unpaid: the purchase fails.</summary>
+		public static void Purchase(string productName)
+		{
+			purchaseRequests.Add(productName);
+			var p = GetIAPProductByName(productName) ?? new IAPProduct(productName, productName, "");
+			PurchaseFailed?.Invoke(p);
+		}
+		/// <summary>For a test's own call only: the store reports the product paid.</summary>
+		public static void CompletePurchase(string productName)
+		{
+			owned.Add(productName);
+			PurchaseCompleted?.Invoke(GetIAPProductByName(productName) ?? new IAPProduct(productName, productName, ""));
+		}
+		/// <summary>For a test's own call only: forgets what is owned.</summary>
+		public static void ResetOwned() { owned.Clear(); purchaseRequests.Clear(); }
+	}
+
+	public static class GameServices
+	{
+		static bool initialized, signInAllowed;
+		public static event Action UserLoginSucceeded;
+		public static event Action UserLoginFailed;
+		public static int achievementsUIShown { get; private set; }
+		/// <summary>For a test's own call only: the next Init signs in.</summary>
+		public static void AllowSignIn(bool allow) { signInAllowed = allow; }
+		public static bool IsInitialized() { return initialized; }
+		public static void Init()
+		{
+			initialized = signInAllowed;
+			Social.SetAuthenticated(signInAllowed);
+			if (signInAllowed) UserLoginSucceeded?.Invoke(); else UserLoginFailed?.Invoke();
+		}
+		public static void ShowAchievementsUI() { if (initialized) achievementsUIShown++; }
+	}
+
+	public class NotificationContent
+	{
+		public string title;
+		public string subtitle;
+		public string body;
+		public string categoryId;
+	}
+
+	public static class Notifications
+	{
+		static bool initialized;
+		static int nextId = 1;
+		/// <summary>The pending local notifications: id, time and content.</summary>
+		public static readonly Dictionary<string, KeyValuePair<DateTime, NotificationContent>> pending = new Dictionary<string, KeyValuePair<DateTime, NotificationContent>>();
+		public static bool? dataPrivacyConsent { get; private set; }
+		public static void Init() { initialized = true; }
+		public static bool IsInitialized() { return initialized; }
+		public static void GrantDataPrivacyConsent() { dataPrivacyConsent = true; }
+		public static void RevokeDataPrivacyConsent() { dataPrivacyConsent = false; }
+		public static string ScheduleLocalNotification(DateTime triggerDate, NotificationContent content)
+		{
+			string id = (nextId++).ToString();
+			pending[id] = new KeyValuePair<DateTime, NotificationContent>(triggerDate, content);
+			return id;
+		}
+		public static void CancelPendingLocalNotification(string id) { if (id != null) pending.Remove(id); }
+		public static void CancelAllPendingLocalNotifications() { pending.Clear(); }
+	}
+
+	public static class StoreReview
+	{
+		public static int requests { get; private set; }
+		public static bool CanRequestRating() { return true; }
+		public static void RequestRating() { requests++; }
+	}
+}

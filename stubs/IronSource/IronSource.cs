@@ -1,0 +1,126 @@
+// Stand-in for the IronSource ads SDK (global namespace). No ad is ready unless a test's call
+// (SetRewardedVideoReady / SetInterstitialReady) makes one ready; a shown ad raises the SDK's
+// callbacks in its order (opened, rewarded, closed; opened, show succeeded, closed); an ad that isn't
+// ready raises the show-failed callback.
+using System;
+using System.Collections.Generic;
+
+public class IronSourceError
+{
+	readonly int code; readonly string description;
+	public IronSourceError(int errorCode, string errorDescription) { code = errorCode; description = errorDescription; }
+	public int getCode() { return code; }
+	public string getDescription() { return description; }
+	public override string ToString() { return code + " : " + description; }
+}
+
+public class IronSourcePlacement
+{
+	public IronSourcePlacement(string placementName, string rewardName, int rewardAmount) { this.placementName = placementName; this.rewardName = rewardName; this.rewardAmount = rewardAmount; }
+	public readonly string placementName, rewardName;
+	public readonly int rewardAmount;
+	public string getPlacementName() { return placementName; }
+	public string getRewardName() { return rewardName; }
+	public int getRewardAmount() { return rewardAmount; }
+}
+
+public static class IronSourceAdUnits
+{
+	public static string REWARDED_VIDEO { get { return "rewardedvideo"; } }
+	public static string INTERSTITIAL { get { return "interstitial"; } }
+	public static string OFFERWALL { get { return "offerwall"; } }
+	public static string BANNER { get { return "banner"; } }
+}
+
+public class IronSourceConfig
+{
+	public static IronSourceConfig Instance { get; } = new IronSourceConfig();
+	public bool clientSideCallbacks { get; private set; }
+	public void setClientSideCallbacks(bool status) { clientSideCallbacks = status; }
+}
+
+public static class IronSourceEvents
+{
+	public static event Action onRewardedVideoAdOpenedEvent;
+	public static event Action onRewardedVideoAdClosedEvent;
+	public static event Action<IronSourcePlacement> onRewardedVideoAdRewardedEvent;
+	public static event Action<IronSourceError> onRewardedVideoAdShowFailedEvent;
+	public static event Action<IronSourceError> onInterstitialAdLoadFailedEvent;
+	public static event Action onInterstitialAdReadyEvent;
+	public static event Action onInterstitialAdShowSucceededEvent;
+	public static event Action<IronSourceError> onInterstitialAdShowFailedEvent;
+	public static event Action onInterstitialAdOpenedEvent;
+	public static event Action onInterstitialAdClosedEvent;
+
+	internal static void RewardedShown()
+	{
+		onRewardedVideoAdOpenedEvent?.Invoke();
+		onRewardedVideoAdRewardedEvent?.Invoke(new IronSourcePlacement("DefaultRewardedVideo", "Virtual Item", 1));
+		onRewardedVideoAdClosedEvent?.Invoke();
+	}
+	internal static void RewardedFailed() { onRewardedVideoAdShowFailedEvent?.Invoke(new IronSourceError(509, "No ads to show")); }
+	internal static void InterstitialLoaded(bool ok)
+	{
+		if (ok) onInterstitialAdReadyEvent?.Invoke();
+		else onInterstitialAdLoadFailedEvent?.Invoke(new IronSourceError(509, "No ads to show"));
+	}
+	internal static void InterstitialShown()
+	{
+		onInterstitialAdOpenedEvent?.Invoke();
+		onInterstitialAdShowSucceededEvent?.Invoke();
+		onInterstitialAdClosedEvent?.Invoke();
+	}
+	internal static void InterstitialFailed() { onInterstitialAdShowFailedEvent?.Invoke(new IronSourceError(509, "Show Fail - No ads to show")); }
+}
+
+public interface IronSourceIAgent
+{
+	void init(string appKey, params string[] adUnits);
+	void setConsent(bool consent);
+	void validateIntegration();
+	void onApplicationPause(bool pause);
+	bool isRewardedVideoAvailable();
+	void showRewardedVideo();
+	void loadInterstitial();
+	bool isInterstitialReady();
+	void showInterstitial();
+}
+
+public class IronSource : IronSourceIAgent
+{
+	public static IronSourceIAgent Agent { get; } = new IronSource();
+	static bool rewardedReady, interstitialFill, interstitialLoaded;
+	public static string appKey { get; private set; }
+	public static bool? consent { get; private set; }
+	public static bool paused { get; private set; }
+	/// <summary>What was shown, in order ("rewarded", "interstitial").</summary>
+	public static readonly List<string> shown = new List<string>();
+
+	/// <summary>For a test's own call only: a rewarded video is (or is not) ready.</summary>
+	public static void SetRewardedVideoReady(bool ready) { rewardedReady = ready; }
+	/// <summary>For a test's own call only: interstitials can (or can not) be loaded.</summary>
+	public static void SetInterstitialReady(bool ready) { interstitialFill = ready; interstitialLoaded = ready; }
+
+	public void init(string key, params string[] adUnits) { appKey = key; }
+	public void setConsent(bool value) { consent = value; }
+	public void validateIntegration() { }
+	public void onApplicationPause(bool pause) { paused = pause; }
+	public bool isRewardedVideoAvailable() { return rewardedReady; }
+	public void showRewardedVideo()
+	{
+		if (!rewardedReady) { IronSourceEvents.RewardedFailed(); return; }
+		shown.Add("rewarded");
+		IronSourceEvents.RewardedShown();
+	}
+	public void loadInterstitial() { interstitialLoaded = interstitialFill; IronSourceEvents.InterstitialLoaded(interstitialFill); }
+	public bool isInterstitialReady() { return interstitialLoaded; }
+	public void showInterstitial()
+	{
+		if (!interstitialLoaded) { IronSourceEvents.InterstitialFailed(); return; }
+		interstitialLoaded = false;
+		shown.Add("interstitial");
+		IronSourceEvents.InterstitialShown();
+	}
+}
+
+namespace IronSourceJSON { }
