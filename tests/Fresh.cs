@@ -17,7 +17,7 @@ public static class Fresh
 		public Context() : base(isCollectible: true) { }
 		protected override Assembly Load(AssemblyName name)
 		{
-			if (name.Name != "Game" && name.Name != "Tests") return null;
+			if (name.Name != "Game" && name.Name != "Start" && name.Name != "Tests") return null;
 			return LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll"));
 		}
 	}
@@ -28,11 +28,28 @@ public static class Fresh
 	{
 		if (AssemblyLoadContext.GetLoadContext(typeof(Fresh).Assembly) != AssemblyLoadContext.Default)
 		{
-			string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+			string data = AppContext.GetData(DataKey) as string ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 			Engine.Reset(data);
 			Debug.echo = false;
 			return false;
 		}
+		Run(test, method);
+		return true;
+	}
+
+	const string DataKey = "game-test-data";
+
+	/// <summary>Starts the program again on the same data folder: runs the named method of the test in
+	/// a new load of the game.</summary>
+	public static void Restart(object test, string method)
+	{
+		AppContext.SetData(DataKey, Application.persistentDataPath);
+		try { Run(test, method); }
+		finally { AppContext.SetData(DataKey, null); }
+	}
+
+	static void Run(object test, string method)
+	{
 		var context = new Context();
 		try
 		{
@@ -41,6 +58,5 @@ public static class Fresh
 		}
 		catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 		finally { context.Unload(); }
-		return true;
 	}
 }

@@ -20,6 +20,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<float, Object>> timedDestroys = new List<KeyValuePair<float, Object>>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static string pendingScene;
+		static int pendingFrame;
 		static AsyncOperation pendingOperation;
 
 		/// <summary>Builds a scene's objects when it is loaded (set by the host or a test).</summary>
@@ -56,7 +57,7 @@ namespace UnityEngine
 		internal static void Register(GameObject go) { objects.Add(go); }
 		internal static void Track(MonoBehaviour mb) { if (!behaviours.Contains(mb)) behaviours.Add(mb); }
 		internal static IEnumerable<GameObject> AllGameObjects() { return objects.Where(g => !g.destroyed).ToArray(); }
-		internal static IEnumerable<GameObject> Roots() { return AllGameObjects().Where(g => g.transform.parentT == null); }
+		public static IEnumerable<GameObject> Roots() { return AllGameObjects().Where(g => g.transform.parentT == null); }
 		internal static IEnumerable<Object> AllObjects(Type type, bool includeInactive)
 		{
 			foreach (var go in AllGameObjects())
@@ -104,6 +105,7 @@ namespace UnityEngine
 
 		static void Wake(MonoBehaviour mb)
 		{
+			Track(mb);
 			if (!mb.awake) { mb.awake = true; Call(mb, "Awake", null); }
 			if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable", null);
 		}
@@ -173,7 +175,7 @@ namespace UnityEngine
 			FlushDestroys();
 			Input.EndFrame();
 			frameCount++;
-			if (pendingScene != null) LoadPending();
+			if (pendingScene != null && frameCount > pendingFrame) LoadPending();
 		}
 
 		/// <summary>Runs frames for the given seconds of real time.</summary>
@@ -327,9 +329,11 @@ namespace UnityEngine
 
 		// ---- scenes ---------------------------------------------------------------------------
 
-		internal static AsyncOperation RequestScene(string name)
+		/// <summary>A scene load happens at the end of this frame, or of the next one when it is asynchronous.</summary>
+		internal static AsyncOperation RequestScene(string name, bool async)
 		{
 			pendingScene = name;
+			pendingFrame = async ? frameCount + 1 : frameCount;
 			pendingOperation = new AsyncOperation();
 			return pendingOperation;
 		}
@@ -424,6 +428,22 @@ namespace UnityEngine
 			}
 			foreach (var c in copy.components.OfType<MonoBehaviour>()) Track(c);
 			return copy;
+		}
+
+		/// <summary>As the engine's serializer does, a new component's serialized text, arrays, lists and
+		/// plain serializable objects start empty rather than null.</summary>
+		internal static void InitSerialized(object c)
+		{
+			foreach (var f in Fields(c.GetType(), null))
+			{
+				if (f.GetValue(c) != null) continue;
+				var t = f.FieldType;
+				if (t == typeof(string)) f.SetValue(c, "");
+				else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
+				else if (!typeof(Object).IsAssignableFrom(t) && !t.IsInterface && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null && t.Assembly == typeof(Engine).Assembly)
+					f.SetValue(c, Activator.CreateInstance(t));
+			}
 		}
 
 		static IEnumerable<FieldInfo> Fields(Type type, Type stop)

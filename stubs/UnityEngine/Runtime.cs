@@ -67,8 +67,8 @@ namespace UnityEngine
 			openedURLs.Clear();
 		}
 
-		public static void LoadLevel(string name) { Engine.RequestScene(name); }
-		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestScene(name); }
+		public static void LoadLevel(string name) { Engine.RequestScene(name, false); }
+		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestScene(name, true); }
 		public static void OpenURL(string url) { openedURLs.Add(url); Debug.Log("[url] " + url); }
 		public static void Quit() { quitRequested = true; Debug.Log("[quit]"); }
 	}

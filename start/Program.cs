@@ -1,0 +1,96 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The host that does the engine's part: starts the first scene, runs frames in fixed steps,
+/// builds each scene that loads, and reads typed commands (see README).
+/// </summary>
+public static class Program
+{
+	const float Step = 0.02f;
+
+	public static int Main(string[] args)
+	{
+		string data = Arg(args, "--data") ?? Environment.GetEnvironmentVariable("GAME_DATA") ?? "data";
+		string lang = Arg(args, "--lang") ?? Environment.GetEnvironmentVariable("GAME_LANG") ?? "English";
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+
+		Engine.Reset(Path.GetFullPath(data));
+		Application.systemLanguage = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), lang, true);
+		Engine.SceneBuilder = Scenes.Build;
+		Engine.LoadScene(Scenes.First);
+		Engine.Run(0.5f, Step);
+
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0 || words[0].StartsWith("#")) continue;
+			Console.WriteLine("> " + line.Trim());
+			try
+			{
+				switch (words[0])
+				{
+					case "tap":
+						var item = Find(words[1])?.GetComponent<tk2dUIItem>();
+						if (item == null || !item.Tap()) Console.WriteLine("no active tk2dUIItem at " + words[1]);
+						Engine.Step(Step);
+						break;
+					case "touch":
+						var a = Find(words[1])?.GetComponent<Collider2D>();
+						var b = Find(words[2])?.GetComponent<Collider2D>();
+						if (a == null || b == null) Console.WriteLine("no collider at " + (a == null ? words[1] : words[2]));
+						else Engine.Trigger(a, b);
+						Engine.Step(Step);
+						break;
+					case "key":
+						Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+						Engine.Step(Step);
+						break;
+					case "wait":
+						Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture), Step);
+						break;
+					case "scene":
+						Console.WriteLine("scene " + Application.loadedLevelName);
+						foreach (var root in Engine.Roots()) Print(root.transform, 1);
+						break;
+					case "quit":
+						Engine.Broadcast("OnApplicationQuit");
+						return 0;
+					default:
+						Console.WriteLine("commands: tap PATH | touch PATH PATH | key NAME | wait SECONDS | scene | quit");
+						break;
+				}
+			}
+			catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+			if (Application.quitRequested) return 0;
+		}
+		return 0;
+	}
+
+	static string Arg(string[] args, string name)
+	{
+		int i = Array.IndexOf(args, name);
+		return i >= 0 && i + 1 < args.Length ? args[i + 1] : null;
+	}
+
+	static GameObject Find(string path)
+	{
+		var go = GameObject.Find(path);
+		if (go != null || path.Contains("/")) return go;
+		return null;
+	}
+
+	static void Print(Transform t, int depth)
+	{
+		var go = t.gameObject;
+		if (go.name == "(prefab assets)") return;
+		string scripts = string.Join(", ", go.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name));
+		Console.WriteLine(new string(' ', depth * 2) + go.name + (go.activeSelf ? "" : " [inactive]") + (scripts.Length > 0 ? " : " + scripts : ""));
+		foreach (Transform child in t) Print(child, depth + 1);
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>The engine's part, as the start program does it: the first scene, frames, taps.</summary>
+public static class Host
+{
+	public static void Start(SystemLanguage language = SystemLanguage.English)
+	{
+		Application.systemLanguage = language;
+		Engine.SceneBuilder = Scenes.Build;
+		Engine.LoadScene(Scenes.First);
+		Engine.Run(0.5f);
+	}
+
+	public static void Tap(string path)
+	{
+		var item = GameObject.Find(path)?.GetComponent<tk2dUIItem>();
+		Assert.True(item != null && item.Tap(), "no active tk2dUIItem at " + path);
+		Engine.Step();
+	}
+
+	/// <summary>Runs frames until the scene is loaded (at most the given seconds).</summary>
+	public static void RunUntilScene(string scene, float seconds = 10f)
+	{
+		for (float t = 0; t < seconds && Application.loadedLevelName != scene; t += 0.02f) Engine.Step();
+		Assert.Equal(scene, Application.loadedLevelName);
+	}
+}
