@@ -1,6 +1,6 @@
 // Stand-in for 2D Toolkit (tk2d, global namespace): sprites keep their sprite name, color, scale and
 // sizes; text meshes keep their text; tk2dUIItem raises its events when the host taps it (only while
-// its object is active and it is enabled); the tk2d camera is a plain camera of fixed resolution.
+// its object is active, it is enabled and its collider, if any, is on); the tk2d camera is a plain camera of fixed resolution.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -118,6 +118,8 @@ public class tk2dUIItem : MonoBehaviour
 	public bool Press()
 	{
 		if (!enabled || !gameObject.activeInHierarchy) return false;
+		var area = GetComponent<Collider>();
+		if (area != null && !area.enabled) return false;
 		IsPressed = true;
 		OnDown?.Invoke(); OnDownUIItem?.Invoke(this); Send(SendMessageOnDownMethodName);
 		return true;
