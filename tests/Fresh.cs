@@ -28,32 +28,32 @@ public static class Fresh
 	{
 		if (AssemblyLoadContext.GetLoadContext(typeof(Fresh).Assembly) != AssemblyLoadContext.Default)
 		{
-			string data = AppContext.GetData(DataKey) as string ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+			string data = dataOfRun ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 			Engine.Reset(data);
 			Debug.echo = false;
 			return false;
 		}
-		Run(test, method);
+		Run(test, method, null);
 		return true;
 	}
 
-	const string DataKey = "game-test-data";
+	static string dataOfRun;
 
 	/// <summary>Starts the program again on the same data folder: runs the named method of the test in
 	/// a new load of the game.</summary>
 	public static void Restart(object test, string method)
 	{
-		AppContext.SetData(DataKey, Application.persistentDataPath);
-		try { Run(test, method); }
-		finally { AppContext.SetData(DataKey, null); }
+		Run(test, method, Application.persistentDataPath);
 	}
 
-	static void Run(object test, string method)
+	static void Run(object test, string method, string data)
 	{
 		var context = new Context();
 		try
 		{
-			var type = context.LoadFromAssemblyName(new AssemblyName("Tests")).GetType(test.GetType().FullName);
+			var tests = context.LoadFromAssemblyName(new AssemblyName("Tests"));
+			tests.GetType("Fresh").GetField("dataOfRun", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, data);
+			var type = tests.GetType(test.GetType().FullName);
 			type.GetMethod(method).Invoke(Activator.CreateInstance(type), null);
 		}
 		catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
