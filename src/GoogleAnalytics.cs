@@ -12,9 +12,9 @@ public class GoogleAnalytics : MonoBehaviour {
         // Needs an object named "GAv4" in the scene; Find returns null without it.
         GoogleAnalyticsV4 ga = GameObject.Find("GAv4").GetComponent<GoogleAnalyticsV4>();
         ga.bundleIdentifier = "com.quavoto.snailbob2.gp";
-        // The one restrict_analytic flag sets both IP anonymizing and ad ID use.
+        // A player who restricted analytics gets the IP anonymized and no ad ID use.
         ga.anonymizeIP = SavesManager.getI.restrict_analytic;
-        ga.enableAdId = SavesManager.getI.restrict_analytic;
+        ga.enableAdId = !SavesManager.getI.restrict_analytic;
     }
 
     /// <summary>

@@ -1160,40 +1160,40 @@ public class SavesManager
 
     #region EXTRA TIMER
     /// <summary>
-    /// Stores the end time: now plus delay_between_levels minutes. It uses the Timer_roulette_*
-    /// keys.
+    /// Stores the end time: now plus delay_between_levels minutes, in Timer_delay_* keys of its
+    /// own, apart from the roulette timer's.
     /// </summary>
     public void SetStartDelayTimeDataBetweenLevels()
     {
         DateTime timerStartDate = DateTime.Now;
         timerStartDate = timerStartDate.AddMinutes(System.Convert.ToDouble(getDefaultDelayTimeBetweenLevels()));
-        PlayerPrefs.SetInt("Timer_roulette_y", timerStartDate.Year);
-        PlayerPrefs.SetInt("Timer_roulette_m", timerStartDate.Month);
-        PlayerPrefs.SetInt("Timer_roulette_d", timerStartDate.Day);
-        PlayerPrefs.SetInt("Timer_roulette_hh", timerStartDate.Hour);
-        PlayerPrefs.SetInt("Timer_roulette_mm", timerStartDate.Minute);
-        PlayerPrefs.SetInt("Timer_roulette_ss", timerStartDate.Second);
+        PlayerPrefs.SetInt("Timer_delay_y", timerStartDate.Year);
+        PlayerPrefs.SetInt("Timer_delay_m", timerStartDate.Month);
+        PlayerPrefs.SetInt("Timer_delay_d", timerStartDate.Day);
+        PlayerPrefs.SetInt("Timer_delay_hh", timerStartDate.Hour);
+        PlayerPrefs.SetInt("Timer_delay_mm", timerStartDate.Minute);
+        PlayerPrefs.SetInt("Timer_delay_ss", timerStartDate.Second);
     }
 
     public DateTime GetStartedLastDelayTimeDataBetweenLevels()
     {
-        int Timer_y = PlayerPrefs.GetInt("Timer_roulette_y");
-        int Timer_m = PlayerPrefs.GetInt("Timer_roulette_m");
-        int Timer_d = PlayerPrefs.GetInt("Timer_roulette_d");
-        int Timer_hh = PlayerPrefs.GetInt("Timer_roulette_hh");
-        int Timer_mm = PlayerPrefs.GetInt("Timer_roulette_mm");
-        int Timer_ss = PlayerPrefs.GetInt("Timer_roulette_ss");
+        int Timer_y = PlayerPrefs.GetInt("Timer_delay_y");
+        int Timer_m = PlayerPrefs.GetInt("Timer_delay_m");
+        int Timer_d = PlayerPrefs.GetInt("Timer_delay_d");
+        int Timer_hh = PlayerPrefs.GetInt("Timer_delay_hh");
+        int Timer_mm = PlayerPrefs.GetInt("Timer_delay_mm");
+        int Timer_ss = PlayerPrefs.GetInt("Timer_delay_ss");
         return new DateTime(Timer_y, Timer_m, Timer_d, Timer_hh, Timer_mm, Timer_ss);
     }
 
     public void ClearLastDelayTimeDataBetweenLevels()
     {
-        PlayerPrefs.DeleteKey("Timer_roulette_y");
-        PlayerPrefs.DeleteKey("Timer_roulette_m");
-        PlayerPrefs.DeleteKey("Timer_roulette_d");
-        PlayerPrefs.DeleteKey("Timer_roulette_hh");
-        PlayerPrefs.DeleteKey("Timer_roulette_mm");
-        PlayerPrefs.DeleteKey("Timer_roulette_ss");
+        PlayerPrefs.DeleteKey("Timer_delay_y");
+        PlayerPrefs.DeleteKey("Timer_delay_m");
+        PlayerPrefs.DeleteKey("Timer_delay_d");
+        PlayerPrefs.DeleteKey("Timer_delay_hh");
+        PlayerPrefs.DeleteKey("Timer_delay_mm");
+        PlayerPrefs.DeleteKey("Timer_delay_ss");
     }
     #endregion
 
