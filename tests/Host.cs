@@ -26,3 +26,27 @@ public static class Host
 		Assert.Equal(scene, Application.loadedLevelName);
 	}
 }
+
+public static class LevelHost
+{
+	/// <summary>Loads a level's scene as the levels menu would, with the free-to-play settings read.</summary>
+	public static void Start(int chapter, int level)
+	{
+		SavesManager.getI.F2PSettings = f2pSettings.GetSavedSettings();
+		Game.getI.currentChapter = chapter;
+		Game.getI.currentLevel = level;
+		Engine.SceneBuilder = Scenes.Build;
+		Engine.LoadScene(LevelsConfigManager.getI.getLevelConfig(chapter, level).Attributes["path"].Value);
+		Engine.Run(3f);
+	}
+
+	public static GameObject Bob { get { return GameObject.Find("level_container/bob"); } }
+
+	/// <summary>Bob crawls out of the entrance window: his sensor leaves its trigger.</summary>
+	public static void BobLeavesEntrance()
+	{
+		var trigger = GameObject.Find("level_container/enter").transform.Find("colliders/trigger").GetComponent<Collider2D>();
+		Engine.Trigger(Bob.transform.Find("sensor").GetComponent<Collider2D>(), trigger, "Exit");
+		Engine.Step();
+	}
+}

@@ -2,7 +2,7 @@
 // is blank: it has every animation, slot and skin that is asked for by name, and keeps what is set
 // on them. Every animation lasts Animation.DefaultDuration seconds. AnimationState plays animations
 // per track and raises Start, Event, Complete (each time an animation reaches its end) and End
-// (when it is replaced or cleared).
+// (when it is replaced or cleared; a finished animation that doesn't loop is cleared on the next update).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -250,6 +250,9 @@ namespace Spine
 			{
 				var entry = tracks[i];
 				if (entry == null) continue;
+				// As the runtime does, a finished animation that loops not and has nothing queued
+				// is cleared on the next update (End fires).
+				if (!entry.Loop && entry.next == null && entry.Time >= entry.Animation.Duration) { ClearTrack(i); continue; }
 				float d = delta * TimeScale * entry.TimeScale;
 				entry.lastTime = entry.Time;
 				entry.Time += d;
