@@ -30,17 +30,32 @@ public static class Host
 public static class LevelHost
 {
 	/// <summary>Loads a level's scene as the levels menu would, with the free-to-play settings read.</summary>
+	/// <summary>Starts the game, closes the consent window, and loads a level as the levels menu does.</summary>
 	public static void Start(int chapter, int level)
 	{
-		SavesManager.getI.F2PSettings = f2pSettings.GetSavedSettings();
+		Host.Start();
+		if (GameObject.Find("LoadingController/restrict_data") != null) Host.Tap("LoadingController/restrict_data/yes_btn");
+		Host.RunUntilScene("main_menu");
 		Game.getI.currentChapter = chapter;
 		Game.getI.currentLevel = level;
-		Engine.SceneBuilder = Scenes.Build;
-		Engine.LoadScene(LevelsConfigManager.getI.getLevelConfig(chapter, level).Attributes["path"].Value);
+		GlobalScenesManager.instance.loadLevel();
+		Host.RunUntilScene(LevelsConfigManager.getI.getLevelConfig(chapter, level).Attributes["path"].Value);
 		Engine.Run(3f);
 	}
 
 	public static GameObject Bob { get { return GameObject.Find("level_container/bob"); } }
+
+	/// <summary>Places a level object, described in the prefab format, in the level and wakes it.</summary>
+	public static GameObject Place(string description)
+	{
+		var go = Prefabs.Parse(description.Replace("\r", "").Split('\n'), "test");
+		bool active = go.activeSelf;
+		go.SetActive(false);
+		go.transform.SetParent(GameObject.Find("level_container").transform, false);
+		go.SetActive(active);
+		Engine.Step();
+		return go;
+	}
 
 	/// <summary>Bob crawls out of the entrance window: his sensor leaves its trigger.</summary>
 	public static void BobLeavesEntrance()

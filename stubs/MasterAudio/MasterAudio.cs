@@ -39,10 +39,12 @@ namespace DarkTonic.MasterAudio
 		}
 	}
 
+	/// <summary>The music playlist; it is kept across scene loads.</summary>
 	public class PlaylistController : MonoBehaviour
 	{
 		public bool isMuted;
 		bool ready;
+		void Awake() { if (transform.parent == null) DontDestroyOnLoad(gameObject); }
 		void Start() { ready = true; }
 		public bool ControllerIsReady { get { return ready; } }
 	}
