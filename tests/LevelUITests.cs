@@ -65,6 +65,7 @@ public class LevelUITests
 		GameObject.Find("Locked Message Container/LockedMessage(Clone)/locked_show_stars/watch_btn").GetComponent<tk2dUIItem>().Tap();
 		Engine.Run(2f);
 		Assert.Null(star.transform.Find("show_hidden_star_anim(Clone)"));
+		Assert.Empty(IronSource.shown);
 
 		IronSource.SetRewardedVideoReady(true);
 		button.GetComponent<tk2dUIItem>().Tap();

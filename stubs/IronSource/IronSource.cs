@@ -1,7 +1,7 @@
 // Stand-in for the IronSource ads SDK (global namespace). No ad is ready unless a test's call
 // (SetRewardedVideoReady / SetInterstitialReady) makes one ready; a shown ad raises the SDK's
-// callbacks in its order (opened, rewarded, closed; opened, show succeeded, closed); an ad that isn't
-// ready raises the show-failed callback.
+// callbacks in its order (opened, rewarded, closed; opened, show succeeded, closed) on the next frame,
+// as the SDK calls back after the ad; an ad that isn't ready raises the show-failed callback.
 using System;
 using System.Collections.Generic;
 
@@ -108,18 +108,23 @@ public class IronSource : IronSourceIAgent
 	public bool isRewardedVideoAvailable() { return rewardedReady; }
 	public void showRewardedVideo()
 	{
-		if (!rewardedReady) { IronSourceEvents.RewardedFailed(); return; }
+		if (!rewardedReady) { UnityEngine.Engine.NextFrame(IronSourceEvents.RewardedFailed); return; }
 		shown.Add("rewarded");
-		IronSourceEvents.RewardedShown();
+		UnityEngine.Engine.NextFrame(IronSourceEvents.RewardedShown);
 	}
-	public void loadInterstitial() { interstitialLoaded = interstitialFill; IronSourceEvents.InterstitialLoaded(interstitialFill); }
+	public void loadInterstitial()
+	{
+		interstitialLoaded = interstitialFill;
+		bool fill = interstitialFill;
+		UnityEngine.Engine.NextFrame(() => IronSourceEvents.InterstitialLoaded(fill));
+	}
 	public bool isInterstitialReady() { return interstitialLoaded; }
 	public void showInterstitial()
 	{
-		if (!interstitialLoaded) { IronSourceEvents.InterstitialFailed(); return; }
+		if (!interstitialLoaded) { UnityEngine.Engine.NextFrame(IronSourceEvents.InterstitialFailed); return; }
 		interstitialLoaded = false;
 		shown.Add("interstitial");
-		IronSourceEvents.InterstitialShown();
+		UnityEngine.Engine.NextFrame(IronSourceEvents.InterstitialShown);
 	}
 }
 

@@ -45,7 +45,7 @@ namespace UnityEngine
 		public static void Reset(string dataPath)
 		{
 			foreach (var go in objects.ToArray()) go.destroyed = true;
-			objects.Clear(); behaviours.Clear(); destroyQueue.Clear(); timedDestroys.Clear();
+			objects.Clear(); behaviours.Clear(); destroyQueue.Clear(); timedDestroys.Clear(); nextFrame.Clear();
 			pendingScene = null; pendingOperation = null; frameCount = 0;
 			Time.Reset();
 			Input.Reset();
@@ -155,10 +155,18 @@ namespace UnityEngine
 
 		// ---- the frame ------------------------------------------------------------------------
 
+		static List<Action> nextFrame = new List<Action>();
+
+		/// <summary>Runs an action at the start of the next frame (as an outside SDK calls back later).</summary>
+		public static void NextFrame(Action action) { nextFrame.Add(action); }
+
 		/// <summary>Runs one frame of dt real seconds.</summary>
 		public static void Step(float dt = 0.02f)
 		{
 			Time.Advance(dt);
+			var due = nextFrame;
+			nextFrame = new List<Action>();
+			foreach (var action in due) action();
 			RunStarts();
 			if (Time.timeScale > 0) foreach (var mb in Running()) if (mb.started) Call(mb, "FixedUpdate", null);
 			RunStarts();
