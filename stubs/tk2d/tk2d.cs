@@ -114,12 +114,23 @@ public class tk2dUIItem : MonoBehaviour
 		if (sendMessageTarget != null && !string.IsNullOrEmpty(method)) sendMessageTarget.SendMessage(method, this, SendMessageOptions.RequireReceiver);
 	}
 
-	/// <summary>A touch goes down on this item; false when the item can't take touches.</summary>
+	Vector3 ScreenPosition
+	{
+		get
+		{
+			var camera = Camera.main;
+			return camera == null ? new Vector3(Screen.width / 2f, Screen.height / 2f) : camera.WorldToScreenPoint(transform.position);
+		}
+	}
+
+	/// <summary>A touch goes down on this item (the engine's mouse state follows it); false when the
+	/// item can't take touches.</summary>
 	public bool Press()
 	{
 		if (!enabled || !gameObject.activeInHierarchy) return false;
 		var area = GetComponent<Collider>();
 		if (area != null && !area.enabled) return false;
+		Input.MouseDown(ScreenPosition);
 		IsPressed = true;
 		OnDown?.Invoke(); OnDownUIItem?.Invoke(this); Send(SendMessageOnDownMethodName);
 		return true;
@@ -130,6 +141,7 @@ public class tk2dUIItem : MonoBehaviour
 	{
 		if (!IsPressed) return;
 		IsPressed = false;
+		Input.MouseUp(ScreenPosition);
 		OnUp?.Invoke(); OnUpUIItem?.Invoke(this); Send(SendMessageOnUpMethodName);
 		OnClick?.Invoke(); OnClickUIItem?.Invoke(this); Send(SendMessageOnClickMethodName);
 		OnRelease?.Invoke(); OnReleaseUIItem?.Invoke(this); Send(SendMessageOnReleaseMethodName);
