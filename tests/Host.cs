@@ -19,11 +19,12 @@ public static class Host
 		Engine.Step();
 	}
 
-	/// <summary>Runs frames until the scene is loaded (at most the given seconds).</summary>
+	/// <summary>Runs frames until the scene is loaded (at most the given seconds), and its first frame.</summary>
 	public static void RunUntilScene(string scene, float seconds = 10f)
 	{
 		for (float t = 0; t < seconds && Application.loadedLevelName != scene; t += 0.02f) Engine.Step();
 		Assert.Equal(scene, Application.loadedLevelName);
+		Engine.Step();
 	}
 }
 

@@ -123,8 +123,8 @@ public class tk2dUIItem : MonoBehaviour
 		}
 	}
 
-	/// <summary>A touch goes down on this item (the engine's mouse state follows it); false when the
-	/// item can't take touches.</summary>
+	/// <summary>A touch goes down on this item (the engine's mouse goes down there, and up where it
+	/// is when the touch is lifted); false when the item can't take touches.</summary>
 	public bool Press()
 	{
 		if (!enabled || !gameObject.activeInHierarchy) return false;
@@ -141,7 +141,7 @@ public class tk2dUIItem : MonoBehaviour
 	{
 		if (!IsPressed) return;
 		IsPressed = false;
-		Input.MouseUp(ScreenPosition);
+		Input.MouseUp(Input.mousePosition);
 		OnUp?.Invoke(); OnUpUIItem?.Invoke(this); Send(SendMessageOnUpMethodName);
 		OnClick?.Invoke(); OnClickUIItem?.Invoke(this); Send(SendMessageOnClickMethodName);
 		OnRelease?.Invoke(); OnReleaseUIItem?.Invoke(this); Send(SendMessageOnReleaseMethodName);
