@@ -68,11 +68,11 @@ public class Comics : MonoBehaviour {
 		if (isFirstLevelOfRoom) {
 			GlobalScenesManager.instance.loadLevel(true);
 		} else {
-			// The chapter is capped at 3, so a closing cutscene in the last chapter sends the
-			// player back to chapter 3 level 1.
+			// The chapter is capped at 4, the last one, so the closing cutscene of the last chapter
+			// keeps the player on it at level 1.
 			Game.getI.currentChapter ++;
-			if (Game.getI.currentChapter > 3) {
-				Game.getI.currentChapter = 3;
+			if (Game.getI.currentChapter > 4) {
+				Game.getI.currentChapter = 4;
 			}
 			Game.getI.currentLevel = 1;
 			if (GameObject.Find("PlaylistController")) {

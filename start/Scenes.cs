@@ -6,8 +6,9 @@ using UnityEngine;
 /// <summary>
 /// Does the engine's part of a scene load: builds the scene's entry objects from start/scenes/NAME.scene
 /// (level scenes from level.scene; the format is the prefab format of stubs/UnityEngine/Prefabs.cs,
-/// which gives each unset inspector reference of the game's scripts a blank object of its type),
-/// then activates the scene so that its scripts wake.
+/// which gives each unset inspector reference of the game's scripts a blank object of its type; a
+/// line "res:PATH" places an instance of that prefab), then activates the scene so that its scripts
+/// wake.
 /// </summary>
 public static class Scenes
 {
@@ -19,10 +20,21 @@ public static class Scenes
 		string file = Path.Combine(Folder, scene + ".scene");
 		if (!File.Exists(file) && scene.Contains("Level")) file = Path.Combine(Folder, "level.scene");
 		if (!File.Exists(file)) return;
-		var roots = Split(File.ReadAllLines(file)).Select(lines => Prefabs.Parse(lines, file)).ToList();
+		var roots = Split(File.ReadAllLines(file)).Select(lines => Root(lines, file)).ToList();
 		var active = roots.Select(r => r.activeSelf).ToList();
 		foreach (var root in roots) root.SetActive(false);
 		for (int i = 0; i < roots.Count; i++) roots[i].SetActive(active[i]);
+	}
+
+	/// <summary>A root described in place, or a line "res:PATH": an instance of that prefab.</summary>
+	static GameObject Root(string[] lines, string file)
+	{
+		string first = lines.First(l => l.Trim().Length > 0 && !l.StartsWith("#")).Trim();
+		if (!first.StartsWith("res:")) return Prefabs.Parse(lines, file);
+		var prefab = (GameObject)Resources.Load(first.Substring(4));
+		var copy = (GameObject)UnityEngine.Object.Instantiate(prefab);
+		copy.name = prefab.name;
+		return copy;
 	}
 
 	/// <summary>One tree a root: a line without indent starts the next.</summary>
