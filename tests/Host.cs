@@ -12,6 +12,14 @@ public static class Host
 		Engine.Run(0.5f);
 	}
 
+	/// <summary>Starts the game and closes the consent window when it shows: the main menu is up.</summary>
+	public static void ToMainMenu()
+	{
+		Start();
+		if (GameObject.Find("LoadingController/restrict_data") != null) Tap("LoadingController/restrict_data/yes_btn");
+		RunUntilScene("main_menu");
+	}
+
 	public static void Tap(string path)
 	{
 		var item = GameObject.Find(path)?.GetComponent<tk2dUIItem>();
@@ -34,9 +42,7 @@ public static class LevelHost
 	/// <summary>Starts the game, closes the consent window, and loads a level as the levels menu does.</summary>
 	public static void Start(int chapter, int level)
 	{
-		Host.Start();
-		if (GameObject.Find("LoadingController/restrict_data") != null) Host.Tap("LoadingController/restrict_data/yes_btn");
-		Host.RunUntilScene("main_menu");
+		Host.ToMainMenu();
 		Game.getI.currentChapter = chapter;
 		Game.getI.currentLevel = level;
 		GlobalScenesManager.instance.loadLevel();

@@ -6,9 +6,7 @@ public class LevelsMenuTests
 {
 	static void ToLevels(int chapter)
 	{
-		Host.Start();
-		Host.Tap("LoadingController/restrict_data/yes_btn");
-		Host.RunUntilScene("main_menu");
+		Host.ToMainMenu();
 		Game.getI.currentChapter = chapter;
 		GlobalScenesManager.instance.toLevelsMenu(null);
 		Host.RunUntilScene("choose_levels");
@@ -30,9 +28,7 @@ public class LevelsMenuTests
 	public void The_grid_shows_each_level_from_the_config_and_the_saves_and_opens_the_bonus_levels_at_twelve_pieces()
 	{
 		if (Fresh.Rerun(this)) return;
-		Host.Start();
-		Host.Tap("LoadingController/restrict_data/yes_btn");
-		Host.RunUntilScene("main_menu");
+		Host.ToMainMenu();
 		SavesManager.getI.saveLevelResults(1, 1, 2, false);
 		SavesManager.getI.saveLevelResults(1, 2, 3, true);
 		Game.getI.currentChapter = 1;

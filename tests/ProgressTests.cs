@@ -31,9 +31,7 @@ public class ProgressTests
 	public void The_puzzle_screen_shows_the_pieces_taken_fades_in_the_new_ones_and_the_picture_at_twelve()
 	{
 		if (Fresh.Rerun(this)) return;
-		Host.Start();
-		Host.Tap("LoadingController/restrict_data/yes_btn");
-		Host.RunUntilScene("main_menu");
+		Host.ToMainMenu();
 		SavesManager.getI.saveLevelResults(2, 2, 1, true);
 		SavesManager.getI.getLevelSaves(2, 2).Attributes["puzzle_taked"].Value = "true";
 		SavesManager.getI.saveLevelResults(2, 4, 1, true);
@@ -62,9 +60,7 @@ public class ProgressTests
 	public void The_need_life_message_offers_an_ad_and_premium_and_both_give_nothing_unpaid_or_without_an_ad()
 	{
 		if (Fresh.Rerun(this)) return;
-		Host.Start();
-		Host.Tap("LoadingController/restrict_data/yes_btn");
-		Host.RunUntilScene("main_menu");
+		Host.ToMainMenu();
 		var message = UI_LockedMessage.add(UI_LockedMessage.LockedMessageType.lockedNeedLife, 2, 5).transform;
 		Assert.True(message.Find("locked_need_life").gameObject.activeSelf);
 		Assert.False(message.Find("back").gameObject.activeSelf);

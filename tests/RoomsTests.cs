@@ -5,9 +5,7 @@ public class RoomsTests
 {
 	static void ToRooms()
 	{
-		Host.Start();
-		Host.Tap("LoadingController/restrict_data/yes_btn");
-		Host.RunUntilScene("main_menu");
+		Host.ToMainMenu();
 		Host.Tap("main_menu/playBtn");
 		Host.RunUntilScene("choose_rooms");
 		Engine.Run(1f);
@@ -36,9 +34,7 @@ public class RoomsTests
 	public void A_room_opens_at_its_stars_plays_its_unlock_once_and_its_card_leads_to_its_levels()
 	{
 		if (Fresh.Rerun(this)) return;
-		Host.Start();
-		Host.Tap("LoadingController/restrict_data/yes_btn");
-		Host.RunUntilScene("main_menu");
+		Host.ToMainMenu();
 		SavesManager.getI.saveLevelResults(0, 1, 3, false);
 		SavesManager.getI.saveLevelResults(0, 2, 3, false);
 		Assert.True(SavesManager.getI.getAvailableChapter(1));

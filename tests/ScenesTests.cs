@@ -12,9 +12,7 @@ public class ScenesTests
 	public void GlobalScenesManager_switches_end_in_the_right_scene_and_keep_the_lasting_objects()
 	{
 		if (Fresh.Rerun(this)) return;
-		Host.Start();
-		Host.Tap("LoadingController/restrict_data/yes_btn");
-		Host.RunUntilScene("main_menu");
+		Host.ToMainMenu();
 		var free2play = GameObject.Find("free2play");
 
 		Game.getI.currentChapter = 1;
