@@ -40,6 +40,15 @@ public static class Program
 						if (item == null || !item.Tap()) Console.WriteLine("no active tk2dUIItem at " + words[1]);
 						Engine.Step(Step);
 						break;
+					case "swipe":
+						var area = Find(words[1])?.GetComponent<tk2dUIItem>();
+						if (area == null || !area.Press()) { Console.WriteLine("no active tk2dUIItem at " + words[1]); break; }
+						Engine.Step(Step);
+						Input.mousePosition += new Vector3(float.Parse(words[2], CultureInfo.InvariantCulture), 0);
+						Engine.Step(Step);
+						area.Release();
+						Engine.Step(Step);
+						break;
 					case "touch":
 						var a = Find(words[1])?.GetComponent<Collider2D>();
 						var b = Find(words[2])?.GetComponent<Collider2D>();
@@ -62,7 +71,7 @@ public static class Program
 						Engine.Broadcast("OnApplicationQuit");
 						return 0;
 					default:
-						Console.WriteLine("commands: tap PATH | touch PATH PATH | key NAME | wait SECONDS | scene | quit");
+						Console.WriteLine("commands: tap PATH | swipe PATH DX | touch PATH PATH | key NAME | wait SECONDS | scene | quit");
 						break;
 				}
 			}

@@ -35,23 +35,23 @@ public class RoomsTests
 	{
 		if (Fresh.Rerun(this)) return;
 		Host.ToMainMenu();
-		SavesManager.getI.saveLevelResults(0, 1, 3, false);
-		SavesManager.getI.saveLevelResults(0, 2, 3, false);
-		Assert.True(SavesManager.getI.getAvailableChapter(1));
+		for (int level = 1; level <= 14; level++) SavesManager.getI.saveLevelResults(1, level, 3, false);
+		Assert.True(SavesManager.getI.getAvailableChapter(2));
 		Host.Tap("main_menu/playBtn");
 		Host.RunUntilScene("choose_rooms");
 		Engine.Run(1f);
 
-		Assert.Equal("true", SavesManager.getI.getRoomSaves(1).Attributes["unlock_anim_showed"].Value);
-		Assert.Equal("0/90", Card("room_1").Find("stars_txt").GetComponent<tk2dTextMesh>().text);
-		Assert.Equal("6/3", Card("room_0_learning").Find("stars_txt").GetComponent<tk2dTextMesh>().text);
-		Assert.Equal("40", Card("room_2").Find("stars_locked").GetComponent<tk2dTextMesh>().text);
-		Assert.Equal("plashka_room_2_close", Card("room_2").Find("back").GetComponent<tk2dSprite>().CurrentSprite.name);
+		Assert.Equal("true", SavesManager.getI.getRoomSaves(2).Attributes["unlock_anim_showed"].Value);
+		Assert.Equal("0/90", Card("room_2").Find("stars_txt").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("42/90", Card("room_1").Find("stars_txt").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("0/12", Card("room_1").Find("puzzles_txt").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("100", Card("room_3").Find("stars_locked").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("plashka_room_3_close", Card("room_3").Find("back").GetComponent<tk2dSprite>().CurrentSprite.name);
 
-		Swipe(1);
+		Swipe(2);
 		TapCentre();
 		Host.RunUntilScene("choose_levels");
-		Assert.Equal(1, Game.getI.currentChapter);
+		Assert.Equal(2, Game.getI.currentChapter);
 	}
 
 	[Fact]
@@ -59,16 +59,16 @@ public class RoomsTests
 	{
 		if (Fresh.Rerun(this)) return;
 		ToRooms();
-		Swipe(1);
+		Swipe(2);
 		TapCentre();
 		var message = GameObject.Find("Locked Message Container/LockedMessage(Clone)");
 		Assert.True(message.transform.Find("locked_chapter").gameObject.activeSelf);
-		Assert.Equal("6", message.transform.Find("locked_chapter/first_need/num_text").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("40", message.transform.Find("locked_chapter/first_need/num_text").GetComponent<tk2dTextMesh>().text);
 		Assert.Equal("choose_rooms", Application.loadedLevelName);
 
 		message.transform.Find("back").GetComponent<tk2dUIItem>().Tap();
 		Engine.Run(1f);
-		Swipe(-1);
+		Swipe(-2);
 		TapCentre();
 		Host.RunUntilScene("ch0_01_Level");
 		Assert.Equal(0, Game.getI.currentChapter);

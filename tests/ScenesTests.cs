@@ -44,7 +44,7 @@ public class ScenesTests
 		Game.getI.currentChapter = 0;
 		Post("to_levels_menu");
 		Host.RunUntilScene("choose_rooms");
-		Assert.Equal(0, Game.getI.currentChapter);
+		Assert.Equal(1, Game.getI.currentChapter);
 
 		Assert.True(free2play == GameObject.Find("free2play"));
 		Assert.NotNull(GameObject.Find("AdManager"));

@@ -307,9 +307,13 @@ namespace UnityEngine
 			if (o is GameObject go)
 			{
 				if (go.activeInHierarchy) ActivationChanged(go, false);
-				foreach (var t in Subtree(go.transform).Reverse().ToArray())
-				{
+				var tree = Subtree(go.transform).Reverse().ToArray();
+				// Every OnDestroy runs while the whole tree can still be looked into; then it goes.
+				foreach (var t in tree)
 					foreach (var c in t.go.components.ToArray()) DestroyComponent(c, false);
+				foreach (var t in tree)
+				{
+					foreach (var c in t.go.components) c.destroyed = true;
 					t.go.destroyed = true;
 					objects.Remove(t.go);
 				}
@@ -323,16 +327,18 @@ namespace UnityEngine
 		static void DestroyComponent(Component c, bool alone)
 		{
 			if (c.destroyed) return;
-			if (c is MonoBehaviour mb)
+			if (c is MonoBehaviour mb && !mb.destroying)
 			{
+				mb.destroying = true;
 				foreach (var co in mb.coroutines.ToArray()) co.Stop();
 				mb.invokes.Clear();
 				if (alone && mb.awake && mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, "OnDisable", null);
 				if (mb.awake) Call(mb, "OnDestroy", null);
 				behaviours.Remove(mb);
 			}
+			if (!alone) return;
 			c.destroyed = true;
-			if (alone) c.go.components.Remove(c);
+			c.go.components.Remove(c);
 		}
 
 		// ---- scenes ---------------------------------------------------------------------------
