@@ -100,3 +100,32 @@ public class RoomsTests
 		Assert.False(SavesManager.getI.getAvailableChapter(2));
 	}
 }
+
+public class RoomsOverlayTests
+{
+	[Fact]
+	public void The_shop_and_roulette_buttons_of_the_rooms_menu_open_their_overlays()
+	{
+		if (Fresh.Rerun(this)) return;
+		Host.ToMainMenu();
+		Host.Tap("main_menu/playBtn");
+		Host.RunUntilScene("choose_rooms");
+		Engine.Run(1f);
+		var menu = GameObject.Find("choose_rooms").GetComponent<UI_ChooseRooms>();
+
+		menu.toShopButton.Tap();
+		Engine.Run(1f);
+		var shop = GameObject.Find("Shop").GetComponent<UI_Shop>();
+		Assert.True(shop.isEnabled);
+		Assert.Equal(18, shop.skinsContainer.transform.childCount);
+		shop.closeButton.Tap();
+		Engine.Run(2f);
+		Assert.False(shop.isEnabled);
+		Assert.Contains("hide", shop.GetComponent<Animator>().triggers);
+
+		menu.toRouletteBtn.Tap();
+		Engine.Run(1f);
+		Assert.NotNull(GameObject.Find("Roulette").GetComponent<UI_NewRoulette>());
+		Assert.Equal("choose_rooms", Application.loadedLevelName);
+	}
+}
