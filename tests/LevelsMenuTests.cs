@@ -57,6 +57,7 @@ public class LevelsMenuTests
 		TapLevel(1);
 		Host.RunUntilScene("Comics");
 		Assert.Equal("start_room_1", GameObject.Find("Comics/anim").GetComponent<SkeletonAnimation>().AnimationName);
+		Assert.Contains("intro1", GameObject.Find("PlaylistController").GetComponent<DarkTonic.MasterAudio.EventSounds>().received);
 		Host.RunUntilScene("ch1_01_Level");
 
 		SavesManager.getI.saveLevelResults(1, 1, 1, false);
