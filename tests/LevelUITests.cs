@@ -50,6 +50,10 @@ public class LevelUITests
 		SavesManager.getI.SecretButton = true;
 		Assert.Equal(3, LevelParams.getInstance().getNumOfStars());
 		Assert.True(LevelParams.getInstance().getIsPuzzleCollected());
+		NotificationCenter.getI.postNotification("reload_level", null);
+		Host.RunUntilScene("preload_scene");
+		Host.RunUntilScene("ch1_02_Level");
+		Assert.True(UI.Find("gameplay_ui_container/level_stars/secret_button").gameObject.activeSelf);
 	}
 
 	[Fact]
