@@ -1,6 +1,7 @@
 // Stand-in for the Spine runtime (spine-csharp, namespace Spine). The art is missing, so a skeleton
 // is blank: it has every animation, slot and skin that is asked for by name, and keeps what is set
-// on them. Every animation lasts Animation.DefaultDuration seconds. AnimationState plays animations
+// on them. Every animation lasts Animation.DefaultDuration seconds; the events keyed in it are the
+// placeholder data of resources/spine_events.txt. AnimationState plays animations
 // per track and raises Start, Event, Complete (each time an animation reaches its end) and End
 // (when it is replaced or cleared; a finished animation that doesn't loop is cleared on the next update).
 using System;
@@ -63,6 +64,35 @@ namespace Spine
 		}
 	}
 
+	/// <summary>The events keyed in the (missing) animations, from resources/spine_events.txt: one
+	/// "ANIMATION: EVENT, EVENT" a line, '*' in a name matching any text; they fire at the middle of
+	/// the animation.</summary>
+	static class KeyedEvents
+	{
+		static List<KeyValuePair<System.Text.RegularExpressions.Regex, string[]>> table;
+		static string loadedFrom;
+
+		public static IEnumerable<string> For(string animation)
+		{
+			string file = System.IO.Path.Combine(UnityEngine.Engine.ResourcesPath, "spine_events.txt");
+			if (table == null || loadedFrom != file)
+			{
+				loadedFrom = file;
+				table = new List<KeyValuePair<System.Text.RegularExpressions.Regex, string[]>>();
+				if (System.IO.File.Exists(file))
+					foreach (var line in System.IO.File.ReadAllLines(file))
+					{
+						int colon = line.IndexOf(':');
+						if (line.StartsWith("#") || colon < 0) continue;
+						var pattern = "^" + System.Text.RegularExpressions.Regex.Escape(line.Substring(0, colon).Trim()).Replace("\\*", ".*") + "$";
+						var names = line.Substring(colon + 1).Split(',').Select(n => n.Trim()).Where(n => n.Length > 0).ToArray();
+						table.Add(new KeyValuePair<System.Text.RegularExpressions.Regex, string[]>(new System.Text.RegularExpressions.Regex(pattern), names));
+					}
+			}
+			return table.Where(p => p.Key.IsMatch(animation)).SelectMany(p => p.Value);
+		}
+	}
+
 	public class SlotData
 	{
 		public SlotData(string name) { Name = name; }
@@ -102,7 +132,11 @@ namespace Spine
 		public Animation FindAnimation(string name)
 		{
 			if (string.IsNullOrEmpty(name)) return null;
-			if (!animations.TryGetValue(name, out var a)) animations[name] = a = new Animation(name, Animation.DefaultDuration);
+			if (!animations.TryGetValue(name, out var a))
+			{
+				animations[name] = a = new Animation(name, Animation.DefaultDuration);
+				foreach (var eventName in KeyedEvents.For(name)) a.Events.Add(new Event(a.Duration / 2, FindEvent(eventName)));
+			}
 			return a;
 		}
 		public SlotData FindSlot(string name)
