@@ -20,20 +20,35 @@ public static class Scenes
 		string file = Path.Combine(Folder, scene + ".scene");
 		if (!File.Exists(file) && scene.Contains("Level")) file = Path.Combine(Folder, "level.scene");
 		if (!File.Exists(file)) return;
-		var roots = Split(File.ReadAllLines(file)).Select(lines => Root(lines, file)).ToList();
-		var active = roots.Select(r => r.activeSelf).ToList();
+		var active = new System.Collections.Generic.List<bool>();
+		var roots = Split(File.ReadAllLines(file)).Select(lines => Root(lines, file, active)).ToList();
 		foreach (var root in roots) root.SetActive(false);
 		for (int i = 0; i < roots.Count; i++) roots[i].SetActive(active[i]);
 	}
 
-	/// <summary>A root described in place, or a line "res:PATH": an instance of that prefab.</summary>
-	static GameObject Root(string[] lines, string file)
+	/// <summary>A root described in place, or a line "res:PATH": an instance of that prefab, with the
+	/// field values given under it ("+ Type", then "field = value") overriding the prefab's.</summary>
+	static GameObject Root(string[] lines, string file, System.Collections.Generic.List<bool> active)
 	{
-		string first = lines.First(l => l.Trim().Length > 0 && !l.StartsWith("#")).Trim();
-		if (!first.StartsWith("res:")) return Prefabs.Parse(lines, file);
-		var prefab = (GameObject)Resources.Load(first.Substring(4));
+		var items = lines.Where(l => l.Trim().Length > 0 && !l.StartsWith("#")).Select(l => l.Trim()).ToList();
+		if (!items[0].StartsWith("res:"))
+		{
+			var root = Prefabs.Parse(lines, file);
+			active.Add(root.activeSelf);
+			return root;
+		}
+		var prefab = (GameObject)Resources.Load(items[0].Substring(4));
+		active.Add(prefab.activeSelf);
+		prefab.SetActive(false);
 		var copy = (GameObject)UnityEngine.Object.Instantiate(prefab);
+		prefab.SetActive(active[active.Count - 1]);
 		copy.name = prefab.name;
+		Component target = null;
+		foreach (var item in items.Skip(1))
+		{
+			if (item.StartsWith("+ ")) target = copy.GetComponent(item.Substring(2));
+			else { int eq = item.IndexOf(" = "); Prefabs.Set(target, item.Substring(0, eq), item.Substring(eq + 3), copy); }
+		}
 		return copy;
 	}
 

@@ -63,3 +63,22 @@ public class RouletteTests
 		Assert.False(roulette.start_roulette_btn.GetComponent<BoxCollider>().enabled);
 	}
 }
+
+public class RouletteSceneTests
+{
+	[Fact]
+	public void The_roulette_scene_goes_back_to_the_scene_it_came_from()
+	{
+		if (Fresh.Rerun(this)) return;
+		Host.ToMainMenu();
+		Game.lastSceneForRoulette = "choose_rooms";
+		GlobalScenesManager.instance.toRouletteScene(null);
+		Host.RunUntilScene("NewRoulette");
+		Engine.Run(1f);
+		var roulette = GameObject.Find("Roulette").GetComponent<UI_NewRoulette>();
+		Assert.False(roulette.ShowOnStage);
+		roulette.closeButton.Tap();
+		Host.RunUntilScene("choose_rooms");
+		Assert.Equal("", Game.lastSceneForRoulette);
+	}
+}
