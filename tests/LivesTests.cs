@@ -133,3 +133,23 @@ public class LivesTests
 		Assert.Equal("music_pause", music.received[0]);
 	}
 }
+
+public class LifeRestoreTests
+{
+	[Fact]
+	public void The_levels_menu_restores_the_lives_after_a_rewarded_video()
+	{
+		if (Fresh.Rerun(this)) return;
+		Host.ToMainMenu();
+		SavesManager.getI.setLife(1);
+		Game.getI.currentChapter = 1;
+		GlobalScenesManager.instance.toLevelsMenu(null);
+		Host.RunUntilScene("choose_levels");
+		IronSource.SetRewardedVideoReady(true);
+		GameObject.Find("life_stats").GetComponent<UI_ChooseLevelLifePanel>().toRestoreLifeBtn.Tap();
+		GameObject.Find("Locked Message Container/LockedMessage(Clone)/locked_need_life/watch_btn").GetComponent<tk2dUIItem>().Tap();
+		Engine.Run(1f);
+		Assert.Equal(3, SavesManager.getI.getLife());
+		Assert.Equal("x 3", GameObject.Find("life_stats").GetComponent<UI_ChooseLevelLifePanel>().lifeText.text);
+	}
+}
