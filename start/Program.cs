@@ -99,7 +99,9 @@ public static class Program
 		var go = t.gameObject;
 		if (go.name == "(prefab assets)") return;
 		string scripts = string.Join(", ", go.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name));
-		Console.WriteLine(new string(' ', depth * 2) + go.name + (go.activeSelf ? "" : " [inactive]") + (scripts.Length > 0 ? " : " + scripts : ""));
+		var text = go.GetComponent<tk2dTextMesh>();
+		Console.WriteLine(new string(' ', depth * 2) + go.name + (go.activeSelf ? "" : " [inactive]") + (scripts.Length > 0 ? " : " + scripts : "")
+			+ (text != null && text.text.Length > 0 ? " \"" + text.text + "\"" : ""));
 		foreach (Transform child in t) Print(child, depth + 1);
 	}
 }

@@ -125,6 +125,7 @@ public class LivesTests
 		SavesManager.getI.F2PSettings = f2pSettings.GetSavedSettings();
 		SavesManager.getI.saveLevelResults(1, 3, 1, false);
 		GlobalScenesManager.instance.toMainMenu(null);
+		Host.RunUntilScene("preload_scene");
 		Host.RunUntilScene("main_menu");
 		var music = GameObject.Find("PlaylistController").GetComponent<DarkTonic.MasterAudio.EventSounds>();
 		music.received.Clear();
