@@ -64,8 +64,8 @@ public class MenusTests
 		cycler.AddComponent<BaseUIButton>();
 		Engine.Step();
 		cycler.GetComponent<tk2dUIItem>().Tap();
-		Assert.Equal(LanguageManager.Instance.AvailableLanguages[LanguageManager.Instance.AvailableLanguages.IndexOf("ru")], "ru");
-		Assert.NotEqual("ru", LanguageManager.Instance.language);
+		var available = LanguageManager.Instance.AvailableLanguages;
+		Assert.Equal(available[(available.IndexOf("ru") + 1) % available.Count], LanguageManager.Instance.language);
 		Fresh.Restart(this, nameof(Russian_stays));
 	}
 

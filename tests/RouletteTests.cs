@@ -36,6 +36,7 @@ public class RouletteTests
 	{
 		if (Fresh.Rerun(this)) return;
 		var roulette = Open();
+		UnityEngine.Random.InitState(1);
 		IronSource.SetRewardedVideoReady(true);
 		int outfits = SavesManager.getI.GetCollectedOutfits();
 

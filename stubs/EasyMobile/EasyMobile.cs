@@ -28,8 +28,22 @@ namespace EasyMobile
 
 	public class IAPSettings
 	{
-		/// <summary>The store catalogue: the products that the game's scripts sell.</summary>
-		public IAPProduct[] Products { get; set; } = new IAPProduct[0];
+		IAPProduct[] products;
+		/// <summary>The store catalogue, as the project's settings list it: resources/iap_catalogue.txt,
+		/// one "NAME=PRICE" a line.</summary>
+		public IAPProduct[] Products
+		{
+			get
+			{
+				if (products != null) return products;
+				string file = System.IO.Path.Combine(Engine.ResourcesPath, "iap_catalogue.txt");
+				products = !System.IO.File.Exists(file) ? new IAPProduct[0] : System.IO.File.ReadAllLines(file)
+					.Where(l => l.Contains("=") && !l.StartsWith("#"))
+					.Select(l => new IAPProduct(l.Substring(0, l.IndexOf('=')).Trim(), l.Substring(0, l.IndexOf('=')).Trim(), l.Substring(l.IndexOf('=') + 1).Trim()))
+					.ToArray();
+				return products;
+			}
+		}
 	}
 
 	public static class EM_Settings

@@ -144,7 +144,12 @@ namespace UnityEngine
 			if (!type.IsAssignableFrom(typeof(TextAsset))) return null;
 			return new TextAsset(File.ReadAllText(file)) { name = name };
 		}
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Engine.AllObjects(typeof(T), true).Cast<T>().ToArray(); }
+		/// <summary>Every object of the type, inactive ones and loaded prefabs (after the scene's) included.</summary>
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object
+		{
+			return Engine.AllObjects(typeof(T), true).Cast<T>()
+				.OrderBy(o => (o as Component)?.transform.root.gameObject.name == "(prefab assets)" ? 1 : 0).ToArray();
+		}
 		public static void UnloadUnusedAssets() { }
 	}
 
