@@ -132,6 +132,8 @@ public class ServicesTests
 
 		LevelHost.Start(2, 5);
 		Assert.Contains("chapter_2", music.received);
+		Assert.Contains("Start:World2:Level_05", GameAnalyticsSDK.GameAnalytics.events);
+		Assert.Contains(UnityEngine.Analytics.Analytics.events, e => e.Key == "level_start:Level_2_05");
 		var quiet = LevelHost.Place("quiet\n  + LevelItem\n  + LevelObject\n      EnableSounds = false");
 		int before = MasterAudio.receivedEvents.Count;
 		quiet.GetComponent<LevelObject>().PlaySound("boom");
