@@ -64,6 +64,22 @@ public static class LevelHost
 		return go;
 	}
 
+	public static Collider2D Sensor { get { return Bob.transform.Find("sensor").GetComponent<Collider2D>(); } }
+
+	/// <summary>Bob's sensor touches the collider at the path inside the object (a trigger contact).</summary>
+	public static void BobTouches(GameObject item, string path = "colliders/trigger")
+	{
+		Engine.Trigger(Sensor, item.transform.Find(path).GetComponent<Collider2D>());
+		Engine.Step();
+	}
+
+	/// <summary>Two level objects touch: the colliders at the paths inside each.</summary>
+	public static void Touch(GameObject a, string pathA, GameObject b, string pathB)
+	{
+		Engine.Trigger(a.transform.Find(pathA).GetComponent<Collider2D>(), b.transform.Find(pathB).GetComponent<Collider2D>());
+		Engine.Step();
+	}
+
 	/// <summary>Bob crawls out of the entrance window: his sensor leaves its trigger.</summary>
 	public static void BobLeavesEntrance()
 	{
