@@ -100,3 +100,43 @@ public class EnemiesTests2
 		Assert.Equal(4f, fish.GetComponent<LevelFish>().getDelayForLevelFail());
 	}
 }
+
+public class CatchersTests
+{
+	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
+
+	[Fact]
+	public void The_trap_the_spider_and_the_snake_pull_Bob_in_and_the_level_fails()
+	{
+		if (Fresh.Rerun(this)) return;
+		LevelHost.Start(1, 3);
+		var catchers = new[]
+		{
+			"trap [pos=1,0,0]\n  + LevelItem\n      sendEvents = [bob_trapped]\n      sendEventsEnable = [true]\n  + LevelTrap\n  graphics\n    + SkeletonAnimation\n" + Trigger,
+			"spider [pos=1,0,0]\n  + LevelItem\n  + LevelSpider\n  graphics\n    + SkeletonAnimation\n  front_graphics\n    + SkeletonAnimation\n" + Trigger,
+			"snake [pos=1,0,0]\n  + LevelItem\n  + LevelSnake\n  graphics\n    + SkeletonAnimation\n  front\n    + SkeletonAnimation\n" + Trigger,
+		};
+		var caught = new[] { "Bob_trapped", "bobs", "grabbed_bob" };
+		int trapped = 0;
+		NotificationCenter.getI.addCallback("bob_trapped", s => trapped++);
+		for (int i = 0; i < catchers.Length; i++)
+		{
+			LevelHost.BobLeavesEntrance();
+			var bob = LevelHost.Bob.GetComponent<BobController>();
+			var catcher = LevelHost.Place(catchers[i]);
+			LevelHost.BobTouches(catcher);
+			Engine.Run(3f);
+			Assert.Equal(catcher.transform.position.x, bob.transform.position.x, 2);
+			Assert.True(bob.isFailed);
+			Assert.False(bob.gameObject.activeSelf);
+			Assert.Equal(caught[i], catcher.transform.Find("graphics").GetComponent<SkeletonAnimation>()._animationName);
+			Assert.Equal(4f, ((ILevelEnemy)catcher.GetComponent<LevelObject>()).getDelayForLevelFail());
+			SavesManager.getI.setLife(3);
+			NotificationCenter.getI.postNotification("reload_level", null);
+			Host.RunUntilScene("preload_scene");
+			Host.RunUntilScene("ch1_03_Level");
+			Engine.Run(1f);
+		}
+		Assert.Equal(1, trapped);
+	}
+}
