@@ -1,0 +1,62 @@
+using UnityEngine;
+using Xunit;
+
+public class TappableEnemiesTests
+{
+	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
+	const string TouchZone = "  touch_zone\n    + BoxCollider\n    + tk2dUIItem\n    + UI_TouchClickZone\n";
+
+	static string Animation(GameObject item) { return item.transform.Find("graphics").GetComponent<SkeletonAnimation>()._animationName; }
+
+	[Fact]
+	public void A_tapped_crab_buries_itself_and_comes_back_and_an_untapped_one_eats_Bob_and_counts()
+	{
+		if (Fresh.Rerun(this)) return;
+		LevelHost.Start(1, 3);
+		LevelHost.BobLeavesEntrance();
+		var crab = LevelHost.Place("crab [pos=0.2,0,0]\n  + LevelItem\n      sendEvents = [crab_pressed, crab_eats]\n      sendEventsEnable = [true, true]\n  + LevelCrab\n  graphics\n    + SkeletonAnimation\n  graphics_front\n    + SkeletonAnimation\n  front_ground\n    + tk2dSprite\n" + TouchZone + Trigger);
+		int pressed = 0;
+		NotificationCenter.getI.addCallback("crab_pressed", s => pressed++);
+		crab.transform.Find("touch_zone").GetComponent<tk2dUIItem>().Tap();
+		Assert.Equal("buries", Animation(crab));
+		Assert.False(crab.transform.Find("colliders/trigger").gameObject.activeSelf);
+		Assert.Equal(1, pressed);
+		Engine.Run(5.6f);
+		Assert.Equal("statics", Animation(crab));
+		Assert.True(crab.transform.Find("colliders/trigger").gameObject.activeSelf);
+
+		var bob = LevelHost.Bob.GetComponent<BobController>();
+		LevelHost.BobTouches(crab);
+		Engine.Run(2f);
+		Assert.Equal("grabbed_bob", Animation(crab));
+		Assert.True(bob.isFailed);
+		Assert.Equal("1", AchievementsManager.instance.localAchievementCount("Crab_10_Times"));
+	}
+
+	[Fact]
+	public void A_tapped_lizard_hides_and_comes_out_of_the_other_bush_and_an_untapped_one_eats_Bob()
+	{
+		if (Fresh.Rerun(this)) return;
+		LevelHost.Start(1, 3);
+		LevelHost.BobLeavesEntrance();
+		string lizard = "  + LevelItem\n      sendEvents = [lizard_pressed, lizard_eats]\n      sendEventsEnable = [true, true]\n  + LevelPangolin\n  graphics\n    + SkeletonAnimation\n" + TouchZone + Trigger;
+		var bushes = LevelHost.Place("bushes\n  pangolin_second [pos=3,0,0]\n" + Indent(lizard.Replace("  + LevelPangolin\n", "  + LevelPangolin\n      isActive = false\n")) + "  pangolin_first [pos=0.2,0,0]\n" + Indent(lizard));
+		var first = bushes.transform.Find("pangolin_first").gameObject;
+		var second = bushes.transform.Find("pangolin_second").gameObject;
+		Assert.Equal("in_the_bushes", Animation(second));
+
+		first.transform.Find("touch_zone").GetComponent<tk2dUIItem>().Tap();
+		Assert.Equal("disappears_into_the_bushes", Animation(first));
+		Engine.Run(1.6f);
+		Assert.Equal("statics", Animation(second));
+
+		var bob = LevelHost.Bob.GetComponent<BobController>();
+		LevelHost.BobTouches(second);
+		Engine.Run(3f);
+		Assert.Equal("grabbed_bob", Animation(second));
+		Assert.True(bob.isFailed);
+		Assert.Equal("1", AchievementsManager.instance.localAchievementCount("Lizzard_10_Times"));
+	}
+
+	static string Indent(string lines) { return string.Join("\n", lines.TrimEnd('\n').Split('\n')).Replace("\n", "\n  ").Insert(0, "  ") + "\n"; }
+}
