@@ -40,7 +40,7 @@ public class TappableEnemiesTests
 		LevelHost.Start(1, 3);
 		LevelHost.BobLeavesEntrance();
 		string lizard = "  + LevelItem\n      sendEvents = [lizard_pressed, lizard_eats]\n      sendEventsEnable = [true, true]\n  + LevelPangolin\n  graphics\n    + SkeletonAnimation\n" + TouchZone + Trigger;
-		var bushes = LevelHost.Place("bushes\n  pangolin_second [pos=3,0,0]\n" + Indent(lizard.Replace("  + LevelPangolin\n", "  + LevelPangolin\n      isActive = false\n")) + "  pangolin_first [pos=0.2,0,0]\n" + Indent(lizard));
+		var bushes = LevelHost.Place("bushes\n  pangolin_second [pos=3,0,0]\n" + LevelHost.Indent(lizard.Replace("  + LevelPangolin\n", "  + LevelPangolin\n      isActive = false\n")) + "  pangolin_first [pos=0.2,0,0]\n" + LevelHost.Indent(lizard));
 		var first = bushes.transform.Find("pangolin_first").gameObject;
 		var second = bushes.transform.Find("pangolin_second").gameObject;
 		Assert.Equal("in_the_bushes", Animation(second));
@@ -58,5 +58,62 @@ public class TappableEnemiesTests
 		Assert.Equal("1", AchievementsManager.instance.localAchievementCount("Lizzard_10_Times"));
 	}
 
-	static string Indent(string lines) { return string.Join("\n", lines.TrimEnd('\n').Split('\n')).Replace("\n", "\n  ").Insert(0, "  ") + "\n"; }
+}
+
+public class FlowerAndGhostTests
+{
+
+	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
+	const string TouchZone = "  touch_zone\n    + BoxCollider\n    + tk2dUIItem\n    + UI_TouchClickZone\n";
+
+	static string Animation(GameObject item) { return item.transform.Find("graphics").GetComponent<SkeletonAnimation>()._animationName; }
+
+	[Fact]
+	public void A_tapped_flower_buries_itself_and_an_untapped_one_eats_Bob()
+	{
+		if (Fresh.Rerun(this)) return;
+		LevelHost.Start(1, 3);
+		LevelHost.BobLeavesEntrance();
+		var flower = LevelHost.Place("flower [pos=0.2,0,0]\n  + LevelItem\n      sendEvents = [flower_event]\n      sendEventsEnable = [true]\n  + LevelFlowerKiller\n  graphics\n    + SkeletonAnimation\n" + TouchZone + Trigger);
+		int events = 0;
+		NotificationCenter.getI.addCallback("flower_event", s => events++);
+		flower.transform.Find("touch_zone").GetComponent<tk2dUIItem>().Tap();
+		Assert.Equal("buries", Animation(flower));
+		Assert.Equal(1, events);
+		Engine.Run(5.6f);
+		Assert.Equal("statics", Animation(flower));
+
+		var bob = LevelHost.Bob.GetComponent<BobController>();
+		LevelHost.BobTouches(flower);
+		Engine.Run(2f);
+		Assert.Equal("grabbed_bob", Animation(flower));
+		Assert.True(bob.isFailed);
+		Assert.Equal(2, events);
+	}
+
+	[Fact]
+	public void A_ghost_comes_on_its_event_and_a_tap_kills_it_else_it_eats_Bob()
+	{
+		if (Fresh.Rerun(this)) return;
+		LevelHost.Start(1, 3);
+		LevelHost.BobLeavesEntrance();
+		string ghost = "  + LevelItem\n      isEventsObject = true\n      ownEvents = [ghost_comes]\n      ownEventsEnable = [true]\n      sendEvents = [ghost_showed, ghost_hidden]\n      sendEventsEnable = [true, true]\n  + LevelGhost\n  graphics\n    + SkeletonAnimation\n  touch_zone\n    + BoxCollider\n    + tk2dUIItem\n";
+		var room = LevelHost.Place("room\n  Ghost Clock(Clone)\n    graphics\n      + SkeletonAnimation\n  ghost [pos=3,2,0]\n" + LevelHost.Indent(ghost) + "  ghost2 [pos=3,2,0]\n" + LevelHost.Indent(ghost.Replace("ghost_comes", "ghost2_comes")));
+		var first = room.transform.Find("ghost").gameObject;
+		NotificationCenter.getI.postNotification("ghost_comes", null);
+		Engine.Run(1.1f);
+		Assert.Equal("flies", Animation(first));
+		first.transform.Find("touch_zone").GetComponent<tk2dUIItem>().Tap();
+		Assert.Equal("disappears", Animation(first));
+		Engine.Run(1.1f);
+		Assert.True(first == null);
+		Assert.Equal("1", AchievementsManager.instance.localAchievementCount("Ghosts_20_Times"));
+
+		var second = room.transform.Find("ghost2").gameObject;
+		NotificationCenter.getI.postNotification("ghost2_comes", null);
+		var bob = LevelHost.Bob.GetComponent<BobController>();
+		Engine.Run(3f);
+		Assert.Equal("full_after_grabbed", Animation(second));
+		Assert.True(bob.isFailed);
+	}
 }

@@ -64,6 +64,9 @@ public static class LevelHost
 		return go;
 	}
 
+	/// <summary>The description's lines, two spaces deeper (to nest it in another).</summary>
+	public static string Indent(string lines) { return "  " + lines.TrimEnd('\n').Replace("\n", "\n  ") + "\n"; }
+
 	public static Collider2D Sensor { get { return Bob.transform.Find("sensor").GetComponent<Collider2D>(); } }
 
 	/// <summary>Bob's sensor touches the collider at the path inside the object (a trigger contact).</summary>
