@@ -89,4 +89,50 @@ public class PortalsAndTiledDoorsTests
 		Engine.Run(1f);
 		Assert.Null(dark.GetComponent<BoxCollider>());
 	}
+
+	[Fact]
+	public void A_yellow_portal_switch_moves_the_partner_along_the_ring_and_Bob_comes_out_of_the_new_one()
+	{
+		if (Fresh.Rerun(this)) return;
+		LevelHost.Start(1, 3);
+		LevelHost.BobLeavesEntrance();
+		string portal = "  + LevelSwitchYellowPortal\n      secondPortal = null\n  graphics\n    + SkeletonAnimation\n" + Trigger;
+		string other = "  + LevelItem\n      ownEventsEnable = [false]\n" + portal;
+		string switcher = "  + LevelItem\n      isEventsObject = true\n      ownEvents = [yellow]\n      ownEventsEnable = [true]\n" + portal;
+		var ring = LevelHost.Place("ring\n  first [pos=-0.6,0,0]\n" + LevelHost.Indent(switcher) + "  second [pos=3,0,0]\n" + LevelHost.Indent(other) + "  third [pos=6,2,0]\n" + LevelHost.Indent(other));
+		var first = ring.transform.Find("first").GetComponent<LevelSwitchYellowPortal>();
+		var second = ring.transform.Find("second").gameObject;
+		var third = ring.transform.Find("third").gameObject;
+		Assert.False(third.activeSelf);
+		Post("yellow");
+		Engine.Run(1.5f);
+		Assert.False(second.activeSelf);
+		Assert.True(third.activeSelf);
+		Assert.Same(first, third.GetComponent<LevelSwitchYellowPortal>().connectedPortal);
+
+		var bob = LevelHost.Bob.GetComponent<BobController>();
+		LevelHost.BobTouches(first.gameObject);
+		Engine.Run(1.6f);
+		Assert.Equal(new Vector2(6, 2), (Vector2)bob.transform.position);
+		Assert.False(bob.isBlocked);
+		Assert.Equal("go", bob.bob._animationName);
+	}
+
+	[Fact]
+	public void Each_of_the_four_buttons_sets_its_own_pattern_of_open_doors()
+	{
+		if (Fresh.Rerun(this)) return;
+		LevelHost.Start(1, 3);
+		string door = "  + LevelItem\n      ownEvents = [unused]\n  + LevelTiledDoorSwitch\n      dimensionsCloseX = 100\n  door\n    graphics\n      + tk2dTiledSprite\n    colliders\n      c\n        + BoxCollider2D\n";
+		var doors = new LevelTiledDoorSwitch[3];
+		for (int i = 0; i < 3; i++) doors[i] = LevelHost.Place("Door" + (i + 1) + "\n" + door).GetComponent<LevelTiledDoorSwitch>();
+		LevelHost.Place("panel\n  + LevelItem\n      isEventsObject = true\n  + Level4Doors");
+		string[] expected = { "True False True", "False True False", "False False True", "True False False" };
+		for (int b = 0; b < 4; b++)
+		{
+			Post("Button" + (b + 1));
+			Engine.Run(0.5f);
+			Assert.Equal(expected[b], string.Join(" ", System.Array.ConvertAll(doors, d => d.isOpened.ToString())));
+		}
+	}
 }
