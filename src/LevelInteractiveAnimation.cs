@@ -179,6 +179,7 @@ public class LevelInteractiveAnimation : LevelObject {
 		
 		if(graphix.state.Data.SkeletonData.FindAnimation(newClickAnimTest) != null){
 			nextClickAnim = newClickAnim;
+			touchZone.OnDown -= onMouseDown;
 			touchZone.OnDown += onMouseDown;
 		}else{
 			touchZone.OnDown -= onMouseDown;

@@ -374,11 +374,15 @@ namespace UnityEngine
 		/// <summary>Delivers a trigger contact between two colliders ("Enter", "Stay" or "Exit").</summary>
 		public static void Trigger(Collider2D a, Collider2D b, string phase = "Enter")
 		{
+			// A switched-off collider touches nothing new.
+			if (phase != "Exit" && !(Touchable(a) && Touchable(b))) return;
 			foreach (var mb in a.gameObject.components.OfType<MonoBehaviour>().ToArray())
 				if (!mb.destroyed && mb.enabled && mb.awake) Call(mb, "OnTrigger" + phase + "2D", b);
 			foreach (var mb in b.gameObject.components.OfType<MonoBehaviour>().ToArray())
 				if (!mb.destroyed && mb.enabled && mb.awake) Call(mb, "OnTrigger" + phase + "2D", a);
 		}
+
+		static bool Touchable(Collider2D c) { return c.enabled && c.gameObject.activeInHierarchy; }
 
 		/// <summary>Delivers a collision between two colliders.</summary>
 		public static void Collide(Collider2D a, Collider2D b, string phase = "Enter")
