@@ -169,6 +169,7 @@ namespace UnityEngine
 			foreach (var action in due) action();
 			RunStarts();
 			if (Time.timeScale > 0) foreach (var mb in Running()) if (mb.started) Call(mb, "FixedUpdate", null);
+			if (Time.timeScale > 0) MoveBodies();
 			RunStarts();
 			foreach (var mb in Running()) if (mb.started) Call(mb, "Update", null);
 			RunCoroutines(false);
@@ -184,6 +185,31 @@ namespace UnityEngine
 			Input.EndFrame();
 			frameCount++;
 			if (pendingScene != null && frameCount > pendingFrame) LoadPending();
+		}
+
+		/// <summary>
+		/// The only motion simulated (no gravity, no collisions): a kinematic body moves at its
+		/// velocity, and a body hinged to a body inside it (a platform and its "colliders") is
+		/// pulled along at that body's velocity.
+		/// </summary>
+		static void MoveBodies()
+		{
+			foreach (var root in Roots().ToArray())
+			{
+				foreach (var body in root.GetComponentsInChildren<Rigidbody2D>())
+					if (body.isKinematic && body.simulated && body.velocity != Vector2.zero)
+						body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
+				foreach (var joint in root.GetComponentsInChildren<HingeJoint2D>())
+				{
+					var body = joint.GetComponent<Rigidbody2D>();
+					var pulling = joint.connectedBody;
+					if (!joint.enabled || pulling == null || body == null || body.isKinematic || !pulling.transform.IsChildOf(joint.transform)) continue;
+					var step = (Vector3)(pulling.velocity * Time.deltaTime);
+					joint.transform.position += step;
+					// A kinematic inner body has moved itself already.
+					if (pulling.isKinematic) pulling.transform.position -= step;
+				}
+			}
 		}
 
 		/// <summary>Runs frames for the given seconds of real time.</summary>

@@ -23,7 +23,7 @@ namespace UnityEngine
 		public bool fixedAngle;
 		public bool simulated = true;
 		public RigidbodyConstraints2D constraints;
-		public Vector2 position { get { return transform.position; } set { transform.position = value; } }
+		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
 		public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
 		public void AddForce(Vector2 force, ForceMode2D mode)
 		{
