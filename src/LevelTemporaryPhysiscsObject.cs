@@ -28,7 +28,7 @@ public class LevelTemporaryPhysiscsObject : LevelPhysicsObject
         {
             if(collider_in.transform.parent.name == "bob")
             {
-                bobTrigger.onColliderOut_evnt -= onColliderEnter;
+                bobTrigger.onColliderEnter_evnt -= onColliderEnter;
                 Invoke("fall", stayTime);
             }
         }
