@@ -188,8 +188,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// The only motion simulated (no gravity, no collisions): a kinematic body moves at its
-		/// velocity, and a body hinged to a body inside it (a platform and its "colliders") is
+		/// The only motion simulated (no gravity, no collisions): a kinematic or weightless body
+		/// moves at its velocity, and a body hinged to a body inside it (a platform and its "colliders") is
 		/// pulled along at that body's velocity.
 		/// </summary>
 		static void MoveBodies()
@@ -197,7 +197,7 @@ namespace UnityEngine
 			foreach (var root in Roots().ToArray())
 			{
 				foreach (var body in root.GetComponentsInChildren<Rigidbody2D>())
-					if (body.isKinematic && body.simulated && body.velocity != Vector2.zero)
+					if ((body.isKinematic || body.gravityScale == 0) && body.simulated && body.velocity != Vector2.zero)
 						body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
 				foreach (var joint in root.GetComponentsInChildren<HingeJoint2D>())
 				{
