@@ -56,3 +56,69 @@ public class DragonTests
 		Assert.False(LevelHost.Bob.GetComponent<BobController>().isFailed);
 	}
 }
+
+public class KvakerTests
+{
+	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
+
+	static Collider2D At(GameObject go, string path) { return go.transform.Find(path).GetComponent<Collider2D>(); }
+
+	static string Falling(string name, string script, string ownEvent, string sendEvent)
+	{
+		return name + "\n  + Rigidbody2D\n      isKinematic = true\n  + LevelItem\n      isEventsObject = true\n      ownEvents = [" + ownEvent + "]\n      ownEventsEnable = [true]\n      sendEvents = [" + sendEvent + "]\n      sendEventsEnable = [" + (sendEvent == "-" ? "false" : "true") + "]\n  + " + script + "\n  graphics\n    + SkeletonAnimation\n" + Trigger + "    physics\n      + CircleCollider2D\n  fire_on_the_ground [inactive]\n    + ParticleSystem\n";
+	}
+
+	[Fact]
+	public void The_frog_boss_rains_fireballs_and_falls_to_three_rockets_steered_under_him()
+	{
+		if (Fresh.Rerun(this)) return;
+		LevelHost.Start(1, 3);
+		LevelHost.BobLeavesEntrance();
+		LevelHost.Bob.transform.position = new Vector3(0.8f, 1, LevelHost.Bob.transform.position.z);
+		var ground = LevelHost.Place("ground\n  colliders\n    c\n      + BoxCollider2D");
+		var sky = LevelHost.Place("sky_holder\n  sky\n    + BoxCollider2D");
+		LevelHost.Place("generator\n  + LevelWaveKvakerGenerator\n      fireball = @fireball_rig\n      fireworks = @rocket_rig\n  fireball_rig [inactive]\n    shadow\n      + tk2dSprite\n" + LevelHost.Indent(LevelHost.Indent(Falling("goFireball", "LevelFireballWithShadow", "start_fireballs", "-")))
+			+ "  rocket_rig [inactive]\n    shadow\n      + tk2dSprite\n" + LevelHost.Indent(LevelHost.Indent(Falling("Rocket", "LevelRocketForKvaker", "start_rocket", "destroy_rocket"))));
+		var caster = LevelHost.Place("caster\n  + LevelItem\n      isEventsObject = true\n      ownEvents = [start_fireballs, -, -]\n      ownEventsEnable = [true, false, false]\n  + LevelKvakerCastFireballs\n  graphics\n    + SkeletonAnimation");
+		var boss = LevelHost.Place("boss_kvaker [pos=0,6,0]\n  + Rigidbody2D\n      isKinematic = true\n  + LevelItem\n      isEventsObject = true\n  + LevelKvakerBoss\n      TimeToAttack = 1\n  graphics\n    + SkeletonAnimation\n  colliders\n    c\n      + BoxCollider2D");
+		int died = 0, casts = 0, fireballs = 0;
+		NotificationCenter.getI.addCallback("trigger_139_bob_enter", s => died++);
+		NotificationCenter.getI.addCallback("start_fireballs", s => { casts++; fireballs = Object.FindObjectsOfType<LevelFireballWithShadow>().Length; });
+		Engine.Step();
+		Assert.Equal(4.28f, boss.transform.position.x, 2);
+		for (int frame = 0; frame < 9000 && died == 0; frame++)
+		{
+			Engine.Step();
+			// The engine's part: falling things land on the ground at once, a rising rocket meets the
+			// boss above it or else the sky.
+			foreach (var ball in Object.FindObjectsOfType<LevelFireballWithShadow>())
+				if (!ball.GetComponent<Rigidbody2D>().isKinematic && ball.transform.Find("colliders/physics") != null)
+					Engine.Trigger(At(ball.gameObject, "colliders/trigger"), At(ground, "colliders/c"));
+			var rocket = Object.FindObjectOfType<LevelRocketForKvaker>();
+			if (rocket == null) continue;
+			var body = rocket.GetComponent<Rigidbody2D>();
+			if (!body.isKinematic)
+			{
+				rocket.transform.position = new Vector3(rocket.transform.position.x, 1, rocket.transform.position.z);
+				Engine.Trigger(At(rocket.gameObject, "colliders/trigger"), At(ground, "colliders/c"));
+			}
+			else if (body.velocity.y > 0)
+			{
+				float gap = rocket.transform.position.x - boss.transform.position.x;
+				if (Mathf.Abs(gap) > 0.05f && boss.GetComponent<Rigidbody2D>().velocity == Vector2.zero)
+					NotificationCenter.getI.postNotification(gap < 0 ? "button_left_pressed" : "button_right_pressed", null);
+				if (Mathf.Abs(gap) < 0.3f && rocket.transform.position.y >= 5.7f && rocket.transform.Find("colliders/physics") != null)
+					Engine.Trigger(At(rocket.gameObject, "colliders/trigger"), At(boss, "colliders/c"));
+				else if (rocket.transform.position.y > 9.5f)
+					Engine.Trigger(At(rocket.gameObject, "colliders/trigger"), At(sky, "sky"));
+			}
+		}
+		Assert.Equal(1, died);
+		Assert.Equal(0, boss.GetComponent<LevelKvakerBoss>().Live);
+		Assert.Equal("death_fixated", boss.transform.Find("graphics").GetComponent<SkeletonAnimation>().AnimationName);
+		Assert.Equal(3, casts);
+		Assert.Equal(5, fireballs);
+		Assert.False(LevelHost.Bob.GetComponent<BobController>().isFailed);
+		Assert.False(caster.transform.Find("graphics").GetComponent<SkeletonAnimation>().enabled);
+	}
+}
