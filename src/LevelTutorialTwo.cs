@@ -6,6 +6,8 @@ public class LevelTutorialTwo : MonoBehaviour {
 
 	void Start () 
 	{
+		trigger = GetComponent<ColliderExtension>();
+		trigger.onColliderEnter_evnt += onTriggerEnter;
 	}
 
 	private void onTriggerEnter(Collider2D collider_in)
