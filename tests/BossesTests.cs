@@ -1,15 +1,9 @@
 using UnityEngine;
 using Xunit;
+using static LevelHost;
 
 public class GunsAndFireballsTests
 {
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
-	const string Graphics = "  graphics\n    + SkeletonAnimation\n";
-
-	static void Post(string name) { NotificationCenter.getI.postNotification(name, null); }
-
-	static Collider2D At(GameObject go, string path) { return go.transform.Find(path).GetComponent<Collider2D>(); }
-
 	[Fact]
 	public void A_rotated_gun_fires_on_release_and_its_fireball_breaks_a_gun_block()
 	{

@@ -1,13 +1,9 @@
 using UnityEngine;
 using Xunit;
+using static LevelHost;
 
 public class FiresAndEagleTests
 {
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
-	const string Graphics = "  graphics\n    + SkeletonAnimation\n";
-
-	static void Post(string name) { NotificationCenter.getI.postNotification(name, null); }
-
 	[Fact]
 	public void A_timed_fire_burns_and_goes_out_in_turn_and_burns_Bob_only_while_lit()
 	{

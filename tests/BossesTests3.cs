@@ -1,12 +1,9 @@
 using UnityEngine;
 using Xunit;
+using static LevelHost;
 
 public class DragonTests
 {
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
-
-	static Collider2D At(GameObject go, string path) { return go.transform.Find(path).GetComponent<Collider2D>(); }
-
 	static string Wave(string name, float y)
 	{
 		return name + " [inactive]\n  rig\n    path\n      a [pos=6," + y + ",0]\n      b [pos=7," + y + ",0]\n    bumblebee(Clone) [pos=6," + y + ",0]\n      + LevelItem\n          ownEvents = [a, b, c, d, e]\n          ownEventsEnable = [false, false, false, false, false]\n          sendEventsEnable = [false, false]\n      + LevelBumblebee\n          speed = 5\n          toRemoveOnEndPath = true\n      graphics\n        + SkeletonAnimation\n      colliders\n        + Rigidbody2D\n        detector\n          + BoxCollider2D\n              isTrigger = true\n          + ColliderExtension";
@@ -59,10 +56,6 @@ public class DragonTests
 
 public class KvakerTests
 {
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
-
-	static Collider2D At(GameObject go, string path) { return go.transform.Find(path).GetComponent<Collider2D>(); }
-
 	static string Falling(string name, string script, string ownEvent, string sendEvent)
 	{
 		return name + "\n  + Rigidbody2D\n      isKinematic = true\n  + LevelItem\n      isEventsObject = true\n      ownEvents = [" + ownEvent + "]\n      ownEventsEnable = [true]\n      sendEvents = [" + sendEvent + "]\n      sendEventsEnable = [" + (sendEvent == "-" ? "false" : "true") + "]\n  + " + script + "\n  graphics\n    + SkeletonAnimation\n" + Trigger + "    physics\n      + CircleCollider2D\n  fire_on_the_ground [inactive]\n    + ParticleSystem\n";

@@ -1,12 +1,9 @@
 using UnityEngine;
 using Xunit;
+using static LevelHost;
 
 public class GrinchTests
 {
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
-
-	static string Button(string name) { return name + "\n  + LevelItem\n      sendEvents = [a, b, c]\n      sendEventsEnable = [false, false, false]\n  + LevelPhysicsButton\n  graphics\n    + tk2dSpriteAnimator\n" + Trigger; }
-
 	[Fact]
 	public void The_grinch_fight_goes_through_three_waves_to_the_wasps_beating_him_and_the_level_end()
 	{

@@ -1,18 +1,10 @@
 using UnityEngine;
 using Xunit;
+using static LevelHost;
 
 public class EnemiesTests
 {
 	static BobController Bob { get { return LevelHost.Bob.GetComponent<BobController>(); } }
-
-	static GameObject Start(string description)
-	{
-		LevelHost.Start(1, 3);
-		LevelHost.BobLeavesEntrance();
-		return LevelHost.Place(description);
-	}
-
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
 
 	[Fact]
 	public void Fire_areas_burn_Bob_and_frost_freezes_him_and_counts()

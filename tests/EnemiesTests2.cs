@@ -1,19 +1,10 @@
 using UnityEngine;
 using Xunit;
+using static LevelHost;
 
 public class EnemiesTests2
 {
 	static BobController Bob { get { return LevelHost.Bob.GetComponent<BobController>(); } }
-
-	static GameObject Start(string description)
-	{
-		LevelHost.Start(1, 3);
-		LevelHost.BobLeavesEntrance();
-		return LevelHost.Place(description);
-	}
-
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
-	const string Graphics = "  graphics\n    + SkeletonAnimation\n";
 
 	static string Animation(GameObject item) { return item.transform.Find("graphics").GetComponent<SkeletonAnimation>().AnimationName; }
 
@@ -103,8 +94,6 @@ public class EnemiesTests2
 
 public class CatchersTests
 {
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
-
 	[Fact]
 	public void The_trap_the_spider_and_the_snake_pull_Bob_in_and_the_level_fails()
 	{

@@ -1,9 +1,9 @@
 using UnityEngine;
 using Xunit;
+using static LevelHost;
 
 public class TappableEnemiesTests
 {
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
 	const string TouchZone = "  touch_zone\n    + BoxCollider\n    + tk2dUIItem\n    + UI_TouchClickZone\n";
 
 	static string Animation(GameObject item) { return item.transform.Find("graphics").GetComponent<SkeletonAnimation>()._animationName; }
@@ -62,8 +62,6 @@ public class TappableEnemiesTests
 
 public class FlowerAndGhostTests
 {
-
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
 	const string TouchZone = "  touch_zone\n    + BoxCollider\n    + tk2dUIItem\n    + UI_TouchClickZone\n";
 
 	static string Animation(GameObject item) { return item.transform.Find("graphics").GetComponent<SkeletonAnimation>()._animationName; }

@@ -3,7 +3,7 @@ using Xunit;
 
 public class FrogTests
 {
-	const string Frog = "  + LevelItem\n      sendEvents = [a]\n      sendEventsEnable = [false]\n  + Rigidbody2D\n  + BoxCollider2D\n  + LevelFrog\n  graphics\n    + SkeletonAnimation\n  circle\n    + Rigidbody2D\n    + CircleCollider2D\n  sensor\n    + BoxCollider2D\n        isTrigger = true\n    + ColliderExtension\n";
+	internal const string Frog = "  + LevelItem\n      sendEvents = [a]\n      sendEventsEnable = [false]\n  + Rigidbody2D\n  + BoxCollider2D\n  + LevelFrog\n  graphics\n    + SkeletonAnimation\n  circle\n    + Rigidbody2D\n    + CircleCollider2D\n  sensor\n    + BoxCollider2D\n        isTrigger = true\n    + ColliderExtension\n";
 
 	static string Animation(GameObject frog) { return frog.transform.Find("graphics").GetComponent<SkeletonAnimation>()._animationName; }
 

@@ -38,6 +38,29 @@ public static class Host
 
 public static class LevelHost
 {
+	// Pieces of level objects in the prefab text that many tests build.
+	public const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
+	public const string BobTrigger = "  + LevelItem\n      sendEvents = [-]\n      sendEventsEnable = [false]\n  + LevelTrigger\n" + Trigger;
+	public const string Graphics = "  graphics\n    + SkeletonAnimation\n";
+	public const string Crate = "crate\n  colliders\n    c\n      + BoxCollider2D\n      + Rigidbody2D";
+
+	/// <summary>A floor button (LevelPhysicsButton) that sends no events.</summary>
+	public static string Button(string name) { return name + "\n  + LevelItem\n      sendEvents = [a, b, c]\n      sendEventsEnable = [false, false, false]\n  + LevelPhysicsButton\n  graphics\n    + tk2dSpriteAnimator\n" + Trigger; }
+
+	/// <summary>Starts level 1-3, lets Bob out of the entrance and places the object.</summary>
+	public static GameObject Start(string description)
+	{
+		Start(1, 3);
+		BobLeavesEntrance();
+		return Place(description);
+	}
+
+	/// <summary>A level event, posted as a level object posts it.</summary>
+	public static void Post(string name) { NotificationCenter.getI.postNotification(name, null); }
+
+	/// <summary>The collider at the path inside the object.</summary>
+	public static Collider2D At(GameObject go, string path) { return go.transform.Find(path).GetComponent<Collider2D>(); }
+
 	/// <summary>Loads a level's scene as the levels menu would, with the free-to-play settings read.</summary>
 	/// <summary>Starts the game, closes the consent window, and loads a level as the levels menu does.</summary>
 	public static void Start(int chapter, int level)

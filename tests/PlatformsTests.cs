@@ -1,13 +1,11 @@
 using UnityEngine;
 using Xunit;
+using static LevelHost;
 
 public class MovingPlatformsTests
 {
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
 	const string TouchZone = "  touch_zone\n    + BoxCollider\n    + tk2dUIItem\n";
 	const string NoEvents = "  + LevelItem\n      ownEvents = [a, b, c, d, e]\n      ownEventsEnable = [false, false, false, false, false]\n      sendEvents = [began, ended]\n      sendEventsEnable = [false, true]\n";
-
-	static void Post(string name) { NotificationCenter.getI.postNotification(name, null); }
 
 	static void MouseAt(float x, float y) { Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0)); }
 

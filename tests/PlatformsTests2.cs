@@ -1,20 +1,13 @@
 using UnityEngine;
 using Xunit;
+using static LevelHost;
 
 public class BlocksAndBodiesTests
 {
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
 	const string TouchZone = "  touch_zone\n    + BoxCollider\n    + tk2dUIItem\n";
-	const string Graphics = "  graphics\n    + SkeletonAnimation\n";
-	const string Crate = "crate\n  colliders\n    c\n      + BoxCollider2D\n      + Rigidbody2D";
-
-	static void Post(string name) { NotificationCenter.getI.postNotification(name, null); }
-
 	static string Events(string own, string send) { return "  + LevelItem\n      isEventsObject = true\n      ownEvents = [" + own + "]\n      ownEventsEnable = [" + Flags(own) + "]\n      sendEvents = [" + send + "]\n      sendEventsEnable = [" + Flags(send) + "]\n"; }
 
 	static string Flags(string names) { return string.Join(", ", System.Array.ConvertAll(names.Split(','), n => n.Trim() == "-" ? "false" : "true")); }
-
-	static Collider2D At(GameObject go, string path) { return go.transform.Find(path).GetComponent<Collider2D>(); }
 
 	[Fact]
 	public void Physics_bodies_turn_dynamic_on_their_event_or_when_Bob_stays_or_leaves_and_only_once()

@@ -1,13 +1,9 @@
 using UnityEngine;
 using Xunit;
+using static LevelHost;
 
 public class TutorialsTests
 {
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
-	const string BobTrigger = "  + LevelItem\n      sendEvents = [-]\n      sendEventsEnable = [false]\n  + LevelTrigger\n" + Trigger;
-
-	static void Post(string name) { NotificationCenter.getI.postNotification(name, null); }
-
 	static SkeletonAnimation Graphics(GameObject go) { return go.transform.Find("graphics").GetComponent<SkeletonAnimation>(); }
 
 	[Fact]

@@ -1,19 +1,11 @@
 using DarkTonic.MasterAudio;
 using UnityEngine;
 using Xunit;
+using static LevelHost;
 
 public class RobinHoodTests
 {
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
-	const string BobTrigger = "  + LevelItem\n      sendEvents = [-]\n      sendEventsEnable = [false]\n  + LevelTrigger\n" + Trigger;
-	const string Graphics = "  graphics\n    + SkeletonAnimation\n";
-	const string Crate = "crate\n  colliders\n    c\n      + BoxCollider2D\n      + Rigidbody2D";
-
-	static void Post(string name) { NotificationCenter.getI.postNotification(name, null); }
-
 	static string Animation(GameObject go) { return go.transform.Find("graphics").GetComponent<SkeletonAnimation>().AnimationName; }
-
-	static string Button(string name) { return name + "\n  + LevelItem\n      sendEvents = [a, b, c]\n      sendEventsEnable = [false, false, false]\n  + LevelPhysicsButton\n  graphics\n    + tk2dSpriteAnimator\n" + Trigger; }
 
 	[Fact]
 	public void The_hamster_shows_his_money_to_Bob_and_squats_when_the_sheriff_comes_as_Robin_drops_his_shot()

@@ -1,20 +1,13 @@
 using DarkTonic.MasterAudio;
 using UnityEngine;
 using Xunit;
+using static LevelHost;
 
 public class StoryObjectsTests
 {
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
-	const string BobTrigger = "  + LevelItem\n      sendEvents = [-]\n      sendEventsEnable = [false]\n  + LevelTrigger\n" + Trigger;
-	const string Graphics = "  graphics\n    + SkeletonAnimation\n";
-	const string Crate = "crate\n  colliders\n    c\n      + BoxCollider2D\n      + Rigidbody2D";
-	const string Frog = "frog [pos=3,0,0]\n  + LevelItem\n      sendEvents = [a]\n      sendEventsEnable = [false]\n  + Rigidbody2D\n  + BoxCollider2D\n  + LevelFrog\n  graphics\n    + SkeletonAnimation\n  circle\n    + Rigidbody2D\n    + CircleCollider2D\n  sensor\n    + BoxCollider2D\n        isTrigger = true\n    + ColliderExtension\n";
-
-	static void Post(string name) { NotificationCenter.getI.postNotification(name, null); }
+	const string Frog = "frog [pos=3,0,0]\n" + FrogTests.Frog;
 
 	static string Animation(GameObject go, string path = "graphics") { return go.transform.Find(path).GetComponent<SkeletonAnimation>().AnimationName; }
-
-	static string Button(string name) { return name + "\n  + LevelItem\n      sendEvents = [a, b, c]\n      sendEventsEnable = [false, false, false]\n  + LevelPhysicsButton\n  graphics\n    + tk2dSpriteAnimator\n" + Trigger; }
 
 	[Fact]
 	public void The_pirate_greets_Bob_digs_twice_for_his_chest_and_the_boat_pirate_sails_ashore()

@@ -1,12 +1,9 @@
 using UnityEngine;
 using Xunit;
+using static LevelHost;
 
 public class SwitchesTests
 {
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
-
-	static void Post(string name) { NotificationCenter.getI.postNotification(name, null); }
-
 	[Fact]
 	public void Doors_open_and_close_on_their_events_over_their_time_and_a_switch_door_toggles()
 	{

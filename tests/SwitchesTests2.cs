@@ -1,12 +1,9 @@
 using UnityEngine;
 using Xunit;
+using static LevelHost;
 
 public class PortalsAndTiledDoorsTests
 {
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
-
-	static void Post(string name) { NotificationCenter.getI.postNotification(name, null); }
-
 	[Fact]
 	public void A_tube_portal_takes_Bob_to_its_pair_and_a_magic_portal_too()
 	{

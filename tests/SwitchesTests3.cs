@@ -1,12 +1,10 @@
 using UnityEngine;
 using Xunit;
+using static LevelHost;
 
 public class BarriersAndBoxesTests
 {
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
 	const string TouchZone = "  touch_zone\n    + BoxCollider\n    + tk2dUIItem\n    + UI_TouchClickZone\n";
-
-	static void Post(string name) { NotificationCenter.getI.postNotification(name, null); }
 
 	[Fact]
 	public void Switching_the_current_moves_it_to_the_other_barrier_which_then_shocks_Bob()

@@ -1,10 +1,9 @@
 using UnityEngine;
 using Xunit;
+using static LevelHost;
 
 public class WaterAndGroundTests
 {
-	const string Trigger = "  colliders\n    trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n";
-
 	static string Animation(GameObject item) { return item.transform.Find("graphics").GetComponent<SkeletonAnimation>()._animationName; }
 
 	[Fact]
