@@ -195,22 +195,20 @@ namespace UnityEngine
 		static void MoveBodies()
 		{
 			foreach (var root in Roots().ToArray())
-			{
 				foreach (var body in root.GetComponentsInChildren<Rigidbody2D>())
-					if ((body.isKinematic || body.gravityScale == 0) && body.simulated && body.velocity != Vector2.zero)
-						body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
-				foreach (var joint in root.GetComponentsInChildren<HingeJoint2D>())
 				{
-					var body = joint.GetComponent<Rigidbody2D>();
-					var pulling = joint.connectedBody;
-					if (!joint.enabled || pulling == null || body == null || body.isKinematic || !pulling.transform.IsChildOf(joint.transform)) continue;
+					if (MovesItself(body)) body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
+					var joint = body.GetComponent<HingeJoint2D>();
+					var pulling = joint == null ? null : joint.connectedBody;
+					if (pulling == null || !joint.enabled || body.isKinematic || !pulling.transform.IsChildOf(joint.transform)) continue;
 					var step = (Vector3)(pulling.velocity * Time.deltaTime);
-					joint.transform.position += step;
-					// A kinematic inner body has moved itself already.
-					if (pulling.isKinematic) pulling.transform.position -= step;
+					body.transform.position += step;
+					// An inner body that moves itself has moved already.
+					if (MovesItself(pulling)) pulling.transform.position -= step;
 				}
-			}
 		}
+
+		static bool MovesItself(Rigidbody2D body) { return (body.isKinematic || body.gravityScale == 0) && body.simulated && body.velocity != Vector2.zero; }
 
 		/// <summary>Runs frames for the given seconds of real time.</summary>
 		public static void Run(float seconds, float dt = 0.02f)
