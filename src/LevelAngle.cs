@@ -78,9 +78,8 @@ public class LevelAngle : LevelObject
 	{
 		while (isRotating)
 		{
-			// Always turns in the positive z direction at speed*100 degrees per second; 2 gives
-			// 200.
-			base.transform.Rotate(new Vector3(0f, 0f, Time.deltaTime * (float)(speed * 100)));
+			// Turns at speed*100 degrees per second (2 gives 200), in -z when rotateToLeft.
+			base.transform.Rotate(new Vector3(0f, 0f, (rotateToLeft ? -1f : 1f) * Time.deltaTime * (float)(speed * 100)));
 			// The 4 degree window must exceed one frame's step, or the target is passed and the
 			// turn goes on round.
 			if (Mathf.Abs(base.transform.localEulerAngles.z - rotation.z) < 4f)

@@ -440,18 +440,19 @@ public class LevelMovablePlatform : LevelObject {
 
 	/// <summary>
 	/// Riders are moved by the same step so they keep their place; bob moves only while his "idle"
-	/// collider is active. The step is always along x.
+	/// collider is active. The step is along y when the platform moves vertically, else along x.
 	/// </summary>
 	void moveConnectedColliders(int movingFactor_in) {
+		Vector3 step = isVerticalMoving ? new Vector3(0, speed*movingFactor_in/100) : new Vector3(speed*movingFactor_in/100, 0);
 		if (collidersOnPlatform.Count > 0) {
 			for (int i = 0; i < collidersOnPlatform.Count; i++) {
 				Collider2D collider = (Collider2D) collidersOnPlatform[i];
 				if (collider.transform.parent.parent.name == "bob") {
 					if (collider.name == "idle" && collider.gameObject.activeInHierarchy) {
-						collider.transform.parent.parent.position += new Vector3(speed*movingFactor_in/100, 0);
+						collider.transform.parent.parent.position += step;
 					}
 				} else {
-					collider.transform.parent.parent.GetComponent<LevelItem>().rigidbodyObject.transform.position += new Vector3(speed*movingFactor_in/100, 0);
+					collider.transform.parent.parent.GetComponent<LevelItem>().rigidbodyObject.transform.position += step;
 				}
 			}
 		}

@@ -131,6 +131,7 @@ public class UI_Level : MonoBehaviour
 
 	private void ShowRestartLayer()
 	{
+		Time.timeScale = 1f;
 		if(SavesManager.getI.IsShowInterstitialDead3Times)
 			Free2PlayManager.instance.ShowInterstitialDead3Times();
 		

@@ -77,6 +77,7 @@ public class UI_ShopSkin : MonoBehaviour {
 			lockedNum.transform.localPosition = pos;
 		}
 
+		GetComponent<tk2dUIItem> ().OnUp -= onMouseUp;
 		GetComponent<tk2dUIItem> ().OnUp += onMouseUp;
 	}
 

@@ -102,7 +102,7 @@ public class LevelUITests
 	}
 
 	[Fact]
-	public void The_pause_menu_shows_the_level_and_switches_the_music()
+	public void The_pause_menu_shows_the_level_switches_the_music_and_restarts_it()
 	{
 		if (Fresh.Rerun(this)) return;
 		LevelHost.Start(2, 7);
@@ -118,6 +118,11 @@ public class LevelUITests
 		UI.Find("level_pause_ui/resume_btn").GetComponent<tk2dUIItem>().Tap();
 		Assert.Equal(1f, Time.timeScale);
 		Assert.False(UI.Find("level_pause_ui").gameObject.activeSelf);
+
+		UI.Find("gameplay_ui_container/top_right_buttons/pause_button").GetComponent<tk2dUIItem>().Tap();
+		Engine.Step();
+		UI.Find("level_pause_ui/restart_btn").GetComponent<tk2dUIItem>().Tap();
+		Host.RunUntilScene("preload_scene");
 	}
 
 	[Fact]

@@ -68,17 +68,24 @@ public class MovingPlatformsTests
 		Assert.False(bug.Find("graphics").GetComponent<SkeletonAnimation>().skeleton.FlipX);
 	}
 
+	/// <summary>A wheel (LevelRotatatedUI) that drives a platform along the path, and a crate standing on the platform.</summary>
+	static GameObject WheelSet(string path, string extra, out Transform platform, out Transform wheel)
+	{
+		var set = LevelHost.Place("wheel_set\n  path\n" + path + "  rotation_item(Clone) [pos=3,0,0]\n    + BoxCollider\n    + tk2dUIItem\n    + LevelItem\n        sendEvents = [turned]\n        sendEventsEnable = [true]\n    + LevelRotatatedUI\n  platform\n" + LevelHost.Indent(NoEvents + "  + ColliderExtension\n  + BoxCollider2D\n      isTrigger = true\n  + LevelMovablePlatform\n      useRotationTool = true\n      speed = 10\n" + extra + "  colliders\n    + Rigidbody2D\n"));
+		var crate = LevelHost.Place("crate\n  + LevelItem\n      rigidbodyObject = @.\n  + Rigidbody2D\n  colliders\n    c\n      + BoxCollider2D");
+		platform = set.transform.Find("platform");
+		wheel = set.transform.Find("rotation_item(Clone)");
+		Engine.Step();
+		Engine.Trigger(platform.GetComponent<Collider2D>(), crate.transform.Find("colliders/c").GetComponent<Collider2D>());
+		return crate;
+	}
+
 	[Fact]
 	public void Turning_the_wheel_moves_its_platform_and_what_stands_on_it_up_to_the_path_end()
 	{
 		if (Fresh.Rerun(this)) return;
 		LevelHost.Start(1, 3);
-		var set = LevelHost.Place("wheel_set\n  path\n    p0 [pos=-1,0,0]\n    p1 [pos=0,0,0]\n    p2 [pos=1,0,0]\n  rotation_item(Clone) [pos=3,0,0]\n    + BoxCollider\n    + tk2dUIItem\n    + LevelItem\n        sendEvents = [turned]\n        sendEventsEnable = [true]\n    + LevelRotatatedUI\n  platform\n" + LevelHost.Indent(NoEvents + "  + ColliderExtension\n  + BoxCollider2D\n      isTrigger = true\n  + LevelMovablePlatform\n      useRotationTool = true\n      speed = 10\n  colliders\n    + Rigidbody2D\n"));
-		var crate = LevelHost.Place("crate\n  + LevelItem\n      rigidbodyObject = @.\n  + Rigidbody2D\n  colliders\n    c\n      + BoxCollider2D");
-		var platform = set.transform.Find("platform");
-		var wheel = set.transform.Find("rotation_item(Clone)");
-		Engine.Step();
-		Engine.Trigger(platform.GetComponent<Collider2D>(), crate.transform.Find("colliders/c").GetComponent<Collider2D>());
+		var crate = WheelSet("    p0 [pos=-1,0,0]\n    p1 [pos=0,0,0]\n    p2 [pos=1,0,0]\n", "", out var platform, out var wheel);
 		int turned = 0;
 		NotificationCenter.getI.addCallback("turned", s => turned++);
 		wheel.GetComponent<tk2dUIItem>().Press();
@@ -97,6 +104,24 @@ public class MovingPlatformsTests
 			Engine.Step();
 		}
 		Assert.Equal(-1f, platform.position.x);
+		wheel.GetComponent<tk2dUIItem>().Release();
+	}
+
+	[Fact]
+	public void A_wheel_lift_carries_what_stands_on_it_straight_up()
+	{
+		if (Fresh.Rerun(this)) return;
+		LevelHost.Start(1, 3);
+		var crate = WheelSet("    p0 [pos=0,1,0]\n    p1 [pos=0,0,0]\n    p2 [pos=0,-1,0]\n", "      isVerticalMoving = true\n", out var platform, out var wheel);
+		wheel.GetComponent<tk2dUIItem>().Press();
+		for (int angle = -10; angle >= -40; angle -= 10)
+		{
+			MouseAt(3 + Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad));
+			Engine.Step();
+		}
+		Assert.True(platform.position.y > 0);
+		Assert.Equal(0f, crate.transform.position.x);
+		Assert.Equal(platform.position.y, crate.transform.position.y, 3);
 		wheel.GetComponent<tk2dUIItem>().Release();
 	}
 

@@ -211,7 +211,7 @@ public class BlocksAndBodiesTests
 	}
 
 	[Fact]
-	public void An_angle_turns_a_quarter_on_each_event_and_a_mask_stretches_to_its_baseline()
+	public void An_angle_turns_a_quarter_on_each_event_either_way_and_a_mask_stretches_to_its_baseline()
 	{
 		if (Fresh.Rerun(this)) return;
 		LevelHost.Start(1, 3);
@@ -224,6 +224,14 @@ public class BlocksAndBodiesTests
 		Post("turn");
 		Engine.Run(0.6f);
 		Assert.Equal(180f, angle.transform.eulerAngles.z, 2);
+
+		var left = LevelHost.Place("left\n" + Events("turn_left", "-") + "  + LevelAngle\n      rotateToLeft = true\n");
+		Engine.Step();
+		Post("turn_left");
+		Engine.Run(0.2f);
+		Assert.True(left.transform.eulerAngles.z > 270f);
+		Engine.Run(0.4f);
+		Assert.Equal(270f, left.transform.eulerAngles.z, 2);
 
 		var mask = LevelHost.Place("mask [pos=0,3,0]\n  + tk2dTiledSprite\n  + LevelMaskGraphicsItem\n  baseLineObject [pos=0,-1.5,0]");
 		Engine.Step();

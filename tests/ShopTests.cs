@@ -65,6 +65,7 @@ public class ShopTests
 		var shop = OpenWardrobe();
 		Tile(shop, "king").GetComponent<tk2dUIItem>().Tap();
 		Engine.Run(2f);
+		Assert.Single(GameObject.Find("GAv4").GetComponent<GoogleAnalyticsV4>().events, e => e.StartsWith("Buy_in_Market/"));
 		Assert.Empty(InAppPurchasing.purchaseRequests);
 		Assert.True(SavesManager.getI.unlockAllOutfits);
 		Assert.True(SavesManager.getI.premiumGame);
