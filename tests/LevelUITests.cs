@@ -144,7 +144,7 @@ public class LevelUITests
 	}
 
 	[Fact]
-	public void The_reverse_button_turns_Bob_and_its_arrow_follows_his_direction()
+	public void The_reverse_button_turns_Bob_each_time_and_its_arrow_follows_his_direction()
 	{
 		if (Fresh.Rerun(this)) return;
 		LevelHost.Start(1, 3);
@@ -156,5 +156,9 @@ public class LevelUITests
 		Engine.Run(1.5f);
 		Assert.True(GameObject.Find("level_container/bob").GetComponent<BobController>().isFlipped);
 		Assert.Equal("right", arrow.AnimationName);
+		Engine.Run(1f);
+		UI.Find("gameplay_ui_container/bottom_right_buttons/reverse_button").GetComponent<tk2dUIItem>().Tap();
+		Engine.Run(1.5f);
+		Assert.False(GameObject.Find("level_container/bob").GetComponent<BobController>().isFlipped);
 	}
 }

@@ -17,7 +17,8 @@ public class LockedMessageTests
 		if (Fresh.Rerun(this)) return;
 		Host.ToMainMenu();
 
-		Host.Tap("main_menu/promocode_button");
+		// Past its end date the menu's promocode button is hidden; its handler opens the window so.
+		GameObject.Find("Batch").GetComponent<BatchManager>().EnterPromocode();
 		Assert.True(Message.Find("locked_promocode_batch").gameObject.activeSelf);
 		Message.GetComponentInChildren<tk2dUITextInput>().Text = "CODE123";
 		Message.Find("locked_promocode_batch/okay_btn").GetComponent<tk2dUIItem>().Tap();

@@ -30,7 +30,6 @@ public class MainMenuTests
 		Menu.twitterButton.Tap();
 		Assert.Equal(2, Application.openedURLs.Count);
 		Assert.False(Menu.test_btn.gameObject.activeSelf);
-		Assert.True(Menu.promocode_button.gameObject.activeSelf);
 
 		Menu.warbdobeBtn.Tap();
 		Engine.Run(1f);
@@ -48,20 +47,19 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void A_used_promocode_hides_its_button_and_no_holiday_or_app_of_the_day_is_granted_on_a_plain_day()
+	public void The_menu_hides_the_promocode_offer_past_its_date_and_clears_a_past_holiday_and_grants_no_app_of_the_day()
 	{
 		if (Fresh.Rerun(this)) return;
 		Host.ToMainMenu();
 		Assert.False(SavesManager.getI.premiumGame);
 		Assert.False(SavesManager.getI.isAppOfDayMessage);
-		var holiday = new GameObject("holiday").AddComponent<CheckHolidayDataDay>();
-		Engine.Step();
-		Assert.False(SavesManager.getI.isHoliday);
-		SavesManager.getI.isBatchMessage = true;
+		Assert.False(Menu.promocode_button.gameObject.activeSelf);
+		SavesManager.getI.isHoliday = true;
+		SavesManager.getI.holidayName = "patrik";
 		GlobalScenesManager.instance.toMainMenu(null);
 		Host.RunUntilScene("preload_scene");
 		Host.RunUntilScene("main_menu");
-		Assert.False(Menu.promocode_button.gameObject.activeSelf);
+		Assert.False(SavesManager.getI.isHoliday);
 		Assert.Equal("animation", Menu.anim.AnimationName);
 	}
 
@@ -72,11 +70,15 @@ public class MainMenuTests
 		Host.Start();
 		var window = GameObject.Find("LoadingController/restrict_data").GetComponent<UI_RestrtictData>();
 		Assert.Equal("V", window.text_ads_opt.text);
+		Assert.False(window.settings_panel.activeSelf);
 		window.settings_btn.Tap();
 		Assert.True(window.settings_panel.activeSelf);
-		window.OnClickAds();
-		window.OnClickPush();
+		Host.Tap("LoadingController/restrict_data/settings_panel/ads_btn");
+		Host.Tap("LoadingController/restrict_data/settings_panel/push_btn");
+		Host.Tap("LoadingController/restrict_data/settings_panel/analytic_btn");
+		Host.Tap("LoadingController/restrict_data/settings_panel/analytic_btn");
 		Assert.Equal("", window.text_ads_opt.text);
+		Assert.Equal("V", window.text_analit_opt.text);
 		window.privacy_btn.Tap();
 		window.term2_btn.Tap();
 		Assert.Equal(new[] { "https://example.invalid/privacy", "https://example.invalid/terms" }, Application.openedURLs);

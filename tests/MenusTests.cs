@@ -89,6 +89,7 @@ public class MenusTests
 		Menu.settings.progressButton.Tap();
 		Engine.Step();
 		var progress = Menu.settings.progressMenu;
+		Assert.False(progress.yes_btn.Tap());
 
 		progress.resetBtn.Tap();
 		Assert.True(progress.sureMenu.activeSelf);
@@ -135,5 +136,9 @@ public class MenusTests
 		credits.backButton.Tap();
 		Host.RunUntilScene("main_menu");
 		Assert.True(Menu.test_btn.gameObject.activeSelf);
+		Menu.openlevels_btn.Tap();
+		Assert.Equal(360, SavesManager.getI.getNumOfCollectedStars());
+		for (int chapter = 0; chapter <= 4; chapter++) Assert.True(SavesManager.getI.getAvailableChapter(chapter));
+		Assert.True(SavesManager.getI.getAvailableLevel(4, 30));
 	}
 }

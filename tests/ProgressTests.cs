@@ -20,11 +20,6 @@ public class ProgressTests
 		SavesManager.getI.saveLevelResults(1, 25, 3, false);
 		Assert.False(SavesManager.getI.getAvailableLevel(1, 26));
 		Assert.Equal("ch2_07_Level", LevelsConfigManager.getI.getLevelConfig(2, 7).Attributes["path"].Value);
-
-		new GameObject("debug").AddComponent<DebugOptions>().OpenAllLevels();
-		Assert.Equal(360, SavesManager.getI.getNumOfCollectedStars());
-		for (int chapter = 0; chapter <= 4; chapter++) Assert.True(SavesManager.getI.getAvailableChapter(chapter));
-		Assert.True(SavesManager.getI.getAvailableLevel(4, 30));
 	}
 
 	[Fact]

@@ -24,7 +24,7 @@ public class ShopTests
 		Assert.Equal(18, shop.skinsContainer.transform.childCount);
 		Assert.True(Tile(shop, "default").GetComponent<UI_ShopSkin>().selectedLayer.activeSelf);
 		Assert.True(Tile(shop, "king").GetComponent<UI_ShopSkin>().isLocked);
-		Assert.Equal("$0.99", Tile(shop, "king").GetComponent<UI_ShopSkin>().lockedNum.text);
+		Assert.Equal("$0.99", Tile(shop, "king").Find("lockedObj/lockedNum").GetComponent<tk2dTextMesh>().text);
 
 		Tile(shop, "easy").GetComponent<tk2dUIItem>().Tap();
 		Engine.Run(2f);
@@ -121,7 +121,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void The_promocode_field_keeps_nine_characters_and_the_offer_ends_at_its_date()
+	public void The_promocode_field_keeps_nine_characters()
 	{
 		if (Fresh.Rerun(this)) return;
 		Host.ToMainMenu();
@@ -132,11 +132,6 @@ public class ShopTests
 		Input.inputString = "ABCDEFGHIJKL";
 		Engine.Broadcast("OnGUI");
 		Assert.Equal("ABCDEFGHI", field.promocodetext);
-
-		var dated = Prefabs.Parse("offer\n  + PromocodeDataDay\n  button".Split('\n'), "test");
-		dated.SetActive(false);
-		dated.SetActive(true);
-		Assert.False(dated.GetComponent<PromocodeDataDay>().button.activeSelf);
 	}
 }
 
