@@ -31,29 +31,42 @@ public static class Program
 			var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0 || words[0].StartsWith("#")) continue;
 			Console.WriteLine("> " + line.Trim());
+			// The rest of the line after the command, and all of it but its last word.
+			string rest = line.Trim().Substring(words[0].Length).Trim();
+			string head = rest.Contains(' ') ? rest.Substring(0, rest.LastIndexOf(' ')).Trim() : rest;
 			try
 			{
 				switch (words[0])
 				{
 					case "tap":
-						var item = Find(words[1])?.GetComponent<tk2dUIItem>();
-						if (item == null || !item.Tap()) Console.WriteLine("no active tk2dUIItem at " + words[1]);
+						var item = Find(rest)?.GetComponent<tk2dUIItem>();
+						if (item == null || !item.Tap()) Console.WriteLine("no active tk2dUIItem at " + rest);
 						Engine.Step(Step);
 						break;
 					case "swipe":
-						var area = Find(words[1])?.GetComponent<tk2dUIItem>();
-						if (area == null || !area.Press()) { Console.WriteLine("no active tk2dUIItem at " + words[1]); break; }
+						var area = Find(head)?.GetComponent<tk2dUIItem>();
+						if (area == null || !area.Press()) { Console.WriteLine("no active tk2dUIItem at " + head); break; }
 						Engine.Step(Step);
-						Input.mousePosition += new Vector3(float.Parse(words[2], CultureInfo.InvariantCulture), 0);
+						Input.mousePosition += new Vector3(float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture), 0);
 						Engine.Step(Step);
 						area.Release();
 						Engine.Step(Step);
 						break;
 					case "touch":
-						var a = Find(words[1])?.GetComponent<Collider2D>();
-						var b = Find(words[2])?.GetComponent<Collider2D>();
-						if (a == null || b == null) Console.WriteLine("no collider at " + (a == null ? words[1] : words[2]));
-						else Engine.Trigger(a, b);
+						// Two paths and the contact's phase, parted by commas: a path may hold spaces.
+						var parts = rest.Split(',').Select(p => p.Trim()).ToArray();
+						var a = Find(parts[0])?.GetComponent<Collider2D>();
+						var b = Find(parts[1])?.GetComponent<Collider2D>();
+						if (a == null || b == null) Console.WriteLine("no collider at " + (a == null ? parts[0] : parts[1]));
+						else Engine.Trigger(a, b, parts.Length > 2 ? parts[2] : "Enter");
+						Engine.Step(Step);
+						break;
+					case "pause":
+						Engine.Broadcast("OnApplicationPause", words[1] == "on");
+						Engine.Step(Step);
+						break;
+					case "type":
+						Input.inputString = rest;
 						Engine.Step(Step);
 						break;
 					case "key":
@@ -71,7 +84,7 @@ public static class Program
 						Engine.Broadcast("OnApplicationQuit");
 						return 0;
 					default:
-						Console.WriteLine("commands: tap PATH | swipe PATH DX | touch PATH PATH | key NAME | wait SECONDS | scene | quit");
+						Console.WriteLine("commands: tap PATH | swipe PATH DX | touch PATH, PATH[, Enter|Stay|Exit] | pause on|off | type TEXT | key NAME | wait SECONDS | scene | quit");
 						break;
 				}
 			}
@@ -87,11 +100,21 @@ public static class Program
 		return i >= 0 && i + 1 < args.Length ? args[i + 1] : null;
 	}
 
+	/// <summary>The active object at the path; a step NAME[N] is the N-th child of that name.</summary>
 	static GameObject Find(string path)
 	{
-		var go = GameObject.Find(path);
-		if (go != null || path.Contains("/")) return go;
-		return null;
+		if (!path.Contains("[")) return GameObject.Find(path);
+		Transform t = null;
+		foreach (var step in path.Trim('/').Split('/'))
+		{
+			int open = step.LastIndexOf('['), n = 1;
+			if (open > 0 && step.EndsWith("]")) n = int.Parse(step.Substring(open + 1, step.Length - open - 2));
+			string name = open > 0 && step.EndsWith("]") ? step.Substring(0, open) : step;
+			var children = t == null ? Engine.Roots().Select(r => r.transform) : t.Cast<Transform>();
+			t = children.Where(c => c.name == name).Skip(n - 1).FirstOrDefault();
+			if (t == null) return null;
+		}
+		return t.gameObject.activeInHierarchy ? t.gameObject : null;
 	}
 
 	static void Print(Transform t, int depth)
@@ -100,8 +123,10 @@ public static class Program
 		if (go.name == "(prefab assets)") return;
 		string scripts = string.Join(", ", go.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name));
 		var text = go.GetComponent<tk2dTextMesh>();
+		var anim = go.GetComponent<SkeletonAnimation>();
 		Console.WriteLine(new string(' ', depth * 2) + go.name + (go.activeSelf ? "" : " [inactive]") + (scripts.Length > 0 ? " : " + scripts : "")
-			+ (text != null && text.text.Length > 0 ? " \"" + text.text + "\"" : ""));
+			+ (text != null && text.text.Length > 0 ? " \"" + text.text + "\"" : "")
+			+ (anim != null && !string.IsNullOrEmpty(anim.AnimationName) ? " (" + anim.AnimationName + ")" : ""));
 		foreach (Transform child in t) Print(child, depth + 1);
 	}
 }

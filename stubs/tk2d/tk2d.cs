@@ -1,6 +1,7 @@
 // Stand-in for 2D Toolkit (tk2d, global namespace): sprites keep their sprite name, color, scale and
 // sizes; text meshes keep their text; tk2dUIItem raises its events when the host taps it (only while
-// its object is active, it is enabled and its collider, if any, is on); the tk2d camera is a plain camera of fixed resolution.
+// its object is active, it is enabled and its collider, if any, is on); a tapped text input takes the
+// typed text; the tk2d camera is a plain camera of fixed resolution.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -159,11 +160,20 @@ public class tk2dUIItem : MonoBehaviour
 	public void HoverOut() { OnHoverOut?.Invoke(); }
 }
 
+/// <summary>A text field: the one tapped last takes the keyboard's text (Input.inputString), up to its length.</summary>
 public class tk2dUITextInput : MonoBehaviour
 {
+	static tk2dUITextInput focused;
 	[SerializeField] string textValue = "";
 	public int maxCharacterLength = 30;
 	public string Text { get { return textValue; } set { textValue = value ?? ""; } }
+	void Awake() { var item = GetComponent<tk2dUIItem>(); if (item != null) item.OnClick += () => focused = this; }
+	void Update()
+	{
+		if (focused != this || Input.inputString.Length == 0) return;
+		Text += Input.inputString;
+		if (Text.Length > maxCharacterLength) Text = Text.Substring(0, maxCharacterLength);
+	}
 }
 
 namespace tk2dRuntime.TileMap { }
