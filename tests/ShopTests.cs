@@ -77,7 +77,6 @@ public class ShopTests
 	{
 		if (Fresh.Rerun(this)) return;
 		Host.ToMainMenu();
-		InAppPurchasing.InitializePurchasing();
 		Assert.False(SavesManager.getI.premiumGame);
 		GameManagerStore.BuyPremium();
 		GameManagerStore.BuyAllLevels();

@@ -1,8 +1,9 @@
 // Stand-in for the EasyMobile SDK parts that src lacks (purchases, game services, local
-// notifications, store review, runtime). Purchases: nothing is owned and a purchase fails; only a
-// test's own call (CompletePurchase / SetOwned) may complete one. Game services: not signed in;
-// Init raises UserLoginFailed unless a test's call (AllowSignIn) lets it succeed. Notifications keep
-// what is scheduled with its time and content.
+// notifications, store review, runtime). The runtime's start starts purchasing, which reports itself
+// ready two seconds (game time) later, as a store answers once it has fetched its catalogue. Purchases: nothing is owned and a purchase fails; only a test's own call
+// (CompletePurchase) may complete one. Game services: not signed in; Init raises UserLoginFailed
+// unless a test's call (AllowSignIn) lets it succeed. Notifications keep what is scheduled with its
+// time and content, and print each one scheduled or cancelled; store review prints each request.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,15 +15,14 @@ namespace EasyMobile
 	public static class RuntimeManager
 	{
 		static bool initialized;
-		public static void Init() { initialized = true; }
+		public static void Init() { initialized = true; InAppPurchasing.InitializePurchasing(Time.time + 2f); }
 		public static bool IsInitialized() { return initialized; }
 	}
 
 	public class IAPProduct
 	{
-		public IAPProduct(string name, string id, string price) { Name = name; Id = id; Price = price; }
+		public IAPProduct(string name, string price) { Name = name; Price = price; }
 		public string Name { get; private set; }
-		public string Id { get; private set; }
 		public string Price { get; private set; }
 	}
 
@@ -39,7 +39,7 @@ namespace EasyMobile
 				string file = System.IO.Path.Combine(Engine.ResourcesPath, "iap_catalogue.txt");
 				products = !System.IO.File.Exists(file) ? new IAPProduct[0] : System.IO.File.ReadAllLines(file)
 					.Where(l => l.Contains("=") && !l.StartsWith("#"))
-					.Select(l => new IAPProduct(l.Substring(0, l.IndexOf('=')).Trim(), l.Substring(0, l.IndexOf('=')).Trim(), l.Substring(l.IndexOf('=') + 1).Trim()))
+					.Select(l => new IAPProduct(l.Substring(0, l.IndexOf('=')).Trim(), l.Substring(l.IndexOf('=') + 1).Trim()))
 					.ToArray();
 				return products;
 			}
@@ -61,31 +61,34 @@ namespace EasyMobile
 		/// <summary>Every product name asked for by Purchase, in order.</summary>
 		public static readonly List<string> purchaseRequests = new List<string>();
 
-		public static void InitializePurchasing() { initialized = true; InitializeSucceeded?.Invoke(); }
+		internal static void InitializePurchasing(float readyAt)
+		{
+			if (Time.time < readyAt) { Engine.NextFrame(() => InitializePurchasing(readyAt)); return; }
+			initialized = true;
+			InitializeSucceeded?.Invoke();
+		}
 		public static bool IsInitialized() { return initialized; }
 		public static IAPProduct[] GetAllIAPProducts() { return EM_Settings.InAppPurchasing.Products; }
 		public static IAPProduct GetIAPProductByName(string name) { return GetAllIAPProducts().FirstOrDefault(p => p.Name == name); }
 		public static ProductMetadata GetProductLocalizedData(string productName)
 		{
 			var p = GetIAPProductByName(productName);
-			return p == null ? null : new ProductMetadata(p.Price, p.Name, "", "USD", 0m);
+			return p == null ? null : new ProductMetadata(p.Price, p.Name);
 		}
 		public static bool IsProductOwned(string productName) { return owned.Contains(productName); }
 		/// <summary>The store answers unpaid: the purchase fails.</summary>
 		public static void Purchase(string productName)
 		{
 			purchaseRequests.Add(productName);
-			var p = GetIAPProductByName(productName) ?? new IAPProduct(productName, productName, "");
+			var p = GetIAPProductByName(productName) ?? new IAPProduct(productName, "");
 			PurchaseFailed?.Invoke(p);
 		}
 		/// <summary>For a test's own call only: the store reports the product paid.</summary>
 		public static void CompletePurchase(string productName)
 		{
 			owned.Add(productName);
-			PurchaseCompleted?.Invoke(GetIAPProductByName(productName) ?? new IAPProduct(productName, productName, ""));
+			PurchaseCompleted?.Invoke(GetIAPProductByName(productName) ?? new IAPProduct(productName, ""));
 		}
-		/// <summary>For a test's own call only: forgets what is owned.</summary>
-		public static void ResetOwned() { owned.Clear(); purchaseRequests.Clear(); }
 	}
 
 	public static class GameServices
@@ -109,9 +112,7 @@ namespace EasyMobile
 	public class NotificationContent
 	{
 		public string title;
-		public string subtitle;
 		public string body;
-		public string categoryId;
 	}
 
 	public static class Notifications
@@ -129,16 +130,20 @@ namespace EasyMobile
 		{
 			string id = (nextId++).ToString();
 			pending[id] = new KeyValuePair<DateTime, NotificationContent>(triggerDate, content);
+			Debug.Log("[notification] " + id + " at " + triggerDate.ToString("yyyy-MM-dd HH:mm") + ": " + content.title + " / " + content.body);
 			return id;
 		}
-		public static void CancelPendingLocalNotification(string id) { if (id != null) pending.Remove(id); }
-		public static void CancelAllPendingLocalNotifications() { pending.Clear(); }
+		public static void CancelPendingLocalNotification(string id)
+		{
+			if (id != null && pending.Remove(id)) Debug.Log("[notification] " + id + " cancelled");
+		}
+		public static void CancelAllPendingLocalNotifications() { pending.Clear(); Debug.Log("[notification] all cancelled"); }
 	}
 
 	public static class StoreReview
 	{
 		public static int requests { get; private set; }
 		public static bool CanRequestRating() { return true; }
-		public static void RequestRating() { requests++; }
+		public static void RequestRating() { requests++; Debug.Log("[review] rating requested"); }
 	}
 }

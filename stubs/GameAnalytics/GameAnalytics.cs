@@ -1,4 +1,4 @@
-// Stand-in for the GameAnalytics SDK (namespace GameAnalyticsSDK): records the progression events.
+// Stand-in for the GameAnalytics SDK (namespace GameAnalyticsSDK): records and prints the progression events.
 using System.Collections.Generic;
 
 namespace GameAnalyticsSDK
@@ -14,6 +14,7 @@ namespace GameAnalyticsSDK
 		public static void NewProgressionEvent(GAProgressionStatus status, string progression01, string progression02)
 		{
 			events.Add(status + ":" + progression01 + ":" + progression02);
+			UnityEngine.Debug.Log("[analytics] GameAnalytics " + events[events.Count - 1]);
 		}
 	}
 }

@@ -9,20 +9,11 @@ public class IronSourceError
 {
 	readonly int code; readonly string description;
 	public IronSourceError(int errorCode, string errorDescription) { code = errorCode; description = errorDescription; }
-	public int getCode() { return code; }
 	public string getDescription() { return description; }
 	public override string ToString() { return code + " : " + description; }
 }
 
-public class IronSourcePlacement
-{
-	public IronSourcePlacement(string placementName, string rewardName, int rewardAmount) { this.placementName = placementName; this.rewardName = rewardName; this.rewardAmount = rewardAmount; }
-	public readonly string placementName, rewardName;
-	public readonly int rewardAmount;
-	public string getPlacementName() { return placementName; }
-	public string getRewardName() { return rewardName; }
-	public int getRewardAmount() { return rewardAmount; }
-}
+public class IronSourcePlacement { }
 
 public static class IronSourceAdUnits
 {
@@ -35,8 +26,7 @@ public static class IronSourceAdUnits
 public class IronSourceConfig
 {
 	public static IronSourceConfig Instance { get; } = new IronSourceConfig();
-	public bool clientSideCallbacks { get; private set; }
-	public void setClientSideCallbacks(bool status) { clientSideCallbacks = status; }
+	public void setClientSideCallbacks(bool status) { }
 }
 
 public static class IronSourceEvents
@@ -46,7 +36,6 @@ public static class IronSourceEvents
 	public static event Action<IronSourcePlacement> onRewardedVideoAdRewardedEvent;
 	public static event Action<IronSourceError> onRewardedVideoAdShowFailedEvent;
 	public static event Action<IronSourceError> onInterstitialAdLoadFailedEvent;
-	public static event Action onInterstitialAdReadyEvent;
 	public static event Action onInterstitialAdShowSucceededEvent;
 	public static event Action<IronSourceError> onInterstitialAdShowFailedEvent;
 	public static event Action onInterstitialAdOpenedEvent;
@@ -55,15 +44,11 @@ public static class IronSourceEvents
 	internal static void RewardedShown()
 	{
 		onRewardedVideoAdOpenedEvent?.Invoke();
-		onRewardedVideoAdRewardedEvent?.Invoke(new IronSourcePlacement("DefaultRewardedVideo", "Virtual Item", 1));
+		onRewardedVideoAdRewardedEvent?.Invoke(new IronSourcePlacement());
 		onRewardedVideoAdClosedEvent?.Invoke();
 	}
 	internal static void RewardedFailed() { onRewardedVideoAdShowFailedEvent?.Invoke(new IronSourceError(509, "No ads to show")); }
-	internal static void InterstitialLoaded(bool ok)
-	{
-		if (ok) onInterstitialAdReadyEvent?.Invoke();
-		else onInterstitialAdLoadFailedEvent?.Invoke(new IronSourceError(509, "No ads to show"));
-	}
+	internal static void InterstitialLoadFailed() { onInterstitialAdLoadFailedEvent?.Invoke(new IronSourceError(509, "No ads to show")); }
 	internal static void InterstitialShown()
 	{
 		onInterstitialAdOpenedEvent?.Invoke();
@@ -90,9 +75,7 @@ public class IronSource : IronSourceIAgent
 {
 	public static IronSourceIAgent Agent { get; } = new IronSource();
 	static bool rewardedReady, interstitialFill, interstitialLoaded;
-	public static string appKey { get; private set; }
 	public static bool? consent { get; private set; }
-	public static bool paused { get; private set; }
 	/// <summary>What was shown, in order ("rewarded", "interstitial").</summary>
 	public static readonly List<string> shown = new List<string>();
 
@@ -101,10 +84,10 @@ public class IronSource : IronSourceIAgent
 	/// <summary>For a test's own call only: interstitials can (or can not) be loaded.</summary>
 	public static void SetInterstitialReady(bool ready) { interstitialFill = ready; interstitialLoaded = ready; }
 
-	public void init(string key, params string[] adUnits) { appKey = key; }
+	public void init(string key, params string[] adUnits) { }
 	public void setConsent(bool value) { consent = value; }
 	public void validateIntegration() { }
-	public void onApplicationPause(bool pause) { paused = pause; }
+	public void onApplicationPause(bool pause) { }
 	public bool isRewardedVideoAvailable() { return rewardedReady; }
 	public void showRewardedVideo()
 	{
@@ -115,8 +98,7 @@ public class IronSource : IronSourceIAgent
 	public void loadInterstitial()
 	{
 		interstitialLoaded = interstitialFill;
-		bool fill = interstitialFill;
-		UnityEngine.Engine.NextFrame(() => IronSourceEvents.InterstitialLoaded(fill));
+		if (!interstitialFill) UnityEngine.Engine.NextFrame(IronSourceEvents.InterstitialLoadFailed);
 	}
 	public bool isInterstitialReady() { return interstitialLoaded; }
 	public void showInterstitial()

@@ -1,5 +1,6 @@
-// Stand-in for DarkTonic MasterAudio: no sound is played; it keeps the custom events that exist,
-// every event received (in order), the sounds that were stopped, and whether the playlist is ready.
+// Stand-in for DarkTonic MasterAudio: no sound is played; it keeps the custom events that exist and
+// every event received (in order), and prints each (music: one received by the playlist's object);
+// the playlist is kept across scenes, once.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,10 +15,6 @@ namespace DarkTonic.MasterAudio
 		public static readonly HashSet<string> customEvents = new HashSet<string>();
 		/// <summary>Every event that an EventSounds received, in order.</summary>
 		public static readonly List<string> receivedEvents = new List<string>();
-		/// <summary>Every sound group that was stopped, in order.</summary>
-		public static readonly List<string> stoppedSounds = new List<string>();
-		public static bool MixerMuted { get; set; }
-		public static bool PlaylistsMuted { get; set; }
 
 		public static void CreateCustomEvent(string customEventName, CustomEventReceiveMode eventReceiveMode, float distanceThreshold,
 			EventReceiveFilter receiveFilter, int filterModeQty, string categoryName = "", bool isTemporary = false, bool errorOnDuplicate = true)
@@ -25,7 +22,7 @@ namespace DarkTonic.MasterAudio
 			if (!customEvents.Add(customEventName) && errorOnDuplicate) Debug.LogError("Custom event '" + customEventName + "' already exists.");
 		}
 		public static void DeleteCustomEvent(string customEventName) { customEvents.Remove(customEventName); }
-		public static void StopAllOfSound(string sType) { stoppedSounds.Add(sType); }
+		public static void StopAllOfSound(string sType) { Debug.Log("[sound] stop " + sType); }
 	}
 
 	public class EventSounds : MonoBehaviour
@@ -36,15 +33,22 @@ namespace DarkTonic.MasterAudio
 		{
 			received.Add(customEventName);
 			MasterAudio.receivedEvents.Add(customEventName);
+			Debug.Log((GetComponent<PlaylistController>() != null ? "[music] " : "[sound] ") + customEventName);
 		}
 	}
 
-	/// <summary>The music playlist; it is kept across scene loads.</summary>
+	/// <summary>The music playlist; it is kept across scene loads, and one that comes with a later scene is removed.</summary>
 	public class PlaylistController : MonoBehaviour
 	{
-		public bool isMuted;
+		static PlaylistController kept;
 		bool ready;
-		void Awake() { if (transform.parent == null) DontDestroyOnLoad(gameObject); }
+		void Awake()
+		{
+			if (transform.parent != null) return;
+			if (kept != null && kept != this) { gameObject.SetActive(false); Destroy(gameObject); return; }
+			kept = this;
+			DontDestroyOnLoad(gameObject);
+		}
 		void Start() { ready = true; }
 		public bool ControllerIsReady { get { return ready; } }
 	}

@@ -30,8 +30,6 @@ public class LanguageManager : MonoBehaviour
 		}
 	}
 
-	public static bool HasInstance { get { return instance != null; } }
-
 	static string Folder { get { return Path.Combine(Engine.ResourcesPath, "languages"); } }
 
 	public List<string> AvailableLanguages
@@ -42,8 +40,6 @@ public class LanguageManager : MonoBehaviour
 			return Directory.GetFiles(Folder, "*.txt").Select(Path.GetFileNameWithoutExtension).OrderBy(c => c, System.StringComparer.Ordinal).ToList();
 		}
 	}
-
-	public bool IsLanguageSupported(string code) { return AvailableLanguages.Contains(code); }
 
 	bool Load(string code)
 	{

@@ -27,8 +27,6 @@ namespace Spine
 		internal string name;
 		public EventData(string name) { this.name = name; }
 		public string Name { get { return name; } }
-		public int Int { get; set; }
-		public float Float { get; set; }
 		public string String { get; set; }
 		public override string ToString() { return name; }
 	}
@@ -38,8 +36,6 @@ namespace Spine
 		public Event(float time, EventData data) { Time = time; Data = data; String = data.String; }
 		public EventData Data { get; private set; }
 		public float Time { get; private set; }
-		public int Int { get; set; }
-		public float Float { get; set; }
 		public string String { get; set; }
 		public override string ToString() { return Data.Name; }
 	}
@@ -125,7 +121,6 @@ namespace Spine
 		readonly Dictionary<string, EventData> events = new Dictionary<string, EventData>();
 
 		public SkeletonData(string name) { Name = name; skins.Add(new Skin("default")); }
-		public ExposedList<Skin> Skins { get { return skins; } }
 		public ExposedList<SlotData> Slots { get { return slots; } }
 		public Skin DefaultSkin { get { return skins[0]; } }
 
@@ -161,7 +156,7 @@ namespace Spine
 	public class Skeleton
 	{
 		internal SkeletonData data;
-		internal bool flipX, flipY;
+		internal bool flipX;
 		internal float poseTime;
 		internal string posedAnimation;
 		Skin skin;
@@ -175,20 +170,17 @@ namespace Spine
 		}
 		public SkeletonData Data { get { return data; } }
 		public bool FlipX { get { return flipX; } set { flipX = value; } }
-		public bool FlipY { get { return flipY; } set { flipY = value; } }
 		public float R = 1, G = 1, B = 1, A = 1;
 		public float Time { get; private set; }
 		public ExposedList<Slot> Slots { get { return slots; } }
 		public Skin Skin { get { return skin; } set { skin = value; } }
 		public void SetSkin(string skinName) { skin = data.FindSkin(skinName); }
-		public void SetSkin(Skin newSkin) { skin = newSkin; }
 		public Slot FindSlot(string slotName)
 		{
 			var slot = slots.FirstOrDefault(s => s.Data.Name == slotName);
 			if (slot == null) slots.Add(slot = new Slot(data.FindSlot(slotName)));
 			return slot;
 		}
-		public void SetAttachment(string slotName, string attachmentName) { FindSlot(slotName).Attachment = attachmentName; }
 		public void SetToSetupPose() { foreach (var s in slots) s.Attachment = s.Data.AttachmentName; }
 		public void Update(float delta) { Time += delta; }
 		public void UpdateWorldTransform() { }
@@ -198,8 +190,6 @@ namespace Spine
 	{
 		public AnimationStateData(SkeletonData skeletonData) { SkeletonData = skeletonData; }
 		public SkeletonData SkeletonData { get; private set; }
-		public float DefaultMix { get; set; }
-		public void SetMix(string fromName, string toName, float duration) { }
 	}
 
 	public class TrackEntry
@@ -213,8 +203,6 @@ namespace Spine
 		public float Delay { get; set; }
 		public float Time { get; set; }
 		public float TimeScale { get; set; } = 1f;
-		public float EndTime { get { return Animation.Duration; } }
-		public float Mix { get; set; } = 1f;
 		public override string ToString() { return Animation.Name; }
 	}
 

@@ -22,9 +22,7 @@ public class SkeletonDataAsset : UnityEngine.Object
 
 public static class SkeletonExtensions
 {
-	public static void SetColor(this Slot slot, Color color) { slot.R = color.r; slot.G = color.g; slot.B = color.b; slot.A = color.a; }
-	public static void SetColor(this Slot slot, Color32 color) { SetColor(slot, (Color)color); }
-	public static Color GetColor(this Slot slot) { return new Color(slot.R, slot.G, slot.B, slot.A); }
+	public static void SetColor(this Slot slot, Color32 color32) { Color color = color32; slot.R = color.r; slot.G = color.g; slot.B = color.b; slot.A = color.a; }
 }
 
 namespace Spine.Unity

@@ -12,7 +12,7 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		internal sealed class Invocation { public string method; public float due; public float repeat; }
+		internal sealed class Invocation { public string method; public float due; }
 
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -25,8 +25,6 @@ namespace UnityEngine
 
 		/// <summary>Builds a scene's objects when it is loaded (set by the host or a test).</summary>
 		public static Action<string> SceneBuilder;
-		/// <summary>Told of each scene load, after the scene's objects are built.</summary>
-		public static Action<string> SceneLoaded;
 		/// <summary>The folder that Resources.Load reads (resources/ of the project by default).</summary>
 		public static string ResourcesPath = FindResources();
 		public static int frameCount { get; private set; }
@@ -172,10 +170,9 @@ namespace UnityEngine
 			if (Time.timeScale > 0) MoveBodies();
 			RunStarts();
 			foreach (var mb in Running()) if (mb.started) Call(mb, "Update", null);
-			RunCoroutines(false);
+			RunCoroutines();
 			RunInvokes();
 			foreach (var mb in Running()) if (mb.started) Call(mb, "LateUpdate", null);
-			RunCoroutines(true);
 			foreach (var td in timedDestroys.Where(p => p.Key <= Time.time).ToArray())
 			{
 				timedDestroys.Remove(td);
@@ -239,7 +236,7 @@ namespace UnityEngine
 				foreach (var inv in mb.invokes.ToArray())
 				{
 					if (inv.due > Time.time || !mb.invokes.Contains(inv)) continue;
-					if (inv.repeat > 0) inv.due += inv.repeat; else mb.invokes.Remove(inv);
+					mb.invokes.Remove(inv);
 					var m = FindMethod(mb.GetType(), inv.method, 0);
 					if (m == null) { Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + inv.method + " couldn't be called."); continue; }
 					try { m.Invoke(mb, null); }
@@ -266,27 +263,24 @@ namespace UnityEngine
 			return co;
 		}
 
-		static bool Ready(Coroutine co, bool endOfFrame)
+		static bool Ready(Coroutine co)
 		{
 			object w = co.waitingFor;
-			if (w is WaitForEndOfFrame) return endOfFrame;
-			if (endOfFrame) return false;
 			if (w is WaitForSeconds) return Time.time >= co.resumeAt;
-			if (w is WaitForSecondsRealtime) return Time.realtimeSinceStartup >= co.resumeAt;
 			if (w is Coroutine inner) return inner.done;
 			if (w is AsyncOperation op) return op.isDone;
 			if (w is CustomYieldInstruction custom) return !custom.keepWaiting;
 			return true;
 		}
 
-		static void RunCoroutines(bool endOfFrame)
+		static void RunCoroutines()
 		{
 			foreach (var mb in behaviours.ToArray())
 				foreach (var co in mb.coroutines.ToArray())
 				{
 					if (co.done || mb.destroyed) continue;
-					if (!endOfFrame && co.startedFrame == frameCount) continue;
-					if (Ready(co, endOfFrame)) Advance(co);
+					if (co.startedFrame == frameCount) continue;
+					if (Ready(co)) Advance(co);
 				}
 		}
 
@@ -305,7 +299,6 @@ namespace UnityEngine
 				if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
 				co.waitingFor = y;
 				if (y is WaitForSeconds ws) co.resumeAt = Time.time + ws.seconds;
-				if (y is WaitForSecondsRealtime wr) co.resumeAt = Time.realtimeSinceStartup + wr.seconds;
 				return;
 			}
 			if (!co.done) co.Stop();
@@ -388,7 +381,6 @@ namespace UnityEngine
 			if (op != null) op.isDone = true;
 			foreach (var mb in Running().Where(m => m.gameObject.dontDestroy || m.transform.root.gameObject.dontDestroy))
 				Call(mb, "OnLevelWasLoaded", 0);
-			SceneLoaded?.Invoke(name);
 		}
 
 		static void LoadPending() { LoadScene(pendingScene); }

@@ -11,7 +11,6 @@ namespace UnityEngine
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 	public enum ForceMode2D { Force = 0, Impulse = 1 }
 	[Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
-	public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
 	public class Rigidbody2D : Component
 	{
@@ -29,14 +28,10 @@ namespace UnityEngine
 		{
 			velocity += mode == ForceMode2D.Impulse ? force / mass : force * (Time.fixedDeltaTime / mass);
 		}
-		public void MovePosition(Vector2 p) { position = p; }
-		public bool IsSleeping() { return velocity == Vector2.zero; }
 	}
 
-	public class PhysicsMaterial2D : Object
-	{
-		public float friction = 0.4f, bounciness;
-	}
+	/// <summary>A physics material: its values aren't simulated.</summary>
+	public class PhysicsMaterial2D : Object { }
 
 	public class Collider2D : Behaviour
 	{
@@ -67,8 +62,6 @@ namespace UnityEngine
 		public float radius = 0.5f;
 		internal override bool Contains(Vector2 p) { return Vector2.Distance(p, Center) <= radius * Math.Abs(transform.lossyScale.x); }
 	}
-
-	public class PolygonCollider2D : BoxCollider2D { }
 
 	public class Collision2D
 	{
@@ -103,10 +96,6 @@ namespace UnityEngine
 				.Where(c => c.Crosses(origin, end))
 				.OrderBy(c => Vector2.Distance(origin, c.Center))
 				.Select(c => new RaycastHit2D { collider = c }).ToArray();
-		}
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = 10000f)
-		{
-			return RaycastAll(origin, direction, distance).FirstOrDefault();
 		}
 	}
 
@@ -167,7 +156,6 @@ namespace UnityEngine
 	{
 		/// <summary>World units per screen pixel: an orthographic camera of size 5 over 720 pixels.</summary>
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
 		public static Camera main

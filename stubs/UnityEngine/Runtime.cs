@@ -16,21 +16,15 @@ namespace UnityEngine
 		static float timeScaleValue = 1f;
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float realtimeSinceStartup { get; private set; }
-		public static float unscaledTime { get { return realtimeSinceStartup; } }
-		public static int frameCount { get { return Engine.frameCount; } }
 		public static float timeScale { get { return timeScaleValue; } set { timeScaleValue = Math.Max(0f, value); } }
 		internal static void Advance(float dt)
 		{
-			unscaledDeltaTime = dt;
-			realtimeSinceStartup += dt;
 			deltaTime = dt * timeScaleValue;
 			fixedDeltaTime = deltaTime;
 			time += deltaTime;
 		}
-		internal static void Reset() { time = 0; deltaTime = 0; realtimeSinceStartup = 0; timeScaleValue = 1f; }
+		internal static void Reset() { time = 0; deltaTime = 0; timeScaleValue = 1f; }
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
@@ -99,12 +93,9 @@ namespace UnityEngine
 		public static void Save() { Directory.CreateDirectory(Application.persistentDataPath); File.WriteAllText(FilePath, JsonSerializer.Serialize(values)); }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void DeleteKey(string key) { values.Remove(key); Save(); }
-		public static void DeleteAll() { values.Clear(); Save(); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue; }
 		public static void SetInt(string key, int value) { values[key] = value.ToString(); Save(); }
-		public static float GetFloat(string key, float defaultValue = 0f) { return values.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f) ? f : defaultValue; }
-		public static void SetFloat(string key, float value) { values[key] = value.ToString(System.Globalization.CultureInfo.InvariantCulture); Save(); }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return values.TryGetValue(key, out var v) ? v : defaultValue; }
 		public static void SetString(string key, string value) { values[key] = value; Save(); }
@@ -123,7 +114,8 @@ namespace UnityEngine
 	public static class Resources
 	{
 		/// <summary>resources/PATH with its last extension dropped: a text file gives a TextAsset,
-		/// a prefab file (.prefab) gives its object tree, kept inactive-free and outside the scene.</summary>
+		/// a prefab file (.prefab) its object tree (kept outside the scene, under an inactive holder, so
+		/// that its scripts don't run), a .physicsMaterial2D file a blank physics material.</summary>
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
@@ -150,7 +142,6 @@ namespace UnityEngine
 			return Engine.AllObjects(typeof(T), true).Cast<T>()
 				.OrderBy(o => (o as Component)?.transform.root.gameObject.name == "(prefab assets)" ? 1 : 0).ToArray();
 		}
-		public static void UnloadUnusedAssets() { }
 	}
 
 	/// <summary>Reads and writes the public and [SerializeField] fields, as the engine's does.</summary>
@@ -203,8 +194,8 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Reads file:// and http(s):// addresses at once; nothing here reaches the internet,
-	/// so an outside address ends with an error, as offline.</summary>
+	/// <summary>Reads file:// addresses and http(s):// ones on this machine (loopback) at once; nothing
+	/// here reaches the internet, so any other address ends with an error, as offline.</summary>
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
@@ -212,8 +203,6 @@ namespace UnityEngine
 		public byte[] bytes { get; private set; } = new byte[0];
 		public string error { get; private set; }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public override bool keepWaiting { get { return false; } }
 
 		public WWW(string url)
@@ -244,12 +233,9 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get; set; }
 		public static string inputString { get; set; } = "";
 		public static bool anyKeyDown { get { return keysDown.Count > 0 || buttonsDown.Count > 0; } }
-		public static bool anyKey { get { return anyKeyDown || buttonsHeld.Count > 0; } }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return buttonsDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return buttonsUp.Contains(button); }
-		public static bool GetMouseButton(int button) { return buttonsHeld.Contains(button); }
-		public static int touchCount { get { return buttonsHeld.Count; } }
 
 		public static void PressKey(KeyCode key) { keysDown.Add(key); }
 		public static void MouseDown(Vector3 at, int button = 0) { mousePosition = at; buttonsDown.Add(button); buttonsHeld.Add(button); }

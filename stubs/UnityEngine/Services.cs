@@ -1,4 +1,4 @@
-// Stand-in for Unity's service modules: Analytics (records what it receives), Purchasing's product
+// Stand-in for Unity's service modules: Analytics (records and prints what it receives), Purchasing's product
 // data, Social (not signed in: the device has no game-service account), and the namespaces that
 // scripts import without using anything from them (UnityEngine.UI, UnityEngine.Advertisements).
 using System;
@@ -6,24 +6,22 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
 {
-	public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled }
-
 	public static class Analytics
 	{
 		/// <summary>Every event received: name and parameters.</summary>
 		public static readonly List<KeyValuePair<string, IDictionary<string, object>>> events = new List<KeyValuePair<string, IDictionary<string, object>>>();
-		public static AnalyticsResult CustomEvent(string name, IDictionary<string, object> data)
+		public static void CustomEvent(string name, IDictionary<string, object> data)
 		{
 			events.Add(new KeyValuePair<string, IDictionary<string, object>>(name, data));
-			return AnalyticsResult.Ok;
+			Debug.Log("[analytics] " + name + (data == null ? "" : " " + string.Join(", ", System.Linq.Enumerable.Select(data, p => p.Key + "=" + p.Value))));
 		}
 	}
 
 	public static class AnalyticsEvent
 	{
-		public static AnalyticsResult LevelStart(string levelName, IDictionary<string, object> data = null) { return Analytics.CustomEvent("level_start:" + levelName, data); }
-		public static AnalyticsResult LevelComplete(string levelName, IDictionary<string, object> data = null) { return Analytics.CustomEvent("level_complete:" + levelName, data); }
-		public static AnalyticsResult LevelFail(string levelName, IDictionary<string, object> data = null) { return Analytics.CustomEvent("level_fail:" + levelName, data); }
+		public static void LevelStart(string levelName) { Analytics.CustomEvent("level_start:" + levelName, null); }
+		public static void LevelComplete(string levelName) { Analytics.CustomEvent("level_complete:" + levelName, null); }
+		public static void LevelFail(string levelName) { Analytics.CustomEvent("level_fail:" + levelName, null); }
 	}
 }
 
@@ -31,16 +29,9 @@ namespace UnityEngine.Purchasing
 {
 	public class ProductMetadata
 	{
-		public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
-		{
-			localizedPriceString = priceString; localizedTitle = title; localizedDescription = description;
-			isoCurrencyCode = currencyCode; this.localizedPrice = localizedPrice;
-		}
+		public ProductMetadata(string priceString, string title) { localizedPriceString = priceString; localizedTitle = title; }
 		public string localizedPriceString { get; private set; }
 		public string localizedTitle { get; private set; }
-		public string localizedDescription { get; private set; }
-		public string isoCurrencyCode { get; private set; }
-		public decimal localizedPrice { get; private set; }
 	}
 }
 

@@ -11,21 +11,16 @@ public class tk2dSpriteDefinition
 	public string name;
 }
 
-public class tk2dSpriteCollectionData : UnityEngine.Object { }
-
 public class tk2dBaseSprite : MonoBehaviour
 {
-	public tk2dSpriteCollectionData collection;
 	[SerializeField] string spriteName = "";
 	[SerializeField] Color spriteColor = Color.white;
 	[SerializeField] Vector3 spriteScale = Vector3.one;
 	public Color color { get { return spriteColor; } set { spriteColor = value; } }
 	public Vector3 scale { get { return spriteScale; } set { spriteScale = value; } }
 	public bool FlipX { get { return spriteScale.x < 0; } set { spriteScale.x = Math.Abs(spriteScale.x) * (value ? -1 : 1); } }
-	public bool FlipY { get { return spriteScale.y < 0; } set { spriteScale.y = Math.Abs(spriteScale.y) * (value ? -1 : 1); } }
 	public tk2dSpriteDefinition CurrentSprite { get { return new tk2dSpriteDefinition { name = spriteName }; } }
 	public void SetSprite(string name) { spriteName = name; }
-	public void ForceBuild() { }
 }
 
 public class tk2dSprite : tk2dBaseSprite { }
@@ -71,7 +66,7 @@ public class tk2dCameraResolutionOverride
 public class tk2dCamera : MonoBehaviour
 {
 	static tk2dCamera instance;
-	public tk2dCameraResolutionOverride resolutionOverride = new tk2dCameraResolutionOverride();
+	readonly tk2dCameraResolutionOverride resolutionOverride = new tk2dCameraResolutionOverride();
 	void Awake() { instance = this; }
 	/// <summary>The scene's tk2d camera; a plain one is made when the scene has none.</summary>
 	public static tk2dCamera Instance
@@ -100,13 +95,10 @@ public static class tk2dSystem
 public class tk2dUIItem : MonoBehaviour
 {
 	public GameObject sendMessageTarget;
-	public string SendMessageOnDownMethodName = "";
-	public string SendMessageOnUpMethodName = "";
 	public string SendMessageOnClickMethodName = "";
-	public string SendMessageOnReleaseMethodName = "";
 
-	public event Action OnDown, OnUp, OnClick, OnRelease, OnHoverOver, OnHoverOut;
-	public event Action<tk2dUIItem> OnDownUIItem, OnUpUIItem, OnClickUIItem, OnReleaseUIItem;
+	public event Action OnDown, OnUp, OnClick, OnHoverOver, OnHoverOut;
+	public event Action<tk2dUIItem> OnUpUIItem;
 
 	public bool IsPressed { get; private set; }
 
@@ -133,7 +125,7 @@ public class tk2dUIItem : MonoBehaviour
 		if (area != null && !area.enabled) return false;
 		Input.MouseDown(ScreenPosition);
 		IsPressed = true;
-		OnDown?.Invoke(); OnDownUIItem?.Invoke(this); Send(SendMessageOnDownMethodName);
+		OnDown?.Invoke();
 		return true;
 	}
 
@@ -143,9 +135,8 @@ public class tk2dUIItem : MonoBehaviour
 		if (!IsPressed) return;
 		IsPressed = false;
 		Input.MouseUp(Input.mousePosition);
-		OnUp?.Invoke(); OnUpUIItem?.Invoke(this); Send(SendMessageOnUpMethodName);
-		OnClick?.Invoke(); OnClickUIItem?.Invoke(this); Send(SendMessageOnClickMethodName);
-		OnRelease?.Invoke(); OnReleaseUIItem?.Invoke(this); Send(SendMessageOnReleaseMethodName);
+		OnUp?.Invoke(); OnUpUIItem?.Invoke(this);
+		OnClick?.Invoke(); Send(SendMessageOnClickMethodName);
 	}
 
 	/// <summary>A whole tap: down, then up over the item.</summary>
@@ -156,8 +147,6 @@ public class tk2dUIItem : MonoBehaviour
 		return true;
 	}
 
-	public void HoverOver() { OnHoverOver?.Invoke(); }
-	public void HoverOut() { OnHoverOut?.Invoke(); }
 }
 
 /// <summary>A text field: the one tapped last takes the keyboard's text (Input.inputString), up to its length.</summary>
