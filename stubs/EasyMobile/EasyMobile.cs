@@ -1,9 +1,10 @@
 // Stand-in for the EasyMobile SDK parts that src lacks (purchases, game services, local
 // notifications, store review, runtime). The runtime's start starts purchasing, which reports itself
-// ready two seconds (game time) later, as a store answers once it has fetched its catalogue. Purchases: nothing is owned and a purchase fails; only a test's own call
-// (CompletePurchase) may complete one. Game services: not signed in; Init raises UserLoginFailed
-// unless a test's call (AllowSignIn) lets it succeed. Notifications keep what is scheduled with its
-// time and content, and print each one scheduled or cancelled; store review prints each request.
+// ready two seconds (game time) later, as a store answers once it has fetched its catalogue.
+// Purchases: nothing is owned and a purchase fails; only a test's own call (CompletePurchase) may
+// complete one. Game services: not signed in; Init raises UserLoginFailed unless a test's call
+// (AllowSignIn) lets it succeed. Notifications keep what is scheduled with its time and content, and
+// print each one scheduled or cancelled; store review prints each request.
 using System;
 using System.Collections.Generic;
 using System.Linq;

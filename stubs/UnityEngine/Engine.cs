@@ -411,14 +411,13 @@ namespace UnityEngine
 
 		// ---- Instantiate ----------------------------------------------------------------------
 
-		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent)
+		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
 			if (source == null) return CloneAsset(original);
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			var copy = CopyTree(source, map);
-			if (parent != null) copy.transform.SetParent(parent, false);
 			if (position.HasValue) copy.transform.position = position.Value;
 			if (rotation.HasValue) copy.transform.rotation = rotation.Value;
 			copy.name = source.name + "(Clone)";
