@@ -63,7 +63,7 @@ public class FiresAndEagleTests
 		if (Fresh.Rerun(this)) return;
 		LevelHost.Start(1, 3);
 		LevelHost.BobLeavesEntrance();
-		var button = LevelHost.Place("Physics Button For Rock\n  + LevelItem\n      sendEvents = [a, b, c]\n      sendEventsEnable = [false, false, false]\n  + LevelPhysicsButton\n  graphics\n    + tk2dSpriteAnimator\n" + Trigger);
+		var button = LevelHost.Place(Button("Physics Button For Rock"));
 		var rockTrigger = LevelHost.Place("Trigger Drop Rock\n  + LevelItem\n  + LevelTrigger\n" + Trigger);
 		var rock = LevelHost.Place("Rock for Bird");
 		var eagle = LevelHost.Place("eagle\n  + LevelItem\n      isEventsObject = true\n  + LevelEagleBoss\n" + Graphics);

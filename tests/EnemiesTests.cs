@@ -69,14 +69,7 @@ public class EnemiesTests
 	public void The_mouse_king_holds_Bob_until_the_nutcracker_kills_him()
 	{
 		if (Fresh.Rerun(this)) return;
-		var button = Start(@"Mouse King Button
-  + LevelItem
-      sendEvents = [pressed, unpressed, changed]
-      sendEventsEnable = [false, false, false]
-  + LevelPhysicsButton
-  graphics
-    + tk2dSpriteAnimator
-" + Trigger.Replace("trigger", "button"));
+		var button = Start(Button("Mouse King Button").Replace("trigger", "button"));
 		var killerButton = LevelHost.Place(@"Mouse Kings Killer Button
   + BoxCollider
   + tk2dUIItem
@@ -153,14 +146,7 @@ public class EnemiesTests
 	public void The_skeleton_generator_opens_on_its_button_and_fighting_skeletons_part_at_Bob()
 	{
 		if (Fresh.Rerun(this)) return;
-		var button = Start(@"Skeleton Generator Button
-  + LevelItem
-      sendEvents = [pressed, unpressed, changed]
-      sendEventsEnable = [false, false, false]
-  + LevelPhysicsButton
-  graphics
-    + tk2dSpriteAnimator
-" + Trigger.Replace("trigger", "button"));
+		var button = Start(Button("Skeleton Generator Button").Replace("trigger", "button"));
 		var generator = LevelHost.Place("generator\n  + LevelItem\n  + LeveSkeletonGenerator\n  graphics\n    + SkeletonAnimation");
 		Assert.Equal(0f, generator.transform.Find("graphics").GetComponent<SkeletonAnimation>().timeScale);
 		LevelHost.Touch(LevelHost.Bob, "sensor", button, "colliders/button");
