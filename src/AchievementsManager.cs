@@ -78,7 +78,7 @@ public class AchievementsManager {
 		return GameServices.IsInitialized();
 	}
 
-	public void achievementUnlocked(string achievementID, float percents = 100.0f) {
+	public void achievementUnlocked(string achievementID, float percents = 100.0f, string localName = null) {
 		Debug.Log (achievementID + " " + percents);
 		try {
             // Parsed as (authenticated == true) == false, so this returns when the user is not
@@ -86,12 +86,14 @@ public class AchievementsManager {
             if (Social.localUser.authenticated == true == false)
                 return;
 		
-			// writeValidation only changes the in-memory document; it reaches the file on the next
-			// saveDocument, for example from writeCount or UpdateSave.
+			// A success marks the local node (the counter's name, when a counter reports) validated and,
+			// at 100 percent, complete; updateAchievementXML saves the file.
 			Social.ReportProgress (achievementID, (double)percents, (bool success) => {
 				if (success) {
 					Debug.Log ("Successfully reported progress");
-					writeValidation(achievementID);
+					string node = localName ?? achievementID;
+					writeValidation(node);
+					updateAchievementXML(node, System.Convert.ToInt32(localAchievementCount(node)), percents);
 				} else {
 					Debug.Log ("Failed to report progress");
 				}
@@ -234,42 +236,42 @@ public class AchievementsManager {
 		switch(nameValue) {
 		case "Lizzard_10_Times":
 			if(count >= 10)
-				achievementUnlocked("ACHIEVEMENT_ID_LIZZARD_10_TIMES");
+				achievementUnlocked("ACHIEVEMENT_ID_LIZZARD_10_TIMES", 100.0f, nameValue);
 			break;
 		case "Crab_10_Times":
 			if(count >= 10)
-				achievementUnlocked("ACHIEVEMENT_ID_CRAB_10_TIMES");
+				achievementUnlocked("ACHIEVEMENT_ID_CRAB_10_TIMES", 100.0f, nameValue);
 			break;
 		case "Pit_10_Times":
 			if(count >= 10)
-				achievementUnlocked("ACHIEVEMENT_ID_PIT_10_TIMES");
+				achievementUnlocked("ACHIEVEMENT_ID_PIT_10_TIMES", 100.0f, nameValue);
 			break;
 		case "Ghosts_20_Times":
 			if(count >= 20)
-				achievementUnlocked("ACHIEVEMENT_ID_GHOSTS_20_TIMES");
+				achievementUnlocked("ACHIEVEMENT_ID_GHOSTS_20_TIMES", 100.0f, nameValue);
 			break;
 		case "Frog_10_Times":
 			if(count >= 10)
-				achievementUnlocked("ACHIEVEMENT_ID_FROG_10_TIMES");
+				achievementUnlocked("ACHIEVEMENT_ID_FROG_10_TIMES", 100.0f, nameValue);
 			break;
 		case "Fire_10_Times":
 			if(count >= 10)
-				achievementUnlocked("ACHIEVEMENT_ID_FIRE_10_TIMES");
+				achievementUnlocked("ACHIEVEMENT_ID_FIRE_10_TIMES", 100.0f, nameValue);
 			break;
 		case "Ice_Blocks_200_Times":
 			if(count >= 200)
-				achievementUnlocked("ACHIEVEMENT_ID_ICE_BLOCKS_200_TIMES");
+				achievementUnlocked("ACHIEVEMENT_ID_ICE_BLOCKS_200_TIMES", 100.0f, nameValue);
 			break;
 		case "Hockey_Star":
 			Debug.Log (count);
 			if(count >= 10)
-				achievementUnlocked("ACHIEVEMENT_ID_HOCKEY_STAR");
+				achievementUnlocked("ACHIEVEMENT_ID_HOCKEY_STAR", 100.0f, nameValue);
 			break;
 		case "New_Ace_Age":
 			Debug.Log (count);
 			if(count >= 5) {
 				Debug.Log ("Sdsdf");
-				achievementUnlocked("ACHIEVEMENT_ID_NEW_ACE_AGE");
+				achievementUnlocked("ACHIEVEMENT_ID_NEW_ACE_AGE", 100.0f, nameValue);
 			}
 			break;
 		}

@@ -20,8 +20,8 @@ public class AdManager : MonoBehaviour {
 
 		string appKey = "IRONSOURCE_APP_KEY";
 		IronSource.Agent.init (appKey, IronSourceAdUnits.REWARDED_VIDEO, IronSourceAdUnits.INTERSTITIAL, IronSourceAdUnits.OFFERWALL, IronSourceAdUnits.BANNER);
-		// Consent follows the saved restrict_data flag.
-		IronSource.Agent.setConsent (SavesManager.getI.restrict_data);
+		// Consent is given once the window was accepted (restrict_data), unless ads were restricted.
+		IronSource.Agent.setConsent (SavesManager.getI.restrict_data && !SavesManager.getI.restrict_ads);
 	}
 
 	public void ShowTest() {

@@ -256,8 +256,8 @@ public class CrossPromo : MonoBehaviour {
     #region Get Saved Settings
 
     /// <summary>
-    /// Prefers the saved server copy and falls back to the bundled Resources asset, which must
-    /// exist or ToString throws.
+    /// Prefers the saved server copy and falls back to the bundled Resources asset (crosspromo,
+    /// named without its extension), which must exist or ToString throws.
     /// </summary>
     public static CrossPromoModel GetSaved()
     {
@@ -273,7 +273,7 @@ public class CrossPromo : MonoBehaviour {
         // Otherwise load from resource settings file
         else
         {
-            string resource_path = Resources.Load<TextAsset>("crosspromo.json").ToString();
+            string resource_path = Resources.Load<TextAsset>("crosspromo").ToString();
             model_settings = JsonUtility.FromJson<CrossPromoModel>(resource_path);
         }
         return model_settings;
@@ -299,6 +299,8 @@ public class CrossPromo : MonoBehaviour {
                 
                 if (p != null)
                 {
+                    // A built player has no project folder: the client mode's images are assets.
+                    if (IsLocal) return Resources.Load<Texture2D>(crossFolder + "/" + Path.GetFileNameWithoutExtension(p.name));
                     byte[] fileData = null;
 
                     if (IsInsideFolder(GetFolderPath(), p.name) && File.Exists(GetFilePath(p.name)))
@@ -367,8 +369,8 @@ public class CrossPromo : MonoBehaviour {
     SERVER server_status = SERVER.none;
 
     /// <summary>
-    /// The client mode reads from the project path Assets/Resources, and the server mode from
-    /// persistentDataPath.
+    /// The client mode's folder is the project path Assets/Resources (its images are loaded as
+    /// assets), and the server mode's is persistentDataPath.
     /// </summary>
     string GetFolderPath()
     {

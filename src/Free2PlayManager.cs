@@ -173,8 +173,8 @@ public class Free2PlayManager : MonoBehaviour
 			}
 		}
 
-		// With more lives than the default no refill countdown is started.
-		if (SavesManager.getI.getLife() > SavesManager.getI.getDefaultLife())
+		// With the default lives or more no refill countdown is started.
+		if (SavesManager.getI.getLife() >= SavesManager.getI.getDefaultLife())
 			return;
 
 		// Only the first loss starts a countdown; later losses keep the running one and its end
@@ -611,10 +611,8 @@ public class Free2PlayManager : MonoBehaviour
 
 	public void OnDestroy()
 	{
-		if (this.enabled) 
-		{
-			NotificationCenter.getI.removeCallback(TIMER_COMPLETE, timerCompleteEvent);
-			if (timercourotine!=null) {StopCoroutine(timercourotine);}
-		}
+		// Released even when the component was disabled first, which skipped OnDisable's cleanup.
+		NotificationCenter.getI.removeCallback(TIMER_COMPLETE, timerCompleteEvent);
+		if (timercourotine!=null) {StopCoroutine(timercourotine);}
 	}
 }

@@ -146,6 +146,7 @@ public class GlobalScenesManager
     void toNextLevel(object sender_in)
     {
         _isReloaded = false;
+        _isBlack = false;
 
         // Chapter 0 ends after level 4 and hands over to chapter 1, level 0.
         if (Game.getI.currentChapter == 0 && Game.getI.currentLevel == 4) {

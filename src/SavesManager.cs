@@ -230,19 +230,23 @@ public class SavesManager
     }
 
     /// <summary>
-    /// Each file is deleted and then written again. Any exception is only logged, so callers cannot
-    /// tell whether the write succeeded.
+    /// Each file is written to a .tmp beside it, which then takes the old file's place, so a failed
+    /// write leaves the old file. Any exception is only logged, so callers cannot tell whether the
+    /// write succeeded.
     /// </summary>
     public void save()
     {
         try
         {
+            saves.Save(persistentDataPath + "/saves.xml.tmp");
             File.Delete(persistentDataPath + "/saves.xml");
-            saves.Save(persistentDataPath + "/saves.xml");
+            File.Move(persistentDataPath + "/saves.xml.tmp", persistentDataPath + "/saves.xml");
+            prefs.Save(persistentDataPath + "/prefs.xml.tmp");
             File.Delete(persistentDataPath + "/prefs.xml");
-            prefs.Save(persistentDataPath + "/prefs.xml");
+            File.Move(persistentDataPath + "/prefs.xml.tmp", persistentDataPath + "/prefs.xml");
+            costumeXML.Save(persistentDataPath + "/costumeXML.xml.tmp");
             File.Delete(persistentDataPath + "/costumeXML.xml");
-            costumeXML.Save(persistentDataPath + "/costumeXML.xml");
+            File.Move(persistentDataPath + "/costumeXML.xml.tmp", persistentDataPath + "/costumeXML.xml");
         }
         catch (Exception ex)
         {
@@ -639,7 +643,7 @@ public class SavesManager
         // Resets the review flags for chapters 2, 3 and 4, inclusive.
         for(int i=2;i<=4;i++)
         {
-            prefs.SelectSingleNode("//prefs/" + i).InnerText = bool.FalseString;
+            prefs.SelectSingleNode("//prefs/chapter_" + i).InnerText = bool.FalseString;
         }
         save();
     }

@@ -78,9 +78,9 @@ public class UI_RestrtictData : MonoBehaviour
 
 	void close()
 	{
-		// Passes the stored consent flag to the ironSource SDK before listeners are told the
-		// dialog closed.
-		IronSource.Agent.setConsent(SavesManager.getI.restrict_data);
+		// Passes the stored consent, less a restriction of ads, to the ironSource SDK before
+		// listeners are told the dialog closed.
+		IronSource.Agent.setConsent(SavesManager.getI.restrict_data && !SavesManager.getI.restrict_ads);
 
 
 		if (toClose_evnt != null) 

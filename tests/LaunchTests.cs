@@ -18,6 +18,7 @@ public class LaunchTests
 		Host.RunUntilScene("main_menu");
 
 		Assert.True(SavesManager.getI.restrict_data);
+		Assert.Equal(true, IronSource.consent);
 		Assert.NotNull(GameObject.Find("AdManager"));
 		foreach (var file in new[] { "saves.xml", "prefs.xml", "costumeXML.xml" })
 			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, file)), file);

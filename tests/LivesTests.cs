@@ -39,6 +39,20 @@ public class LivesTests
 		Host.ToMainMenu();
 		Assert.Equal(5, SavesManager.getI.F2PSettings.life);
 		Assert.Equal(5, SavesManager.getI.getLife());
+
+		// A server reply without a byte order mark is kept and read whole.
+		string served = Path.Combine(Application.persistentDataPath, "served.json");
+		File.WriteAllText(served, cached.Replace("\"life\": 5", "\"life\": 4"));
+		var loader = new GameObject("f2pSettings");
+		loader.SetActive(false);
+		var settings = loader.AddComponent<f2pSettings>();
+		settings.UrlToJson = "file://" + served;
+		settings.objects = new System.Collections.Generic.List<GameObject>();
+		settings.crosspromo = new GameObject("promo");
+		loader.SetActive(true);
+		Engine.Run(0.1f);
+		Assert.Equal(4, SavesManager.getI.F2PSettings.life);
+		Assert.Equal(File.ReadAllText(served), File.ReadAllText(Path.Combine(Application.persistentDataPath, "JSONSettings.json")));
 	}
 
 	[Fact]
@@ -64,6 +78,11 @@ public class LivesTests
 		Assert.False(SavesManager.getI.isLifeTimerActive);
 		Assert.Equal("x 3", panel.lifeText.text);
 		Assert.Equal("FULL", panel.timerText.text);
+
+		SavesManager.getI.setLife(4);
+		Free2PlayManager.instance.DisposeLive();
+		Assert.Equal(3, SavesManager.getI.getLife());
+		Assert.False(SavesManager.getI.isLifeTimerActive);
 	}
 
 	[Fact]

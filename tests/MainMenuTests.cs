@@ -89,7 +89,7 @@ public class MainMenuTests
 		Assert.True(SavesManager.getI.restrict_ads);
 		Assert.True(SavesManager.getI.restrict_push);
 		Assert.False(SavesManager.getI.restrict_analytic);
-		Assert.Equal(true, IronSource.consent);
+		Assert.Equal(false, IronSource.consent);
 		Assert.Equal(false, EasyMobile.Notifications.dataPrivacyConsent);
 	}
 }

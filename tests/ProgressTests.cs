@@ -20,6 +20,10 @@ public class ProgressTests
 		SavesManager.getI.saveLevelResults(1, 25, 3, false);
 		Assert.False(SavesManager.getI.getAvailableLevel(1, 26));
 		Assert.Equal("ch2_07_Level", LevelsConfigManager.getI.getLevelConfig(2, 7).Attributes["path"].Value);
+
+		SavesManager.getI.setChapterReview("chapter_3", true);
+		SavesManager.getI.setFalseAllChapterReview();
+		Assert.False(SavesManager.getI.getChapterReview("chapter_3"));
 	}
 
 	[Fact]

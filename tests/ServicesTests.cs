@@ -39,6 +39,9 @@ public class ServicesTests
 		AchievementsManager.instance.Authenticate(true);
 		AchievementsManager.instance.CounterToAchievements("Crab_10_Times");
 		Assert.Equal(100.0, Social.reported["ACHIEVEMENT_ID_CRAB_10_TIMES"]);
+		Social.reported.Clear();
+		AchievementsManager.instance.CounterToAchievements("Crab_10_Times");
+		Assert.Empty(Social.reported);
 
 		new GameObject("debug").AddComponent<DebugOptions>().OpenAllLevels();
 		Game.getI.currentChapter = 2;
@@ -93,6 +96,7 @@ public class ServicesTests
 		Host.ToMainMenu();
 		var promo = CrossPromo.Instance;
 		Assert.Equal("promo_banner.png", promo.GetPromoSettings("banner").name);
+		Assert.Equal(1, promo.GetPromoImage("banner").width);
 		Assert.Null(promo.GetPromoSettings("interstitial"));
 
 		string xml = Path.Combine(Application.persistentDataPath, "dynamic.xml");

@@ -115,7 +115,7 @@ namespace UnityEngine
 	{
 		/// <summary>resources/PATH with its last extension dropped: a text file gives a TextAsset,
 		/// a prefab file (.prefab) its object tree (kept outside the scene, under an inactive holder, so
-		/// that its scripts don't run), a .physicsMaterial2D file a blank physics material.</summary>
+		/// that its scripts don't run), a .physicsMaterial2D file a blank physics material, an image a Texture2D.</summary>
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
@@ -133,6 +133,7 @@ namespace UnityEngine
 				return typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : null;
 			}
 			if (file.EndsWith(".physicsMaterial2D", StringComparison.Ordinal)) return new PhysicsMaterial2D { name = name };
+			if (type == typeof(Texture2D)) { var texture = new Texture2D(1, 1) { name = name }; texture.LoadImage(File.ReadAllBytes(file)); return texture; }
 			if (!type.IsAssignableFrom(typeof(TextAsset))) return null;
 			return new TextAsset(File.ReadAllText(file)) { name = name };
 		}
