@@ -645,7 +645,7 @@ public class BobController : LevelObject {
 		{
 			changeIsBlocked (true);
 			stopModificator = 0;
-			bob.skeleton.FlipX = forceMode == 1;
+			bob.skeleton.FlipX = forceMode > 0;
 			GetComponent<Collider2D> ().GetComponent<Rigidbody2D> ().velocity = new Vector2 ();
 			isInBubble = true;
 			changeState ("in_bubble_start");

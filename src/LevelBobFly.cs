@@ -88,8 +88,8 @@ public class LevelBobFly : MonoBehaviour
         //Just for bubblecrash fix
         targetPoint += new Vector3(0, 0.2f, 0);
 
-        // Turns only when the current facing points away from the target: reversed means facing
-        // right here.
+        // Turns only when the current facing points away from the target: reversed (flipped, as
+        // Bob is) means facing left here.
         if (isReversed == transform.position.x < targetPoint.x)
         {
             toReverse();

@@ -91,7 +91,7 @@ public class LevelDragonsFireball : LevelObject
 
 	/// <summary>
 	/// The main ball leaves horizontally to the right at full speed; any other flips x and sets y
-	/// to speed with the opposite sign of its current y.
+	/// to speed with the opposite sign of its current y (downward when y is zero).
 	/// </summary>
 	public void mirror ()
 	{
@@ -99,9 +99,8 @@ public class LevelDragonsFireball : LevelObject
 			GetComponent<Rigidbody2D> ().velocity = new Vector2 (speed, 0);
 			return;
 		}
-		// A vertical velocity of zero makes this division produce NaN.
 		GetComponent<Rigidbody2D> ().velocity = new Vector2 (-GetComponent<Rigidbody2D> ().velocity.x, 
-			-speed * GetComponent<Rigidbody2D> ().velocity.y / GetComponent<Rigidbody2D> ().velocity.y);
+			-speed * Mathf.Sign (GetComponent<Rigidbody2D> ().velocity.y));
 	}
 
 	private void Update ()

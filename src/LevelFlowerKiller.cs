@@ -115,6 +115,8 @@ public class LevelFlowerKiller : LevelObject {
 	}
 	
 	private void hideFlower() {
+		// A flower that is pulling the hero in takes no tap.
+		if (isLocked) return;
 		isLocked = true;
 		touchItemUtil.cursorState = "arrow";
 		

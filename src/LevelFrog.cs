@@ -318,7 +318,7 @@ public class LevelFrog : LevelObject, ILevelEnemy
             if (isSleep)
             {
                 changeState("wakes", false);
-                prepareToEat();
+                graphics.state.Complete += prepareToEat;
             }
             else
             {

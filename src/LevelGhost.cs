@@ -140,13 +140,13 @@ public class LevelGhost : LevelObject
     }
 
     /// <summary>
-    /// targetPoint starts at its default zero value and is updated to bob's position after each
-    /// step, so the chase trails bob by one frame. The loop runs only while both x and y differ, so
-    /// it stops as soon as either coordinate matches.
+    /// targetPoint starts at bob's position and is updated to it after each step, so the chase
+    /// trails bob by one frame. The loop runs until the ghost stands on the target in both x and y.
     /// </summary>
     IEnumerator goToBob()
     {
-        while ((transform.position.x != targetPoint.x) && (transform.position.y != targetPoint.y))
+        targetPoint = new Vector3(bob.transform.position.x, bob.transform.position.y, transform.position.z);
+        while ((transform.position.x != targetPoint.x) || (transform.position.y != targetPoint.y))
         {
             float step = Time.deltaTime * speed;
             transform.position = Vector3.MoveTowards(transform.position, targetPoint, step);

@@ -44,6 +44,7 @@ public class LevelGuard : LevelObject
         // The impulse comes 0.3 s into the push animation.
         Invoke("setBobImpulse", 0.3f);
         setState("security_noskipsbob", false);
+        graphix.state.Complete += idle;
         DelayPlaySound("SndSecirity2", 0.7f);
     }
 
@@ -54,7 +55,7 @@ public class LevelGuard : LevelObject
         bob.GetComponent<Rigidbody2D>().addForce(new Vector2(-5.0f, 3.0f), ForceMode.Impulse);
     }
 
-    void idle(System.Object sender, System.EventArgs eventArgs)
+    void idle(Spine.AnimationState state, int trackIndex, int loopCount)
     {
         setState("security_statics");
     }
@@ -65,6 +66,7 @@ public class LevelGuard : LevelObject
         trigger.onColliderEnter_evnt -= onTriggerEnter;
 
         setState("security_skipsbob", false);
+        graphix.state.Complete += onSkipedBob;
         bob = GameObject.Find("bob");
         SetKinematic(GameObject.Find("ticket").GetComponent<Rigidbody2D>());
         // After a second the ticket gets physics back, is parented to the hero, and loses its

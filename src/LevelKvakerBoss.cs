@@ -60,7 +60,7 @@ public class LevelKvakerBoss : LevelObject
         WaveGenerator = FindObjectOfType<LevelWaveKvakerGenerator>();
         WaveGenerator.initial();
         WaveGenerator.createWaypoints(MovingPoints);
-        // Starts in the middle waypoint; with 5 waypoints this is index 2.
+        // Starts in the middle waypoint; with the 6 waypoints of MovingPoints 5 this is index 3.
         currentPos = Mathf.FloorToInt(WaveGenerator.Waypoint.Count / 2);
         gameObject.transform.position = new Vector3(WaveGenerator.Waypoint[currentPos],
             transform.position.y, transform.position.z);

@@ -29,9 +29,10 @@ public class LevelOvechkin : MonoBehaviour
         // Called with loop true, so Complete fires at the end of the first cycle and switches back
         // to the static pose.
         setState("hockey_player_hit",true);
+        // A push during the hit keeps the same state, so each handler is attached once.
+        graphix.state.Complete -= State_Complete;
         graphix.state.Complete += State_Complete;
-        // A new subscription per push; only the "hit" event removes it, so a push whose animation
-        // lacks that event leaves it attached.
+        graphix.state.Event -= State_Event;
         graphix.state.Event += State_Event;
     }
 

@@ -39,6 +39,8 @@ public class LevelSnake : LevelObject, ILevelEnemy
 	{
 		if(collider_in.name == "sensor" && collider_in.transform.parent.name == "bob")
 		{
+			// The pit takes the hero once: a second contact starts no second pull.
+			colliderExtension.onColliderEnter_evnt -= onColliderEnter;
 			bob = collider_in.transform.parent.GetComponent<BobController>();
 			// Without a rigidbody, physics no longer pushes the hero while the coroutine moves
 			// him.

@@ -134,9 +134,8 @@ public class LevelWasp : LevelObject, ILevelEnemy
 
     private IEnumerator move()
     {
-        // The loop stops when either x or y matches the target, not only when both do, because the
-        // condition uses &&.
-        while (transform.position.x != targetPoint.x && transform.position.y != targetPoint.y)
+        // The loop stops only when both x and y match the target.
+        while (transform.position.x != targetPoint.x || transform.position.y != targetPoint.y)
         {
             if (isGrinch)
             {

@@ -48,8 +48,8 @@ public class LevelWorm : LevelObject, ILevelEnemy
         {
             if(collider_in.transform.parent.name == "bob")
             {
-                // The stay handler is added on every entry, so each new entry adds another copy of
-                // it until the worm grabs the hero.
+                // The stay handler is added once, however often the hero comes back into range.
+                colliderExtension.onColliderStay_evnt -= onColliderStay;
                 colliderExtension.onColliderStay_evnt += onColliderStay;
                 soundtime = Time.time;
                 canPlaySound = true;

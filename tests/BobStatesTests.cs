@@ -12,8 +12,13 @@ public class BobStatesTests
 		LevelHost.Start(1, 3);
 		LevelHost.BobLeavesEntrance();
 		var bob = Bob;
+		LevelHost.Post("to_reverse_bob");
+		Engine.Run(2.5f);
+		LevelHost.Post("to_fast_bob");
+		Assert.Equal(2, bob.forceMode);
 
 		bob.onBubbleBegin();
+		Assert.True(bob.bob.skeleton.FlipX);
 		Engine.Run(1.1f);
 		Assert.True(bob.isInBubble);
 		Assert.Equal("in_bubble_fixated", bob.bob.AnimationName);

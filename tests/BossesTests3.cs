@@ -51,6 +51,17 @@ public class DragonTests
 		Assert.Equal(1, completed);
 		Assert.Equal("broken_all", dragon.transform.Find("graphics").GetComponent<SkeletonAnimation>().initialSkinName);
 		Assert.False(LevelHost.Bob.GetComponent<BobController>().isFailed);
+
+		// A side ball bounces off the mirror: falling, it goes up; flying level, down.
+		var wall = LevelHost.Place("mirror [pos=4,6,0]\n  colliders\n    c\n      + BoxCollider2D");
+		foreach (var target in new[] { new Vector3(2, 4, 0), new Vector3(2, 6, 0) })
+		{
+			var ball = (GameObject)Object.Instantiate(Resources.Load("prefabs/level/unique_objects/Fireball"), new Vector3(4, 6, 0), Quaternion.identity);
+			ball.GetComponent<LevelDragonsFireball>().go(target, false);
+			Engine.Run(0.6f);
+			Engine.Trigger(At(ball, "colliders/trigger"), At(wall, "colliders/c"));
+			Assert.Equal(target.y < 6 ? 1 : -1, System.Math.Sign(ball.GetComponent<Rigidbody2D>().velocity.y));
+		}
 	}
 }
 

@@ -55,12 +55,17 @@ public class EnemiesTests2
 		Assert.Equal("security_noskipsbob", Animation(guard));
 		Engine.Run(0.4f);
 		Assert.Equal(new Vector2(-5, 3), Bob.GetComponent<Rigidbody2D>().velocity);
+		Engine.Run(0.7f);
+		Assert.Equal("security_statics", Animation(guard));
+		LevelHost.BobTouches(guard);
+		Assert.Equal("security_noskipsbob", Animation(guard));
 
 		var ticket = LevelHost.Place("ticket\n  + Rigidbody2D\n  colliders\n    c\n      + BoxCollider2D");
 		LevelHost.Touch(ticket, "colliders/c", guard, "colliders/trigger");
 		Assert.Equal("security_skipsbob", Animation(guard));
 		Engine.Run(1.1f);
 		Assert.Same(LevelHost.Bob.transform, ticket.transform.parent);
+		Assert.Equal("security_skipsbob_statics", Animation(guard));
 
 		var dracula = LevelHost.Place("dracula\n  + LevelItem\n  + LevelDracula\n" + Graphics + Trigger + "    appears_trigger\n      + BoxCollider2D\n          isTrigger = true\n      + ColliderExtension\n");
 		Assert.False(dracula.transform.Find("graphics").gameObject.activeSelf);

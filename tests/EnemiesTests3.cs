@@ -83,6 +83,7 @@ public class FlowerAndGhostTests
 
 		var bob = LevelHost.Bob.GetComponent<BobController>();
 		LevelHost.BobTouches(flower);
+		flower.transform.Find("touch_zone").GetComponent<tk2dUIItem>().Tap();
 		Engine.Run(2f);
 		Assert.Equal("grabbed_bob", Animation(flower));
 		Assert.True(bob.isFailed);
@@ -96,7 +97,7 @@ public class FlowerAndGhostTests
 		LevelHost.Start(1, 3);
 		LevelHost.BobLeavesEntrance();
 		string ghost = "  + LevelItem\n      isEventsObject = true\n      ownEvents = [ghost_comes]\n      ownEventsEnable = [true]\n      sendEvents = [ghost_showed, ghost_hidden]\n      sendEventsEnable = [true, true]\n  + LevelGhost\n  graphics\n    + SkeletonAnimation\n  touch_zone\n    + BoxCollider\n    + tk2dUIItem\n";
-		var room = LevelHost.Place("room\n  Ghost Clock(Clone)\n    graphics\n      + SkeletonAnimation\n  ghost [pos=3,2,0]\n" + LevelHost.Indent(ghost) + "  ghost2 [pos=3,2,0]\n" + LevelHost.Indent(ghost.Replace("ghost_comes", "ghost2_comes")));
+		var room = LevelHost.Place("room\n  Ghost Clock(Clone)\n    graphics\n      + SkeletonAnimation\n  ghost [pos=3,2,0]\n" + LevelHost.Indent(ghost) + "  ghost2 [pos=4,0,0]\n" + LevelHost.Indent(ghost.Replace("ghost_comes", "ghost2_comes")));
 		var first = room.transform.Find("ghost").gameObject;
 		NotificationCenter.getI.postNotification("ghost_comes", null);
 		Engine.Run(1.1f);
@@ -107,10 +108,14 @@ public class FlowerAndGhostTests
 		Assert.True(first == null);
 		Assert.Equal("1", AchievementsManager.instance.localAchievementCount("Ghosts_20_Times"));
 
+		// Level with Bob and three units away, the ghost eats him only once it reaches him.
 		var second = room.transform.Find("ghost2").gameObject;
+		LevelHost.Bob.transform.position = new Vector3(1, 0, LevelHost.Bob.transform.position.z);
 		NotificationCenter.getI.postNotification("ghost2_comes", null);
 		var bob = LevelHost.Bob.GetComponent<BobController>();
-		Engine.Run(3f);
+		Engine.Run(1.3f);
+		Assert.False(bob.isFailed);
+		Engine.Run(1.7f);
 		Assert.Equal("full_after_grabbed", Animation(second));
 		Assert.True(bob.isFailed);
 	}

@@ -54,7 +54,7 @@ public class FrogTests
 		Assert.Equal("sleeps", Animation(sleeper));
 		var bob = LevelHost.Bob.GetComponent<BobController>();
 		LevelHost.Touch(LevelHost.Bob, "sensor", sleeper, "sensor");
-		Engine.Run(3f);
+		Engine.Run(4f);
 		Assert.True(bob.isFailed);
 	}
 }

@@ -143,9 +143,13 @@ public class StoryObjectsTests
 		LevelHost.Place("puck_start [pos=4,1,0]");
 		var puck = LevelHost.Place("puck\n  + Rigidbody2D\n  + CircleCollider2D\n  + LevelItem\n      ownEventsEnable = [false, false]\n      sendEventsEnable = [false]\n  + LevelPhysicsObject\n  + LevelHockeyBall\n      event_name = puck_hit\n      force = 100\n      trigger = @/level_container/goal\n      StartPos = @/level_container/puck_start");
 		Assert.Equal(new Vector2(4, 1), (Vector2)puck.transform.position);
+		int hits = 0;
+		NotificationCenter.getI.addCallback("puck_hit", s => hits++);
+		Post("shoot");
 		Post("shoot");
 		Assert.Equal("hockey_player_hit", Animation(player));
 		Engine.Run(0.6f);
+		Assert.Equal(1, hits);
 		Assert.True(puck.GetComponent<Rigidbody2D>().velocity.x < 0);
 		Assert.Equal("1", AchievementsManager.instance.localAchievementCount("Hockey_Star"));
 		Engine.Run(0.5f);

@@ -47,10 +47,13 @@ public class WaterAndGroundTests
 		Engine.Trigger(LevelHost.Sensor, underBoard.transform.Find("colliders/trigger").GetComponent<Collider2D>(), "Stay");
 		Assert.Equal("attacks_board", Animation(underBoard));
 		Assert.False(bob.isFailed);
+		Engine.Trigger(LevelHost.Sensor, underBoard.transform.Find("colliders/trigger").GetComponent<Collider2D>(), "Exit");
+		LevelHost.BobTouches(underBoard);
 
 		Object.DestroyImmediate(board);
 		Engine.Trigger(LevelHost.Sensor, underBoard.transform.Find("colliders/trigger").GetComponent<Collider2D>(), "Stay");
 		Assert.Equal("grabbed_bob", Animation(underBoard));
+		Assert.Single(DarkTonic.MasterAudio.MasterAudio.receivedEvents, e => e == "Worm_CoughtBob");
 		Engine.Run(1f);
 		Assert.True(bob.isFailed);
 		Assert.False(bob.gameObject.activeSelf);
