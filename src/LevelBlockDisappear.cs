@@ -188,15 +188,15 @@ public class LevelBlockDisappear : LevelObject
     }
 
     /// <summary>
-    /// Tints every slot, then resets the skeleton.
+    /// Resets the skeleton, then tints every slot of the rebuilt one.
     /// </summary>
     public void ChangeColor(Color32 renderColor)
     {
         SkeletonAnimation graphics = gameObject.transform.Find("graphics").GetComponent<SkeletonAnimation>();
+        graphics.Reset();
         foreach (Spine.Slot part in graphics.skeleton.Slots)
         {
             part.SetColor(renderColor);
         }
-        graphics.Reset();
     }
 }

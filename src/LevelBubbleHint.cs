@@ -34,8 +34,8 @@ public class LevelBubbleHint : LevelObject
 	private float textAlphaSpeed;
 
 	/// <summary>
-	/// Guarded by isShowed because forcedAnimate calls this again; running it twice would divide
-	/// the offsets by 100 again and shift the bubble twice.
+	/// Guarded by isShowed, and forcedAnimate calls it only for a bubble not configured yet;
+	/// running it twice would divide the offsets by 100 again and shift the bubble twice.
 	/// </summary>
 	public override void configurate()
 	{
@@ -107,7 +107,7 @@ public class LevelBubbleHint : LevelObject
 
 	public void forcedAnimate()
 	{
-		configurate();
+		if (graphics == null) configurate();
 		isShowed = true;
 		StartCoroutine("fadeInAnim");
 		StartCoroutine("fadeInTextAnim");

@@ -92,5 +92,10 @@ public class LevelDarkness : LevelObject
 		// Only the collider is destroyed, so the faded sprite stays and the area below becomes
 		// tappable.
 		Destroy(lockCollider);
+
+		if (levelItem.sendEventsEnable[EVENT_ON_HIDDEN])
+		{
+			NotificationCenter.getI.postNotification(levelItem.sendEvents[EVENT_ON_HIDDEN], this);
+		}
 	}
 } // end LevelDarkness

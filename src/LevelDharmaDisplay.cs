@@ -113,6 +113,8 @@ public class LevelDharmaDisplay : LevelObject {
 		showNumbers = false;
 		// Restarting the timer and rebinding the tap resumes the countdown from 108.
 		Invoke("UpdateTimer", speedCounting);
+		// A countdown that ran out by itself left the tap bound, so it is bound once.
+		touchZone.OnDown -= onMouseDown;
 		touchZone.OnDown += onMouseDown;
 	}
 	

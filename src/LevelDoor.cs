@@ -100,6 +100,8 @@ public class LevelDoor : LevelObject
 			// Speed is set from the current distance so each move lasts completeTime: 4 units at 1
 			// s gives 4 units per second.
 			speed = Vector3.Distance(door.transform.localPosition, targetPosition) / completeTime;
+			// A move the other way still running is stopped, so one coroutine moves the door.
+			StopAllCoroutines();
 			StartCoroutine(moveDoor());
 		}
 	}
@@ -111,6 +113,8 @@ public class LevelDoor : LevelObject
 			isOpened = false;
 			targetPosition = new Vector3(closePosition.x, closePosition.y, base.transform.localPosition.z);
 			speed = Vector3.Distance(door.transform.localPosition, targetPosition) / completeTime;
+			// A move the other way still running is stopped, so one coroutine moves the door.
+			StopAllCoroutines();
 			StartCoroutine(moveDoor());
 		}
 	}

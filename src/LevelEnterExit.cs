@@ -394,6 +394,7 @@ public class LevelEnterExit : LevelObject
     //Боб вошёл в окно
     void bobComesToPortal(Spine.AnimationState state, int trackIndex, int loopCount)
     {
+        graphix.state.Complete -= bobComesToPortal;
         //Скрываем боба, даём ему возможность телепортироватся
         bob.setActiveForPortal();
 

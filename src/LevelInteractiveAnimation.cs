@@ -76,6 +76,8 @@ public class LevelInteractiveAnimation : LevelObject {
 				setState(first_animation_name, true, true);
 			}
 			
+			// setState has attached it already when it set the first animation.
+			graphix.state.Event -= onAnimationEvent;
 			graphix.state.Event += onAnimationEvent;
 			checkIsContainClicks();
 		}
@@ -97,6 +99,7 @@ public class LevelInteractiveAnimation : LevelObject {
 		}
 		
 		if(levelItem.sendEventsEnable[EVENT_ON_ANIMATION_END]){
+			graphix.state.Complete -= onAnimationEnd;
 			graphix.state.Complete += onAnimationEnd;
 		}
 	}
@@ -306,8 +309,7 @@ public class LevelInteractiveAnimation : LevelObject {
 		graphix.skeleton.flipX = flipX;
 		graphix.gameObject.SetActive(true);
 		
-		// Adds another Complete handler on every change of state, so the same end notification can
-		// be posted more than once.
+		// Reset has made a new state, which takes the Complete handler once.
 		if(levelItem.sendEventsEnable[EVENT_ON_ANIMATION_END]){
 			graphix.state.Complete += onAnimationEnd;
 		}

@@ -48,6 +48,14 @@ public class LevelLever : LevelObject{
 		}
 	}
 	
+	protected override void removeEventsFromNotificationCenter() {
+		base.removeEventsFromNotificationCenter();
+
+		if(levelItem.ownEventsEnable[LevelLever.EVENT_TO_SWITCH_ACTIVE]){
+			NotificationCenter.getI.removeCallback(levelItem.ownEvents[LevelLever.EVENT_TO_SWITCH_ACTIVE], switchActive);
+		}
+	}
+
 	public void switchActive(object sender_in) {
 		isActive = !isActive;
 		touchItemUtil.cursorState = isActive ? "hand" : "arrow" ;
@@ -94,8 +102,8 @@ public class LevelLever : LevelObject{
 			targetPosition = new Vector3(0.23f, 0.4098156f);
 			targetRotation = new Vector3(0f, 0f, 146.4f);
 		}
-		// Each switch starts a new animateLever coroutine without stopping the one already
-		// running.
+		// A switch mid-way stops the running animateLever, so one coroutine moves the lever.
+		StopCoroutine("animateLever");
 		StartCoroutine("animateLever");
 	}
 

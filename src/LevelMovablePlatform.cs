@@ -205,10 +205,12 @@ public class LevelMovablePlatform : LevelObject {
 			return;
 		}
 
-		// Points are appended, so a route already underway is extended, not replaced.
-		if (currentWay == null) {
-			currentWay = new ArrayList();
+		// A move underway is cut short at its target, as toMove does, and the route is built anew.
+		if (currentWay != null && nextPoint != null) {
+			StopCoroutine("movePlatform");
+			currentPoint = (int)nextPoint["id"];
 		}
+		currentWay = new ArrayList();
 		
 		for (int i = (currentPoint + 1); i < points.Count; i++ ) {
 			Hashtable point = new Hashtable();
@@ -229,9 +231,11 @@ public class LevelMovablePlatform : LevelObject {
 			return;
 		}
 
-		if (currentWay == null) {
-			currentWay = new ArrayList();
+		if (currentWay != null && nextPoint != null) {
+			StopCoroutine("movePlatform");
+			currentPoint = (int)nextPoint["id"];
 		}
+		currentWay = new ArrayList();
 		
 		for (int i = currentPoint - 1; i >= 0; i-- ) {
 			Hashtable point = new Hashtable();
@@ -392,7 +396,11 @@ public class LevelMovablePlatform : LevelObject {
 			// back because the list shrank.
 			for (int i = 0; i < collidersOnPlatform.Count; i++) {
 				Collider2D collider = (Collider2D) collidersOnPlatform[i];
-				if (!collider.gameObject.activeInHierarchy) {
+				// A destroyed rider is dropped without being read.
+				if (collider == null) {
+					collidersOnPlatform.RemoveAt(i);
+					i--;
+				} else if (!collider.gameObject.activeInHierarchy) {
 					onTriggerExit2D(collider);
 					i--;
 				}

@@ -148,8 +148,8 @@ public class LevelParams : MonoBehaviour
 		//destroy all listeners connected with current level script instance
 		private void OnDestroy ()
 		{
-				// Only the star callback is removed here; the puzzle callback stays registered.
 				NotificationCenter.getI.removeCallback ("star_collected", starCollected);
+				NotificationCenter.getI.removeCallback ("puzzle_collected", puzzleCollected);
 	
 		}
 

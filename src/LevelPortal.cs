@@ -56,7 +56,7 @@ public class LevelPortal : LevelObject {
 		if (collider_in.transform.parent.parent.name == "Garlic") {
 			
 			// This removes the partner's enter handler so the arriving object does not bounce
-			// back.
+			// back; the partner takes it back when the object leaves it.
 			connectedPortal.showObject();
 
 			collider_in.transform.parent.parent.transform.position = new Vector3(connectedPortal.transform.position.x, connectedPortal.transform.position.y, collider_in.transform.parent.parent.transform.position.z);
@@ -78,7 +78,8 @@ public class LevelPortal : LevelObject {
 		}
 	}
 	protected virtual void onColliderExit(Collider2D collider_in){
-		if(collider_in.name == "sensor" && collider_in.transform.parent.name == "bob"){
+		if((collider_in.name == "sensor" && collider_in.transform.parent.name == "bob") || collider_in.transform.parent.parent.name == "Garlic"){
+				colliderExtension.onColliderEnter_evnt -=onColliderEnter;
 				colliderExtension.onColliderEnter_evnt +=onColliderEnter;
 			if(bob != null){
 				bob.changeIsBlocked(false);
@@ -119,7 +120,7 @@ public class LevelPortal : LevelObject {
 		// The enter handler stays off at the arrival portal until Bob's sensor leaves it again.
 		colliderExtension.onColliderEnter_evnt -=onColliderEnter;
 		checkedTransform.position = new Vector3(transform.position.x, transform.position.y, checkedTransform.position.z);
-		checkedTransform.GetComponent<Rigidbody2D>().velocity.Set(0f, 0f);
+		checkedTransform.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
 		if(bob != null){
 			bob.changeIsBlocked(true);
 			for(int i = 0; i < bob.transform.Find("physics_states").childCount; i ++){
@@ -151,5 +152,7 @@ public class LevelPortal : LevelObject {
 	}
 	public void showObject(){
 		colliderExtension.onColliderEnter_evnt -=onColliderEnter;
+		colliderExtension.onColliderExit_evnt -=onColliderExit;
+		colliderExtension.onColliderExit_evnt +=onColliderExit;
 	}
 }

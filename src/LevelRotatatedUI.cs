@@ -100,7 +100,7 @@ public class LevelRotatatedUI : LevelObject
 
         if (transform.eulerAngles.z > 330)
         {
-            if (transform.eulerAngles.z < 359 && this.lastAngle < 30)
+            if (transform.eulerAngles.z < 360 && this.lastAngle < 30)
             {
                 rotatingCounter--;
             }

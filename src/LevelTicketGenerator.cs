@@ -51,7 +51,8 @@ public class LevelTicketGenerator : LevelObject {
 		SetKinematic(ticket.GetComponent<LevelItem>().rigidbodyObject.GetComponent<Rigidbody2D>());
 		ticket.transform.Find("graphics").gameObject.SetActive(false);
 		ticket.transform.position = new Vector3(returnPosition.x, returnPosition.y, ticket.transform.position.z);
-		setState("appearance", false);
+		// Restarted even when it is the animation already set, so that it completes again.
+		setState("appearance", false, true);
 
 		graphix.timeScale = 1;
 		// The button only works after the "appearance" animation completes once.

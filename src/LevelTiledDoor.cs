@@ -176,8 +176,8 @@ public class LevelTiledDoor : LevelObject
 		{
 			StopAllCoroutines();
 			isOpened = false;
-			// The y step is made non-negative, while x stays signed and is later subtracted.
-			float num = ((!(dimensionsOpen.y < dimensionsClose.y)) ? (dimensionsClose.y - dimensionsOpen.y) : (dimensionsOpen.y - dimensionsClose.y));
+			// Both steps are signed and later subtracted, so the height too moves toward the close size.
+			float num = dimensionsOpen.y - dimensionsClose.y;
 			speed = new Vector2((dimensionsOpen.x - dimensionsClose.x) / completeTime, num / completeTime);
 			if (isAnimateCollider)
 			{

@@ -54,6 +54,12 @@ public class LevelPartsTests
 		Engine.Run(1f);
 		Assert.True(bubble.transform.Find("hint_text").gameObject.activeSelf);
 		Assert.True(hint.transform.Find("arrow").gameObject.activeSelf);
+
+		// Shown by force after the level configured it, the bubble slides back to where it stands.
+		var forced = LevelHost.Place("forced\n  + LevelItem\n      ownEvents = [-, -, -]\n      ownEventsEnable = [false, false, false]\n  + LevelBubbleHint\n      offsetY = 50\n      showTime = 1\n      localizationKey = CLOUD\n      customLocKit = null\n  graphics\n    + tk2dSprite\n  hint_text\n    + tk2dTextMesh");
+		forced.GetComponent<LevelBubbleHint>().forcedAnimate();
+		Engine.Run(1.2f);
+		Assert.Equal(0f, forced.transform.position.y, 3);
 	}
 
 	[Fact]

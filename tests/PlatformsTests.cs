@@ -41,7 +41,19 @@ public class MovingPlatformsTests
 	{
 		if (Fresh.Rerun(this)) return;
 		LevelHost.Start(1, 3);
-		var platform = LevelHost.Place(Platform("lift", "LevelMovablePlatform").Replace("ownEventsEnable = [false, false, false, false, false]", "ownEventsEnable = [false, true, true, false, false]\n      isEventsObject = true")).transform.Find("lift");
+		var platform = LevelHost.Place(Platform("lift", "LevelMovablePlatform").Replace("ownEventsEnable = [false, false, false, false, false]", "ownEventsEnable = [false, true, true, true, true]\n      isEventsObject = true")).transform.Find("lift");
+		int ended = 0;
+		NotificationCenter.getI.addCallback("ended", s => ended++);
+		// Sent twice while moving, the move to the end is made once.
+		Post("e");
+		Engine.Run(0.2f);
+		Post("e");
+		Engine.Run(3f);
+		Assert.Equal(new Vector2(4, 1), (Vector2)platform.position);
+		Assert.Equal(1, ended);
+		Post("d");
+		Engine.Run(3f);
+		Assert.Equal(Vector2.zero, (Vector2)platform.position);
 		Post("c");
 		Engine.Run(1.5f);
 		Assert.Equal(new Vector2(2, 0), (Vector2)platform.position);
@@ -104,6 +116,15 @@ public class MovingPlatformsTests
 			Engine.Step();
 		}
 		Assert.Equal(-1f, platform.position.x);
+		// Past zero forward, then slowly back past it: the turn counted forward is taken back.
+		float valueAt10 = 0;
+		foreach (float angle in new[] { 360f, 370f, 380f, 375f, 370.5f, 369.5f })
+		{
+			MouseAt(3 + Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad));
+			Engine.Step();
+			if (angle == 380f) valueAt10 = wheel.GetComponent<LevelRotatatedUI>().value;
+		}
+		Assert.True(wheel.GetComponent<LevelRotatatedUI>().value < valueAt10);
 		wheel.GetComponent<tk2dUIItem>().Release();
 	}
 

@@ -13,6 +13,11 @@ public class PortalsAndTiledDoorsTests
 		var bob = LevelHost.Bob.GetComponent<BobController>();
 		string portal = "  + LevelItem\n  + LevelPortal\n" + Trigger;
 		var tubes = LevelHost.Place("tubes\n  first [pos=-0.6,0,0]\n" + LevelHost.Indent(portal) + "  second [pos=5,1,0]\n" + LevelHost.Indent(portal));
+		// Garlic goes through too, and the portal it came out of takes Bob once it has left.
+		var garlic = LevelHost.Place("Garlic [pos=5,1,0]\n  + Rigidbody2D\n  colliders\n    c\n      + BoxCollider2D");
+		LevelHost.Touch(garlic, "colliders/c", tubes.transform.Find("second").gameObject, "colliders/trigger");
+		Assert.Equal(new Vector2(-0.6f, 0), (Vector2)garlic.transform.position);
+		Engine.Trigger(At(garlic, "colliders/c"), At(tubes, "first/colliders/trigger"), "Exit");
 		LevelHost.BobTouches(tubes.transform.Find("first").gameObject);
 		Assert.True(bob.isBlocked);
 		Engine.Trigger(LevelHost.Sensor, tubes.transform.Find("first/colliders/trigger").GetComponent<Collider2D>(), "Stay");
@@ -78,13 +83,16 @@ public class PortalsAndTiledDoorsTests
 		LevelHost.Touch(ticket, "colliders/c", machine, "colliders/trigger");
 		Assert.Equal(new Vector2(1, 2), (Vector2)ticket.transform.position);
 
-		var dark = LevelHost.Place("dark\n  + BoxCollider\n  + LevelItem\n      isEventsObject = true\n      ownEvents = [lamp_on]\n      ownEventsEnable = [true]\n  + LevelDarkness\n  graphics\n    + tk2dSlicedSprite\n        dimensions = (400, 300)");
+		var dark = LevelHost.Place("dark\n  + BoxCollider\n  + LevelItem\n      isEventsObject = true\n      ownEvents = [lamp_on]\n      ownEventsEnable = [true]\n      sendEvents = [lit]\n      sendEventsEnable = [true]\n  + LevelDarkness\n  graphics\n    + tk2dSlicedSprite\n        dimensions = (400, 300)");
 		Assert.Equal(new Vector3(3.7f, 2.7f, 1f), dark.GetComponent<BoxCollider>().size);
+		int lit = 0;
+		NotificationCenter.getI.addCallback("lit", s => lit++);
 		Post("lamp_on");
 		Engine.Run(0.5f);
 		Assert.Equal(0.5f, dark.transform.Find("graphics").GetComponent<tk2dSlicedSprite>().color.a, 1);
 		Engine.Run(1f);
 		Assert.Null(dark.GetComponent<BoxCollider>());
+		Assert.Equal(1, lit);
 	}
 
 	[Fact]
