@@ -59,12 +59,15 @@ public class Comics : MonoBehaviour {
 
 	void finish () {
 		// The scene change waits for the restart layer to finish showing, so the switch happens
-		// behind it.
+		// behind it; a second skip binds it no second time.
+		restartLayer.onShowed_evnt -= restartLayerShowed;
 		restartLayer.onShowed_evnt += restartLayerShowed;
 		restartLayer.show();
 	}
 
 	void restartLayerShowed (RestartLayer layer_in) {
+		// Once: a second show of the layer finds it unbound.
+		restartLayer.onShowed_evnt -= restartLayerShowed;
 		if (isFirstLevelOfRoom) {
 			GlobalScenesManager.instance.loadLevel(true);
 		} else {

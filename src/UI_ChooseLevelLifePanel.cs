@@ -76,7 +76,9 @@ public class UI_ChooseLevelLifePanel : MonoBehaviour {
 
 
 		Free2PlayManager.instance.ShowRewardedVideoAd ("restore_lives");
-		// The handler removes itself when the ad closes, so one watch restores lives once.
+		// The handler removes itself when the ad closes, and a tap with no video ready left it
+		// bound already, so one watch restores lives once.
+		Free2PlayManager.instance.HideAd -= Instance_HideAd;
 		Free2PlayManager.instance.HideAd += Instance_HideAd;
 	}
 

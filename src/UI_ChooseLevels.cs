@@ -237,6 +237,7 @@ public class UI_ChooseLevels : MonoBehaviour {
 
 	void toRoomsMenuButtonClicked(){
 		nextMenu = "rooms_menu";
+		restartLayer.onShowed_evnt -= restartLayerShowed;
 		restartLayer.onShowed_evnt += restartLayerShowed;
 		restartLayer.show ();
 	}
@@ -290,8 +291,9 @@ public class UI_ChooseLevels : MonoBehaviour {
 			{"Scene ", Application.loadedLevelName},
 		});
 		Free2PlayManager.instance.ShowRewardedVideoAd2("restore_lives");
-		// HideAd is subscribed after the video is requested; Instance_HideAd removes itself so a
-		// life is restored once per video.
+		// HideAd is subscribed once after the video is requested; Instance_HideAd removes itself so
+		// a life is restored once per video.
+		Free2PlayManager.instance.HideAd -= Instance_HideAd;
 		Free2PlayManager.instance.HideAd += Instance_HideAd;
 	}
 	private void Instance_HideAd()

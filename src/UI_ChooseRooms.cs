@@ -152,6 +152,8 @@ public class UI_ChooseRooms : MonoBehaviour
 		roomsContainerPosBeforTouch = roomsContainer.position;
 
         isMouseDown = true;
+        // Each touch waits again for the 0.11 drag threshold.
+        isSwipeBegin = false;
 		Vector3 mousePosition = tk2dCamera.Instance.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
         swipeBeginX = mousePosition.x;
 	}

@@ -41,12 +41,14 @@ public class UI_Credits : MonoBehaviour {
 
 
 	void toMainMenuClicked () {
-		// Loading waits for the layer to be fully shown.
+		// Loading waits for the layer to be fully shown, and is bound once.
+		restartLayer.onShowed_evnt -= toMainMenu;
 		restartLayer.onShowed_evnt += toMainMenu;
 		restartLayer.show();
 	}
 
 	void toMainMenu (RestartLayer layer) {
+		restartLayer.onShowed_evnt -= toMainMenu;
 		Application.LoadLevel("main_menu");
 	}
 

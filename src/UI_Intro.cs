@@ -42,6 +42,8 @@ public class UI_Intro : MonoBehaviour {
 	void startLoadMainMenu (Spine.AnimationState state, int trackIndex) {
 
 		GetComponent<SkeletonAnimation>().state.End -= startLoadMainMenu;
+		// A key press before the timer leaves the menu to load once.
+		CancelInvoke("SetHideIntro");
 		isWillOutNow = true;
 		RestartLayer.add (false, true);
 		// The one-second wait gives the restart layer time to cover the screen.

@@ -41,6 +41,11 @@ public class UI_LevelLifePanel : MonoBehaviour
 		}
 	}
 
+	private void OnDestroy()
+	{
+		NotificationCenter.getI.removeCallback("restore_life_to_default", new NotificationCenter.callback(this.updateImages));
+	}
+
 	private void updateImages(Object arg)
 	{
 		this.loadLife();

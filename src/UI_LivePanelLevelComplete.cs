@@ -79,6 +79,10 @@ public class UI_LivePanelLevelComplete : MonoBehaviour {
 		}
 	}
 
+	void OnDestroy () {
+		NotificationCenter.getI.removeCallback ("restore_life_to_default", updateImages);
+	}
+
 	void updateImages(Object arg){
 		loadLife ();
 	}
@@ -90,6 +94,8 @@ public class UI_LivePanelLevelComplete : MonoBehaviour {
 	
 	void _buttonPress_OnUp(){
 		Free2PlayManager.instance.ShowRewardedVideoAd("level_complete_panel");
+		// A tap while no video is ready left it bound already: it is bound once.
+		Free2PlayManager.instance.HideAd -= AfterAd;
 		Free2PlayManager.instance.HideAd += AfterAd;
 	}
 	void AfterAd(){
@@ -120,6 +126,7 @@ public class UI_LivePanelLevelComplete : MonoBehaviour {
 	}
 
 	void HearthFlightState_Complete(Spine.AnimationState state, int trackIndex, int loopCount) {
+		hearth.state.Complete -= HearthFlightState_Complete;
 
 		// After the first video, every later grant adds the accumulated bonus on top of the base
 		// amount.

@@ -70,7 +70,7 @@ public class UI_LockedMessage : MonoBehaviour {
 		UI_LockedMessage lmd = newObject.GetComponent<UI_LockedMessage>();
 			
 		// configurate runs before lmc is assigned, so lmc is still null inside it. The outfits
-		// variant reaches its container through transform.parent and GameObject.Find instead.
+		// variant reaches its container through transform.parent instead.
 		lmd.configurate(type, numOfStarsNeed, numOfPuzzlesNeed);
 		lmd.lmc = lmc;
 
@@ -156,7 +156,7 @@ public class UI_LockedMessage : MonoBehaviour {
 				Object overlayObject = Resources.Load("prefabs/UI/overlay");
 				overlay = Instantiate(overlayObject) as GameObject;
 				overlay.name = "overlay_bg";
-				overlay.transform.parent = GameObject.Find("Locked Message Container").transform;
+				overlay.transform.parent = transform.parent;
 				
 				// The overlay sits one unit further along z than the message, so it draws behind
 				// it.
@@ -312,6 +312,8 @@ public class UI_LockedMessage : MonoBehaviour {
 
 	public void RemoveMessage() {
 		okBtn.OnUp -= remove;
+		okBtn.OnUp -= hide;
+		NotificationCenter.getI.removeCallback("premium_game_bought", premium_bought);
 		Destroy(transform.parent.gameObject);
 	}
 

@@ -217,8 +217,9 @@ public class UI_NewRoulette : MonoBehaviour{
 			Arrow.state.Complete += ArrowState_Complete;
 		}
 		Free2PlayManager.instance.ShowRewardedVideoAd ("roulette");
-		// AfterAd runs when the ad is hidden. It unsubscribes itself, so every click adds exactly
-		// one handler.
+		// AfterAd runs when the ad is hidden. It unsubscribes itself, and a click with no video
+		// ready left it bound already, so it is bound once.
+		Free2PlayManager.instance.HideAd -= AfterAd;
 		Free2PlayManager.instance.HideAd += AfterAd;
 	}
 
@@ -415,7 +416,7 @@ public class UI_NewRoulette : MonoBehaviour{
 		costumePref.gameObject.SetActive(true);
 		//при запуске из просмотра уровней костюм очень высоко
 		if (!ShowOnStage)
-			costumePref.gameObject.transform.position = new Vector3(costumePref.transform.position.x,costumePref.transform.position.x, -1.8f);
+			costumePref.gameObject.transform.position = new Vector3(costumePref.transform.position.x,costumePref.transform.position.y, -1.8f);
 		costumePref.AnimationName = "animation";
 		costumePref.Reset();
 		costumePref.state.Event += listenerEventGift;
@@ -504,13 +505,14 @@ public class UI_NewRoulette : MonoBehaviour{
 			lastGift = "live";
 		}
 
-		// Clamps the value so the result stays inside the reel's 1 to 10 range.
+		// Clamps the value so the result stays inside the reel's 1 to 10 range; with no costume
+		// left it is the odd 9, which gives lives.
 		if(element > 10) {
 			element = 10;
 			lastGift = "costume";
 			if (availableCostumeInConfig() == 0)
 			{
-				element = 10;
+				element = 9;
 				lastGift = "live";
 			}
 		} else if(element <= 0) {

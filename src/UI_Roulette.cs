@@ -129,6 +129,7 @@ public class UI_Roulette : MonoBehaviour
 	{
 		SavesManager.getI.isAttemptsRoulette = false;
 		showAD_button.gameObject.SetActive(true);
+		showAD_button.OnUp -= ShowAD_button_OnUp;
 		showAD_button.OnUp += ShowAD_button_OnUp;
 	}
 
@@ -285,6 +286,10 @@ public class UI_Roulette : MonoBehaviour
 		costumeConfig = SavesManager.getI.getSkinsNewConfig();
 
 		XmlNodeList xml = costumeConfig.ChildNodes;
+		// The ribbon's costume gifts are drawn from these skins.
+		skinSortedList = new ArrayList();
+		foreach (XmlNode node in xml)
+			skinSortedList.Add(node);
 	}
 
 	XmlNode getSkinUsedCostume()
@@ -329,7 +334,7 @@ public class UI_Roulette : MonoBehaviour
 				{
 					speed -= 1f;
 				}
-				else if(speed < 40 && speed > 30 )
+				else if(speed <= 40 && speed > 30 )
 				{
 					speed -= 0.35f;
 				}
@@ -392,6 +397,7 @@ public class UI_Roulette : MonoBehaviour
 		}
 		// Subscribing to HideAd is how the reward is granted when the ad closes.
 		Free2PlayManager.instance.ShowRewardedVideoAd("roulette");
+		Free2PlayManager.instance.HideAd -= afterShowAD;
 		Free2PlayManager.instance.HideAd += afterShowAD;
 	}
 

@@ -202,8 +202,6 @@ if (skinPrefab == null) { skinPrefab = UnityEngine.Resources.Load("prefabs/UI/Sh
 if (allOutfitsPrefab == null) { allOutfitsPrefab = UnityEngine.Resources.Load("prefabs/UI/unlock_all_outfits"); }
 System.Xml.XmlNodeList xmlSkins = skinsConfig.ChildNodes;
 System.Xml.XmlNodeList xmlSortedSkins = skinsSortedConfig.ChildNodes;
-// Page count used as the last page index; tutorial mode is limited to one page.
-numOfSkinPages = isTutorialMode ? 1 : (xmlSkins.Count / 6) - 3;
 System.Collections.ArrayList arrSortedSkins = new System.Collections.ArrayList();
 // Order comes from costume_order; entries with hide="true" are skipped and names missing from the
 // saved config produce nothing.
@@ -213,6 +211,8 @@ foreach (System.Xml.XmlNode s in xmlSkins) {
 if (s.Attributes["name"].Value == skin.Attributes["name"].Value) { arrSortedSkins.Add(s); }
 }
 }
+// The last page index, from the skins shown (six a page); tutorial mode is limited to one page.
+numOfSkinPages = isTutorialMode ? 1 : (arrSortedSkins.Count - 1) / 6;
 // Copies the order version into the saved config and persists it on every rebuild.
 skinsConfig.Attributes["version_order"].Value = skinsSortedConfig.Attributes["version_order"].Value;
 SavesManager.getI.save();

@@ -25,6 +25,7 @@ UI_LockedMessage.WatchADs += ShowADByPanel;
 
 private void ShowADByPanel() {
 Free2PlayManager.instance.ShowRewardedVideoAd("level");
+Free2PlayManager.instance.HideAd -= AfterAd;
 Free2PlayManager.instance.HideAd += AfterAd;
 }
 

@@ -43,11 +43,18 @@ public class LevelCompleteTests
 		var plus = Panel.Find("live_panel/plus_btn").GetComponent<tk2dUIItem>();
 		Assert.Equal("+1", plus.transform.Find("text").GetComponent<tk2dTextMesh>().text);
 
+		// A tap while no video is ready gives nothing, and later adds nothing to the reward.
+		plus.Tap();
+		Engine.Run(1f);
 		IronSource.SetRewardedVideoReady(true);
 		plus.Tap();
 		Engine.Run(3f);
 		Assert.Equal(2, SavesManager.getI.getLife());
 		Assert.Equal("+2", plus.transform.Find("text").GetComponent<tk2dTextMesh>().text);
+
+		plus.Tap();
+		Engine.Run(3f);
+		Assert.Equal(4, SavesManager.getI.getLife());
 	}
 
 	[Fact]

@@ -96,15 +96,18 @@ public class LevelsMenuTests
 	public void The_last_comic_of_a_room_moves_on_to_the_next_room_and_the_rooms_menu()
 	{
 		if (Fresh.Rerun(this)) return;
-		ToLevels(3);
+		ToLevels(2);
 		Game.getI.currentLevel = 25;
 		NotificationCenter.getI.postNotification("to_next_level", null);
 		Host.RunUntilScene("Comics");
-		Assert.Equal("finish_room_3", GameObject.Find("Comics/anim").GetComponent<SkeletonAnimation>().AnimationName);
+		Assert.Equal("finish_room_2", GameObject.Find("Comics/anim").GetComponent<SkeletonAnimation>().AnimationName);
 		Engine.Run(0.6f);
+		// A skip and then Escape move on by one room.
 		Host.Tap("Comics/skipButton");
+		Input.PressKey(KeyCode.Escape);
+		Engine.Step();
 		Host.RunUntilScene("choose_rooms");
-		Assert.Equal(4, Game.getI.currentChapter);
+		Assert.Equal(3, Game.getI.currentChapter);
 		Assert.Equal(1, Game.getI.currentLevel);
 	}
 }

@@ -63,6 +63,22 @@ public class RouletteTests
 		Assert.Matches("^(59|00):[0-9][0-9]$", timer.text);
 		Assert.False(roulette.start_roulette_btn.GetComponent<BoxCollider>().enabled);
 	}
+
+	[Fact]
+	public void With_every_costume_taken_a_spin_past_the_reel_end_gives_lives()
+	{
+		if (Fresh.Rerun(this)) return;
+		var roulette = Open();
+		foreach (System.Xml.XmlNode skin in SavesManager.getI.getSkinsNewConfig().ChildNodes) skin.Attributes["is_available"].Value = "true";
+		SavesManager.getI.isFirstRoulette = false;
+		SavesManager.getI.setLastGiftInArray("live");
+		IronSource.SetRewardedVideoReady(true);
+		// This seed draws the last step of the reel, which passes its end.
+		UnityEngine.Random.InitState(4);
+		Spin(roulette);
+		Assert.False(roulette.CardAnim.gameObject.activeSelf);
+		Assert.True(SavesManager.getI.getLife() > 3);
+	}
 }
 
 public class RouletteSceneTests
@@ -78,6 +94,14 @@ public class RouletteSceneTests
 		Engine.Run(1f);
 		var roulette = GameObject.Find("Roulette").GetComponent<UI_NewRoulette>();
 		Assert.False(roulette.ShowOnStage);
+		// Off the stage the costume comes forward where it stands.
+		roulette.costumePref.transform.position = new Vector3(1, 2, 0);
+		IronSource.SetRewardedVideoReady(true);
+		roulette.start_roulette_btn.Tap();
+		Engine.Run(3f);
+		Assert.Equal(new Vector3(1, 2, -1.8f), roulette.costumePref.transform.position);
+		roulette.card_back_btn.Tap();
+		Engine.Step();
 		roulette.closeButton.Tap();
 		Host.RunUntilScene("choose_rooms");
 		Assert.Equal("", Game.lastSceneForRoulette);
