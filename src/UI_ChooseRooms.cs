@@ -60,7 +60,7 @@ public class UI_ChooseRooms : MonoBehaviour
 	}
 	void Start () 
 	{
-		NotificationCenter.getI.addCallback("unlock_all_chapters_bought", new NotificationCenter.callback(unlockChapter));
+		NotificationCenter.getI.addCallback("unlock_all_chapters_bought", unlockChapter);
 
 		leftBorder = roomsContainer.transform.position.x;
 		// The container may move left by 5 per extra child. With 7 children, rightBorder =
@@ -84,7 +84,7 @@ public class UI_ChooseRooms : MonoBehaviour
     }
     private void OnDestroy()
     {
-        NotificationCenter.getI.removeCallback("unlock_all_chapters_bought", new NotificationCenter.callback(unlockChapter));
+        NotificationCenter.getI.removeCallback("unlock_all_chapters_bought", unlockChapter);
     }
 
     /// <summary>
@@ -168,7 +168,7 @@ public class UI_ChooseRooms : MonoBehaviour
             if (isShopShow)
                 return;
             GameObject forceField = GameObject.Find("Locked Message Container");
-            if ((bool)forceField)
+            if (forceField)
             {
                 return;
             }

@@ -19,25 +19,21 @@ public class UI_Level : MonoBehaviour
 
 	public event Action<UI_Level> onPuzzleClosed_evnt;
 
-	public UI_Level()
-	{
-	}
-
 	private void Start()
 	{
-		this.correctUI();
+		correctUI();
 		// These four callbacks must stay paired with the removals in OnDestroy, or the
 		// notification center keeps calling into a destroyed object.
-		NotificationCenter.getI.addCallback("reload_level_request", new NotificationCenter.callback(this.restartLayerShow));
-		NotificationCenter.getI.addCallback("to_levels_menu_request", new NotificationCenter.callback(this.toLevelsMenu));
-		NotificationCenter.getI.addCallback("to_next_level_request", new NotificationCenter.callback(this.toNextLevel));
-		NotificationCenter.getI.addCallback("lock_restart_button", new NotificationCenter.callback(this.toRestarButton));
+		NotificationCenter.getI.addCallback("reload_level_request", restartLayerShow);
+		NotificationCenter.getI.addCallback("to_levels_menu_request", toLevelsMenu);
+		NotificationCenter.getI.addCallback("to_next_level_request", toNextLevel);
+		NotificationCenter.getI.addCallback("lock_restart_button", toRestarButton);
 		// Clears the failed flag so a fresh level starts counting restarts against a life again.
 		SavesManager.getI.SetLevelFailed(false);
 		Free2PlayManager.instance.InitInterstitialAd();
 		Free2PlayManager.instance.InitRewardedVideo();
 		// Created here, so the navigation methods must not run before Start.
-		this.restartLayerPanel = RestartLayer.add(true, false);
+		restartLayerPanel = RestartLayer.add(true, false);
 		if (SavesManager.getI.SecretButton)
 		{
 			// Only reached when SecretButton is set; the path assumes this exact child hierarchy
@@ -52,8 +48,8 @@ public class UI_Level : MonoBehaviour
 	{
 		// Restores normal time in case the game was paused with timeScale at zero before leaving.
 		Time.timeScale = 1f;
-		this.navigateType = "levels_menu";
-		this.restartLayerShow(this);
+		navigateType = "levels_menu";
+		restartLayerShow(this);
 	}
 
 	private void toNextLevel(object sender)
@@ -61,21 +57,21 @@ public class UI_Level : MonoBehaviour
 		SoundsManager.getI().callAction("allsounds_pause");
 		Free2PlayManager.instance.ShowInterstitialAd();
 		IsSwitchPanel = true;
-		this.navigateType = "next_level";
-		this.restartLayerShow(this);
+		navigateType = "next_level";
+		restartLayerShow(this);
 	}
 
 	public void toPuzzle()
 	{
-		this.navigateType = "to_puzzle";
-		this.restartLayerShow(this);
+		navigateType = "to_puzzle";
+		restartLayerShow(this);
 	}
 
 	public void toShop()
 	{
 		Time.timeScale = 1f;
-		this.navigateType = "to_shop";
-		this.restartLayerShow(this);
+		navigateType = "to_shop";
+		restartLayerShow(this);
 	}
 
 	/// <summary>
@@ -84,21 +80,21 @@ public class UI_Level : MonoBehaviour
 	/// </summary>
 	private void correctUI()
 	{
-		Transform transform = tk2dCamera.Instance.transform;
-		Transform transform2 = base.transform.Find("gameplay_ui_container");
-		Transform transform3 = transform.Find("Anchor (LowerRight)");
-		transform2.Find("bottom_right_buttons").position = new Vector3(transform3.position.x, transform3.position.y, transform2.Find("bottom_right_buttons").position.z);
-		Transform transform4 = transform.Find("Anchor (UpperRight)");
-		transform2.Find("top_right_buttons").position = new Vector3(transform4.position.x, transform4.position.y, transform2.Find("top_right_buttons").position.z);
-		Transform transform5 = transform.Find("Anchor (UpperLeft)");
-		transform2.Find("level_stars").position = new Vector3(transform5.position.x, transform5.position.y, transform2.Find("level_stars").position.z);
-		Transform transform6 = transform.Find("Anchor (MiddleCenter)");
-		base.transform.Find("level_complete_panel").position = new Vector3(transform6.position.x, transform6.position.y, base.transform.Find("level_complete_panel").position.z);
+		Transform cameraTransform = tk2dCamera.Instance.transform;
+		Transform gameplayUI = transform.Find("gameplay_ui_container");
+		Transform lowerRight = cameraTransform.Find("Anchor (LowerRight)");
+		gameplayUI.Find("bottom_right_buttons").position = new Vector3(lowerRight.position.x, lowerRight.position.y, gameplayUI.Find("bottom_right_buttons").position.z);
+		Transform upperRight = cameraTransform.Find("Anchor (UpperRight)");
+		gameplayUI.Find("top_right_buttons").position = new Vector3(upperRight.position.x, upperRight.position.y, gameplayUI.Find("top_right_buttons").position.z);
+		Transform upperLeft = cameraTransform.Find("Anchor (UpperLeft)");
+		gameplayUI.Find("level_stars").position = new Vector3(upperLeft.position.x, upperLeft.position.y, gameplayUI.Find("level_stars").position.z);
+		Transform middleCenter = cameraTransform.Find("Anchor (MiddleCenter)");
+		transform.Find("level_complete_panel").position = new Vector3(middleCenter.position.x, middleCenter.position.y, transform.Find("level_complete_panel").position.z);
 		// Pause UI shares the complete panel's centered position, so it must be set after that
 		// panel is moved.
-		base.transform.Find("level_pause_ui").position = base.transform.Find("level_complete_panel").position;
-		Transform transform7 = transform.Find("Anchor (LowerLeft)");
-		transform2.Find("live_panel").position = new Vector3(transform7.position.x, transform7.position.y, transform2.Find("live_panel").position.z);
+		transform.Find("level_pause_ui").position = transform.Find("level_complete_panel").position;
+		Transform lowerLeft = cameraTransform.Find("Anchor (LowerLeft)");
+		gameplayUI.Find("live_panel").position = new Vector3(lowerLeft.position.x, lowerLeft.position.y, gameplayUI.Find("live_panel").position.z);
 	}
 
 	/// <summary>
@@ -108,25 +104,23 @@ public class UI_Level : MonoBehaviour
 	/// </summary>
 	private void restartLayerShow(object sender_in)
 	{
-		Level level = UnityEngine.Object.FindObjectOfType<Level>();
+		Level level = FindObjectOfType<Level>();
 		if (SavesManager.getI.GetDecreaseOneLifeOnLevelRestart() && !SavesManager.getI.premiumGame && !level.isLevelComplete && !level.isPaused && Game.getI.currentChapter != 0 && !SavesManager.getI.GetLevelFailed() && SavesManager.getI.getLife() > 0)
 		{
-			this.ShowDecreaseMessage();
+			ShowDecreaseMessage();
 			return;
 		}
-		this.ShowRestartLayer();
+		ShowRestartLayer();
 	}
 
 	private void toRestarButton(object sender_in)
 	{
 		// Disables the replay and pause colliders so neither can be tapped; nothing here enables
 		// them again.
-		GameObject gameObject = GameObject.Find("level_template").transform.Find("UI").Find("gameplay_ui_container").Find("top_right_buttons").Find("replay_button").gameObject;
-		BoxCollider component = gameObject.GetComponent<BoxCollider>();
-		component.enabled = false;
-		GameObject gameObject2 = GameObject.Find("level_template").transform.Find("UI").Find("gameplay_ui_container").Find("top_right_buttons").Find("pause_button").gameObject;
-		BoxCollider component2 = gameObject2.GetComponent<BoxCollider>();
-		component2.enabled = false;
+		GameObject replayButton = GameObject.Find("level_template").transform.Find("UI").Find("gameplay_ui_container").Find("top_right_buttons").Find("replay_button").gameObject;
+		replayButton.GetComponent<BoxCollider>().enabled = false;
+		GameObject pauseButton = GameObject.Find("level_template").transform.Find("UI").Find("gameplay_ui_container").Find("top_right_buttons").Find("pause_button").gameObject;
+		pauseButton.GetComponent<BoxCollider>().enabled = false;
 	}
 
 	private void ShowRestartLayer()
@@ -136,37 +130,37 @@ public class UI_Level : MonoBehaviour
 			Free2PlayManager.instance.ShowInterstitialDead3Times();
 		
 		SoundsManager.getI().callAction("allsounds_pause");
-		this.restartLayerPanel.show();
+		restartLayerPanel.show();
 		// Subscribed after show(); each show adds one handler, which restartLayerShowed removes.
-		this.restartLayerPanel.onShowed_evnt += new Action<RestartLayer>(this.restartLayerShowed);
+		restartLayerPanel.onShowed_evnt += restartLayerShowed;
 		SoundsManager.getI().callAction("allsounds_pause");
 	}
 
 	private void ShowDecreaseMessage()
 	{
 		UnityAnalyticsIntegration.CustomStringEvent("Restart_ShowNewPanel", "PressRestartInButtonGame", "Press");
-		UI_LockedMessage uI_LockedMessage = UI_LockedMessage.add(UI_LockedMessage.LockedMessageType.locked_decrease_one_life, 0, 0);
+		UI_LockedMessage lockedMessage = UI_LockedMessage.add(UI_LockedMessage.LockedMessageType.locked_decrease_one_life, 0, 0);
 		// Positioned relative to the camera z plus 70 so the prompt draws in front of the level.
-		uI_LockedMessage.gameObject.transform.parent.transform.position = new Vector3(4.5f, 3.5f, tk2dCamera.Instance.transform.position.z + 70f);
-		UI_LockedMessage.WatchADs += new UI_LockedMessage.callback(this.ShowADByPanel);
+		lockedMessage.gameObject.transform.parent.transform.position = new Vector3(4.5f, 3.5f, tk2dCamera.Instance.transform.position.z + 70f);
+		UI_LockedMessage.WatchADs += ShowADByPanel;
 	}
 
 	private void ShowADByPanel()
 	{
 		// Unsubscribes first so one panel press triggers only one restart.
-		UI_LockedMessage.WatchADs -= new UI_LockedMessage.callback(this.ShowADByPanel);
+		UI_LockedMessage.WatchADs -= ShowADByPanel;
 		UnityAnalyticsIntegration.CustomStringEvent("Restart_ShowNewPanel", "PressRestartOnPanel", "Press");
-		this.ShowRestartLayer();
+		ShowRestartLayer();
 		// Charges the life after the layer has started showing.
 		Free2PlayManager.instance.DisposeLive(true);
 	}
 
 	private void restartLayerShowed(RestartLayer layer)
 	{
-		this.restartLayerPanel.onShowed_evnt -= new Action<RestartLayer>(this.restartLayerShowed);
+		restartLayerPanel.onShowed_evnt -= restartLayerShowed;
 		SoundsManager.getI().callAction("allsounds_pause");
 		AchievementsManager.instance.UpdateSave();
-		if (this.navigateType == "restart")
+		if (navigateType == "restart")
 		{
 			SavesManager.getI._numRestart++;
 		}
@@ -177,10 +171,9 @@ public class UI_Level : MonoBehaviour
 		// This check can override the chosen destination and send the player to the levels menu.
 		if (Free2PlayManager.instance.ExitLevelAndShowMessage())
 		{
-			this.navigateType = "levels_menu";
+			navigateType = "levels_menu";
 		}
-		string text = this.navigateType;
-		switch (text)
+		switch (navigateType)
 		{
 		case "restart":
 			NotificationCenter.getI.postNotification("reload_level", this);
@@ -193,11 +186,10 @@ public class UI_Level : MonoBehaviour
 			break;
 		case "to_puzzle":
 		{
-			UnityEngine.Object original = Resources.Load("prefabs/UI/Puzzle");
-			GameObject gameObject = UnityEngine.Object.Instantiate(original) as GameObject;
+			GameObject puzzle = Instantiate(Resources.Load("prefabs/UI/Puzzle")) as GameObject;
 			// Places the puzzle 5 units behind the layer in z; the layer is hidden right after.
-			gameObject.transform.position = layer.transform.position + new Vector3(0f, 0f, 5f);
-			gameObject.GetComponent<UI_Puzzle>().onClose_evnt += new Action<UI_Puzzle>(this.onPuzzleClosed);
+			puzzle.transform.position = layer.transform.position + new Vector3(0f, 0f, 5f);
+			puzzle.GetComponent<UI_Puzzle>().onClose_evnt += onPuzzleClosed;
 			layer.hide();
 			break;
 		}
@@ -211,29 +203,29 @@ public class UI_Level : MonoBehaviour
 	
 	private void onPuzzleClosed(UI_Puzzle puzzle_in)
 	{
-		puzzle_in.onClose_evnt -= new Action<UI_Puzzle>(this.onPuzzleClosed);
-		if (this.onPuzzleClosed_evnt != null)
+		puzzle_in.onClose_evnt -= onPuzzleClosed;
+		if (onPuzzleClosed_evnt != null)
 		{
-			this.onPuzzleClosed_evnt(this);
+			onPuzzleClosed_evnt(this);
 		}
 		// Only inside a level scene is the next action reset to a plain restart, so a later
 		// reload_level_request restarts instead of reopening the puzzle.
 		if (Application.loadedLevelName.IndexOf("_Level") != -1)
 		{
-			this.navigateType = "restart";
+			navigateType = "restart";
 		}
 	}
 
 	private void restartLayerOut()
 	{
-		this.restartLayerPanel.hide();
+		restartLayerPanel.hide();
 	}
 
 	private void OnDestroy()
 	{
-		NotificationCenter.getI.removeCallback("reload_level_request", new NotificationCenter.callback(this.restartLayerShow));
-		NotificationCenter.getI.removeCallback("to_levels_menu_request", new NotificationCenter.callback(this.toLevelsMenu));
-		NotificationCenter.getI.removeCallback("to_next_level_request", new NotificationCenter.callback(this.toNextLevel));
-		NotificationCenter.getI.removeCallback("lock_restart_button", new NotificationCenter.callback(this.toRestarButton));
+		NotificationCenter.getI.removeCallback("reload_level_request", restartLayerShow);
+		NotificationCenter.getI.removeCallback("to_levels_menu_request", toLevelsMenu);
+		NotificationCenter.getI.removeCallback("to_next_level_request", toNextLevel);
+		NotificationCenter.getI.removeCallback("lock_restart_button", toRestarButton);
 	}
 }

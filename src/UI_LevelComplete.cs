@@ -16,32 +16,28 @@ public class UI_LevelComplete : MonoBehaviour
 
 	private SkeletonAnimation[] stars = new SkeletonAnimation[3];
 
-	public UI_LevelComplete()
-	{
-	}
-
 	private void Start()
 	{
-		this.bob = base.transform.Find("ui_bob").GetComponent<SkeletonAnimation>();
-		this.numOfStars = LevelParams.getInstance().getNumOfStars();
-		this.puzzle = base.transform.Find("puzzle").gameObject;
+		bob = transform.Find("ui_bob").GetComponent<SkeletonAnimation>();
+		numOfStars = LevelParams.getInstance().getNumOfStars();
+		puzzle = transform.Find("puzzle").gameObject;
 		// All three stars start hidden; animateStar reveals them in order.
 		for (int i = 0; i < 3; i++)
 		{
-			this.stars[i] = base.transform.Find("star_" + (i + 1)).GetComponent<SkeletonAnimation>();
-			this.stars[i].gameObject.SetActive(false);
+			stars[i] = transform.Find("star_" + (i + 1)).GetComponent<SkeletonAnimation>();
+			stars[i].gameObject.SetActive(false);
 		}
 		// With zero stars animateStar is never called, because it always shows one star.
-		if (this.numOfStars != 0)
+		if (numOfStars != 0)
 		{
-			this.animateStar();
+			animateStar();
 		}
-		this.bobAnimation();
-		this.checkPuzzle();
-		this.twitterButton = base.transform.Find("twitter_button").GetComponent<tk2dUIItem>();
-		this.twitterButton.OnUp += new Action(this.onTwitterClick);
-		this.facebookButton = base.transform.Find("facebook_button").GetComponent<tk2dUIItem>();
-		this.facebookButton.OnUp += new Action(this.onFacebookClick);
+		bobAnimation();
+		checkPuzzle();
+		twitterButton = transform.Find("twitter_button").GetComponent<tk2dUIItem>();
+		twitterButton.OnUp += onTwitterClick;
+		facebookButton = transform.Find("facebook_button").GetComponent<tk2dUIItem>();
+		facebookButton.OnUp += onFacebookClick;
 	}
 
 	/// <summary>
@@ -50,11 +46,11 @@ public class UI_LevelComplete : MonoBehaviour
 	/// </summary>
 	private void animateStar()
 	{
-		this.stars[this.animateStarsCounter].gameObject.SetActive(true);
-		this.animateStarsCounter++;
-		if (this.animateStarsCounter < this.numOfStars)
+		stars[animateStarsCounter].gameObject.SetActive(true);
+		animateStarsCounter++;
+		if (animateStarsCounter < numOfStars)
 		{
-			base.Invoke("animateStar", 0.5f);
+			Invoke("animateStar", 0.5f);
 		}
 	}
 
@@ -62,25 +58,25 @@ public class UI_LevelComplete : MonoBehaviour
 	{
 		// Animation names are indexed from 1, so 0 stars uses "bob_for_PLC_1" and 3 stars uses
 		// "_4".
-		this.bob.AnimationName = "bob_for_PLC_" + (this.numOfStars + 1);
+		bob.AnimationName = "bob_for_PLC_" + (numOfStars + 1);
 		if (Game.getI.currentSkin == "default")
 		{
 			// The default skin has no head attachment and reuses the "easy" cover.
-			this.bob.skeleton.Data.FindSlot("head").AttachmentName = string.Empty;
-			this.bob.skeleton.Data.FindSlot("cover").AttachmentName = "parts/bob/skin/cover/cover_easy";
+			bob.skeleton.Data.FindSlot("head").AttachmentName = string.Empty;
+			bob.skeleton.Data.FindSlot("cover").AttachmentName = "parts/bob/skin/cover/cover_easy";
 		}
 		else if (Game.getI.currentSkin == "easy")
 		{
-			this.bob.skeleton.Data.FindSlot("head").AttachmentName = "parts/bob/skin/head/head_easy_1";
-			this.bob.skeleton.Data.FindSlot("cover").AttachmentName = "parts/bob/skin/cover/cover_easy";
+			bob.skeleton.Data.FindSlot("head").AttachmentName = "parts/bob/skin/head/head_easy_1";
+			bob.skeleton.Data.FindSlot("cover").AttachmentName = "parts/bob/skin/cover/cover_easy";
 		}
 		else
 		{
-			this.bob.skeleton.Data.FindSlot("head").AttachmentName = "parts/bob/skin/head/head_" + Game.getI.currentSkin;
-			this.bob.skeleton.Data.FindSlot("cover").AttachmentName = "parts/bob/skin/cover/cover_" + Game.getI.currentSkin;
+			bob.skeleton.Data.FindSlot("head").AttachmentName = "parts/bob/skin/head/head_" + Game.getI.currentSkin;
+			bob.skeleton.Data.FindSlot("cover").AttachmentName = "parts/bob/skin/cover/cover_" + Game.getI.currentSkin;
 		}
 		// Reset applies the slot changes made to the shared skeleton data.
-		this.bob.Reset();
+		bob.Reset();
 	}
 
 	private void checkPuzzle()
@@ -88,16 +84,16 @@ public class UI_LevelComplete : MonoBehaviour
 		// A puzzle piece already taken earlier is never shown again.
 		if (LevelParams.getInstance().isPuzzleWasTakedBefore)
 		{
-			this.puzzle.gameObject.SetActive(false);
+			puzzle.gameObject.SetActive(false);
 			return;
 		}
-		bool flag = LevelParams.getInstance().getIsPuzzleCollected();
-		this.puzzle.gameObject.SetActive(flag);
-		if (flag)
+		bool isPuzzleCollected = LevelParams.getInstance().getIsPuzzleCollected();
+		puzzle.gameObject.SetActive(isPuzzleCollected);
+		if (isPuzzleCollected)
 		{
 			// The sprite name combines the puzzle number and the chapter, e.g. puzzle 3 in chapter
 			// 2 gives "fragment_3_r2".
-			this.puzzle.transform.Find("puzzle_img").GetComponent<tk2dSprite>().SetSprite("fragment_" + LevelParams.getInstance().numOfPuzzle + "_r" + Game.getI.currentChapter);
+			puzzle.transform.Find("puzzle_img").GetComponent<tk2dSprite>().SetSprite("fragment_" + LevelParams.getInstance().numOfPuzzle + "_r" + Game.getI.currentChapter);
 		}
 	}
 

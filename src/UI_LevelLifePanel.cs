@@ -4,10 +4,6 @@ public class UI_LevelLifePanel : MonoBehaviour
 {
 	private tk2dTextMesh _text;
 
-	public UI_LevelLifePanel()
-	{
-	}
-
 	private void Awake()
 	{
 		// The life panel is hidden for the first tutorial levels, chapter 0 levels 0 to 4.
@@ -17,13 +13,13 @@ public class UI_LevelLifePanel : MonoBehaviour
 		}
 		else
 		{
-			this._text = base.transform.Find("text").GetComponent<tk2dTextMesh>();
+			_text = transform.Find("text").GetComponent<tk2dTextMesh>();
 			// Premium players have no life count, so no refresh callback is added.
 			if (SavesManager.getI.premiumGame)
 			{
 				return;
 			}
-			NotificationCenter.getI.addCallback("restore_life_to_default", new NotificationCenter.callback(this.updateImages));
+			NotificationCenter.getI.addCallback("restore_life_to_default", updateImages);
 		}
 	}
 
@@ -31,30 +27,30 @@ public class UI_LevelLifePanel : MonoBehaviour
 	{
 		if (SavesManager.getI.premiumGame)
 		{
-			this._text.gameObject.SetActive(false);
+			_text.gameObject.SetActive(false);
 			// Premium shows an infinity sign instead of a count.
-			base.gameObject.transform.Find("infinity").gameObject.SetActive(true);
+			transform.Find("infinity").gameObject.SetActive(true);
 		}
 		else
 		{
-			this.loadLife();
+			loadLife();
 		}
 	}
 
 	private void OnDestroy()
 	{
-		NotificationCenter.getI.removeCallback("restore_life_to_default", new NotificationCenter.callback(this.updateImages));
+		NotificationCenter.getI.removeCallback("restore_life_to_default", updateImages);
 	}
 
 	private void updateImages(Object arg)
 	{
-		this.loadLife();
+		loadLife();
 	}
 
 	private void loadLife()
 	{
 		// Shows the count as, for example, "x 3"; Commit rebuilds the tk2d text mesh.
-		this._text.text = "x " + SavesManager.getI.getLife().ToString();
-		this._text.Commit();
+		_text.text = "x " + SavesManager.getI.getLife().ToString();
+		_text.Commit();
 	}
 }

@@ -6,20 +6,16 @@ public class UI_LevelReverseButton : MonoBehaviour
 
 	private bool isFlipped;
 
-	public UI_LevelReverseButton()
-	{
-	}
-
 	private void Start()
 	{
 		// Without a "bob" object the arrow starts as not flipped, showing "left".
 		if (GameObject.Find("bob") != null)
 		{
-			this.isFlipped = GameObject.Find("bob").GetComponent<BobController>().isFlipped;
+			isFlipped = GameObject.Find("bob").GetComponent<BobController>().isFlipped;
 		}
-		this.arrow.AnimationName = (this.isFlipped ? "right" : "left");
-		this.arrow.Reset();
-		base.GetComponent<BaseUIItem>().onPressed_evnt += new System.Action<BaseUIItem>(this.onFlippedButtonClicked);
+		arrow.AnimationName = (isFlipped ? "right" : "left");
+		arrow.Reset();
+		GetComponent<BaseUIItem>().onPressed_evnt += onFlippedButtonClicked;
 	}
 
 	private void onFlippedButtonClicked(BaseUIItem sender)
@@ -31,26 +27,26 @@ public class UI_LevelReverseButton : MonoBehaviour
 		}
 		// Read from the character, not the cached value, so the arrow cannot drift from the real
 		// direction.
-		this.isFlipped = GameObject.Find("bob").GetComponent<BobController>().isFlipped;
+		isFlipped = GameObject.Find("bob").GetComponent<BobController>().isFlipped;
 		// Drops any pending completion handler so a fast second click does not leave two
 		// subscribed.
-		this.arrow.state.End -= new Spine.AnimationState.StartEndDelegate(this.onReverseAnimCompleted);
-		this.isFlipped = !this.isFlipped;
-		this.playAnim();
+		arrow.state.End -= onReverseAnimCompleted;
+		isFlipped = !isFlipped;
+		playAnim();
 	}
 
 	private void playAnim()
 	{
-		this.arrow.AnimationName = (this.isFlipped ? "click_left_to_right" : "click_right_to_left");
-		this.arrow.Reset();
-		this.arrow.state.End += new Spine.AnimationState.StartEndDelegate(this.onReverseAnimCompleted);
+		arrow.AnimationName = (isFlipped ? "click_left_to_right" : "click_right_to_left");
+		arrow.Reset();
+		arrow.state.End += onReverseAnimCompleted;
 	}
 
 	private void onReverseAnimCompleted(Spine.AnimationState state, int trackIndex)
 	{
-		this.arrow.state.End -= new Spine.AnimationState.StartEndDelegate(this.onReverseAnimCompleted);
+		arrow.state.End -= onReverseAnimCompleted;
 		// Settles on the static pose for the new direction after the click animation ends.
-		this.arrow.AnimationName = (this.isFlipped ? "right" : "left");
-		this.arrow.Reset();
+		arrow.AnimationName = (isFlipped ? "right" : "left");
+		arrow.Reset();
 	}
 }

@@ -77,101 +77,97 @@ public class UI_MainMenu : MonoBehaviour
 	/// </summary>
 	private void checkLang()
 	{
-		string text = "en";
+		string lang = "en";
 		if (!SavesManager.getI.getLangIsChoosedByUser())
 		{
-			string text2 = Application.systemLanguage.ToString();
-			if (text2 != null)
+			switch (Application.systemLanguage.ToString())
 			{
-				switch (text2)
-				{
-				case "Russian":
-					text = "ru";
-					break;
-				case "Spanish":
-					text = "es";
-					break;
-				case "German":
-					text = "de";
-					break;
-				case "French":
-					text = "fr";
-					break;
-				case "Portuguese":
-					text = "pt-BR";
-					break;
-				// All three Chinese variants map to the same simplified code.
-				case "Chinese":
-					text = "zh-CHS";
-					break;
-				case "ChineseSimplified":
-					text = "zh-CHS";
-					break;
-				case "ChineseTraditional":
-					text = "zh-CHS";
-					break;
-				case "Italian":
-					text = "it";
-					break;
-				case "Dutch":
-					text = "nl";
-					break;
-				case "Polish":
-					text = "pl";
-					break;
-				case "Swedish":
-					text = "sv";
-					break;
-				case "Czech":
-					text = "cs";
-					break;
-				case "Ukrainian":
-					text = "uk";
-					break;
-				case "SerboCroatian":
-					text = "hr";
-					break;
-				case "Turkish":
-					text = "tr";
-					break;
-				case "Slovak":
-					text = "sk";
-					break;
-				case "Arabic":
-					text = "ar";
-					break;
-				case "Japanese":
-					text = "ja";
-					break;
-				case "Lithuanian":
-					text = "lt";
-					break;
-				case "Hebrew":
-					text = "he";
-					break;
-				case "Korean":
-					text = "ko-KR";
-					break;
-				case "Slovenian":
-					text = "sl";
-					break;
-				}
+			case "Russian":
+				lang = "ru";
+				break;
+			case "Spanish":
+				lang = "es";
+				break;
+			case "German":
+				lang = "de";
+				break;
+			case "French":
+				lang = "fr";
+				break;
+			case "Portuguese":
+				lang = "pt-BR";
+				break;
+			// All three Chinese variants map to the same simplified code.
+			case "Chinese":
+				lang = "zh-CHS";
+				break;
+			case "ChineseSimplified":
+				lang = "zh-CHS";
+				break;
+			case "ChineseTraditional":
+				lang = "zh-CHS";
+				break;
+			case "Italian":
+				lang = "it";
+				break;
+			case "Dutch":
+				lang = "nl";
+				break;
+			case "Polish":
+				lang = "pl";
+				break;
+			case "Swedish":
+				lang = "sv";
+				break;
+			case "Czech":
+				lang = "cs";
+				break;
+			case "Ukrainian":
+				lang = "uk";
+				break;
+			case "SerboCroatian":
+				lang = "hr";
+				break;
+			case "Turkish":
+				lang = "tr";
+				break;
+			case "Slovak":
+				lang = "sk";
+				break;
+			case "Arabic":
+				lang = "ar";
+				break;
+			case "Japanese":
+				lang = "ja";
+				break;
+			case "Lithuanian":
+				lang = "lt";
+				break;
+			case "Hebrew":
+				lang = "he";
+				break;
+			case "Korean":
+				lang = "ko-KR";
+				break;
+			case "Slovenian":
+				lang = "sl";
+				break;
 			}
 		}
 		else
 		{
-			text = SavesManager.getI.getCurrentLang();
+			lang = SavesManager.getI.getCurrentLang();
 		}
 		// A failure while saving the language is swallowed so the language change below still
 		// runs.
 		try
 		{
-			SavesManager.getI.setCurrentLang(text, isByUser: false);
+			SavesManager.getI.setCurrentLang(lang, isByUser: false);
 		}
 		catch
 		{
 		}
-		LanguageManager.Instance.ChangeLanguage(text);
+		LanguageManager.Instance.ChangeLanguage(lang);
 	}
 
 	/// <summary>
@@ -182,37 +178,37 @@ public class UI_MainMenu : MonoBehaviour
 	{
 		if (!SavesManager.getI.getMusic())
 		{
-			base.transform.Find("settings").transform.Find("inside").transform.Find("music_btn")
+			transform.Find("settings").transform.Find("inside").transform.Find("music_btn")
 				.GetComponent<tk2dSprite>()
 				.SetSprite("btn_music_off_up");
-			base.transform.Find("settings").transform.Find("inside").transform.Find("music_btn")
+			transform.Find("settings").transform.Find("inside").transform.Find("music_btn")
 				.GetComponent<UI_Button>()
 				.buttonName = "btn_music_off";
 		}
 		else
 		{
-			base.transform.Find("settings").transform.Find("inside").transform.Find("music_btn")
+			transform.Find("settings").transform.Find("inside").transform.Find("music_btn")
 				.GetComponent<tk2dSprite>()
 				.SetSprite("btn_music_on_up");
-			base.transform.Find("settings").transform.Find("inside").transform.Find("music_btn")
+			transform.Find("settings").transform.Find("inside").transform.Find("music_btn")
 				.GetComponent<UI_Button>()
 				.buttonName = "btn_music_on";
 		}
 		if (!SavesManager.getI.getSounds())
 		{
-			base.transform.Find("settings").transform.Find("inside").transform.Find("sounds_btn")
+			transform.Find("settings").transform.Find("inside").transform.Find("sounds_btn")
 				.GetComponent<tk2dSprite>()
 				.SetSprite("btn_sound_off_up");
-			base.transform.Find("settings").transform.Find("inside").transform.Find("sounds_btn")
+			transform.Find("settings").transform.Find("inside").transform.Find("sounds_btn")
 				.GetComponent<UI_Button>()
 				.buttonName = "btn_sound_off";
 		}
 		else
 		{
-			base.transform.Find("settings").transform.Find("inside").transform.Find("sounds_btn")
+			transform.Find("settings").transform.Find("inside").transform.Find("sounds_btn")
 				.GetComponent<tk2dSprite>()
 				.SetSprite("btn_sound_on_up");
-			base.transform.Find("settings").transform.Find("inside").transform.Find("sounds_btn")
+			transform.Find("settings").transform.Find("inside").transform.Find("sounds_btn")
 				.GetComponent<UI_Button>()
 				.buttonName = "btn_sound_on";
 		}
@@ -233,8 +229,8 @@ public class UI_MainMenu : MonoBehaviour
 		promocode_button.OnUp += promocodeButtonClicked;
 		if (SavesManager.getI.SecretButton)
 		{
-			test_btn.gameObject.SetActive(value: true);
-			openlevels_btn.gameObject.SetActive(value: true);
+			test_btn.gameObject.SetActive(true);
+			openlevels_btn.gameObject.SetActive(true);
 		}
 		// Empty, null and "animation" all select the plain menu animation; any unknown holiday
 		// name leaves the animation as set in the scene.
@@ -245,16 +241,16 @@ public class UI_MainMenu : MonoBehaviour
 		else if (SavesManager.getI.holidayName == "patrik")
 		{
 			anim.AnimationName = "animation_patrick";
-			patrick.gameObject.SetActive(value: true);
+			patrick.gameObject.SetActive(true);
 		}
 		else if (SavesManager.getI.holidayName == "easter")
 		{
 			anim.AnimationName = "animation_easter";
-			easter.gameObject.SetActive(value: true);
+			easter.gameObject.SetActive(true);
 		}
 		if (SavesManager.getI.isBatchMessage)
 		{
-			promocode_button.gameObject.SetActive(value: false);
+			promocode_button.gameObject.SetActive(false);
 		}
 		// The handler is attached to the current state only; onAnimEnd attaches it again after
 		// each Reset.
@@ -324,8 +320,8 @@ public class UI_MainMenu : MonoBehaviour
 	/// </summary>
 	private void showOverlay()
 	{
-		((Behaviour)anim).enabled = false;
-		((Behaviour)bob).enabled = false;
+		anim.enabled = false;
+		bob.enabled = false;
 		SoundsManager.getI().callAction("i_upper-window-appear");
 		UI_Overlay.add();
 	}
@@ -334,24 +330,24 @@ public class UI_MainMenu : MonoBehaviour
 	{
 		SoundsManager.getI().callAction("i_upper-window-disappear");
 		UI_Overlay.remove();
-		((Behaviour)anim).enabled = true;
-		((Behaviour)bob).enabled = true;
+		anim.enabled = true;
+		bob.enabled = true;
 	}
 
 	private void showSettings()
 	{
 		settings.isEnabled = true;
 		showOverlay();
-		((Component)settings).gameObject.SetActive(value: true);
-		((Component)settings).GetComponent<Animator>().SetTrigger("show");
-		Debug.Log(((Component)settings).GetComponent<Animator>());
+		settings.gameObject.SetActive(true);
+		settings.GetComponent<Animator>().SetTrigger("show");
+		Debug.Log(settings.GetComponent<Animator>());
 	}
 
 	private void hideSettings(UI_Settings settings_in)
 	{
 		settings.isEnabled = false;
 		hideOverlay();
-		((Component)settings).GetComponent<Animator>().SetTrigger("hide");
+		settings.GetComponent<Animator>().SetTrigger("hide");
 	}
 
 	private void onFBButtonClicked()
@@ -469,38 +465,31 @@ public class UI_MainMenu : MonoBehaviour
 
 	private bool isAppTurboUnlockable()
 	{
-		string[] array = new string[3]
+		string[] appTurboPackages = new string[3]
 		{
 			"com.appturbo.appturboCA2015".ToLower(),
 			"com.appturbo.appoftheday2015".ToLower(),
 			"com.appturbo.appofthenight".ToLower()
 		};
-		AndroidJavaClass androidJavaClass = new AndroidJavaClass("android.content.pm.PackageManager");
-		AndroidJavaClass androidJavaClass2 = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject androidJavaObject = androidJavaClass2.GetStatic<AndroidJavaObject>("currentActivity");
-		int @static = androidJavaClass.GetStatic<int>("GET_META_DATA");
-		AndroidJavaObject androidJavaObject2 = androidJavaObject.Call<AndroidJavaObject>("getPackageManager", new object[0]);
-		AndroidJavaObject androidJavaObject3 = androidJavaObject2.Call<AndroidJavaObject>("getInstalledApplications", new object[1]
+		AndroidJavaClass packageManagerClass = new AndroidJavaClass("android.content.pm.PackageManager");
+		AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject currentActivity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
+		int getMetaData = packageManagerClass.GetStatic<int>("GET_META_DATA");
+		AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
+		AndroidJavaObject installedApplications = packageManager.Call<AndroidJavaObject>("getInstalledApplications", getMetaData);
+		int applicationCount = installedApplications.Call<int>("size");
+		string packageName = null;
+		for (int i = 0; i < applicationCount; i++)
 		{
-			@static
-		});
-		int num = androidJavaObject3.Call<int>("size", new object[0]);
-		string text = null;
-		for (int i = 0; i < num; i++)
-		{
-			AndroidJavaObject androidJavaObject4 = androidJavaObject3.Call<AndroidJavaObject>("get", new object[1]
-			{
-				i
-			});
+			AndroidJavaObject application = installedApplications.Call<AndroidJavaObject>("get", i);
 			// A package whose name cannot be read is logged and skipped instead of ending the
 			// scan.
 			try
 			{
-				text = androidJavaObject4.Get<string>("packageName").ToLower();
-				string[] array2 = array;
-				foreach (string text2 in array2)
+				packageName = application.Get<string>("packageName").ToLower();
+				foreach (string appTurboPackage in appTurboPackages)
 				{
-					if (text.Equals(text2))
+					if (packageName.Equals(appTurboPackage))
 					{
 						return true;
 					}
@@ -511,33 +500,16 @@ public class UI_MainMenu : MonoBehaviour
 				Debug.Log("Skipping package with index: " + i);
 			}
 		}
-		AndroidJavaClass androidJavaClass3 = new AndroidJavaClass("android.net.Uri");
-		AndroidJavaClass androidJavaClass4 = new AndroidJavaClass("android.content.Intent");
-		string actionView = androidJavaClass4.GetStatic<string>("ACTION_VIEW");
-		int static2 = androidJavaClass4.GetStatic<int>("FLAG_ACTIVITY_NEW_TASK");
-		int static3 = androidJavaClass.GetStatic<int>("MATCH_DEFAULT_ONLY");
-		AndroidJavaObject androidJavaObject5 = new AndroidJavaObject("android.content.Intent", new object[1]
-		{
-			actionView
-		});
-		androidJavaObject5.Call<AndroidJavaObject>("setFlags", new object[1]
-		{
-			static2
-		});
-		androidJavaObject5.Call<AndroidJavaObject>("setData", new object[1]
-		{
-			androidJavaClass3.CallStatic<AndroidJavaObject>("parse", new object[1]
-			{
-				"appturbo://check"
-			})
-		});
-		AndroidJavaObject androidJavaObject6 = androidJavaObject2.Call<AndroidJavaObject>("queryIntentActivities", new object[2]
-		{
-			androidJavaObject5,
-			static3
-		});
-		num = androidJavaObject6.Call<int>("size", new object[0]);
-		return num > 0;
+		AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
+		AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
+		string actionView = intentClass.GetStatic<string>("ACTION_VIEW");
+		int newTaskFlag = intentClass.GetStatic<int>("FLAG_ACTIVITY_NEW_TASK");
+		int matchDefaultOnly = packageManagerClass.GetStatic<int>("MATCH_DEFAULT_ONLY");
+		AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent", actionView);
+		intent.Call<AndroidJavaObject>("setFlags", newTaskFlag);
+		intent.Call<AndroidJavaObject>("setData", uriClass.CallStatic<AndroidJavaObject>("parse", "appturbo://check"));
+		AndroidJavaObject appTurboActivities = packageManager.Call<AndroidJavaObject>("queryIntentActivities", intent, matchDefaultOnly);
+		return appTurboActivities.Call<int>("size") > 0;
 	}
 
 	private void promocodeButtonClicked()
@@ -547,14 +519,14 @@ public class UI_MainMenu : MonoBehaviour
 
 	public void ClickAdsTest()
 	{
-		UnityEngine.Object.FindObjectOfType<AdManager>().ShowTest();
+		FindObjectOfType<AdManager>().ShowTest();
 	}
 
 	public void ClickTestReward(tk2dUIItem btn)
 	{
 		GameManagerStore.Instance.IsSuper = !GameManagerStore.Instance.IsSuper;
 		SavesManager.getI.super_premium = GameManagerStore.Instance.IsSuper;
-		((Component)btn.transform.Find("label")).GetComponent<tk2dTextMesh>().text = "S_P " + GameManagerStore.Instance.IsSuper;
+		btn.transform.Find("label").GetComponent<tk2dTextMesh>().text = "S_P " + GameManagerStore.Instance.IsSuper;
 	}
 
 	public void ClickTestInterstitial()

@@ -21,11 +21,10 @@ public class UI_Overlay : MonoBehaviour
 	{
 		if (GameObject.Find("overlay") == null)
 		{
-			UnityEngine.Object original = Resources.Load("prefabs/UI/overlay");
-			GameObject gameObject = UnityEngine.Object.Instantiate(original) as GameObject;
-			gameObject.name = "overlay";
-			gameObject.transform.position = tk2dCamera.Instance.transform.position + new Vector3(0f, 0f, z);
-			gameObject.GetComponent<UI_Overlay>().show();
+			GameObject overlayObject = Instantiate(Resources.Load("prefabs/UI/overlay")) as GameObject;
+			overlayObject.name = "overlay";
+			overlayObject.transform.position = tk2dCamera.Instance.transform.position + new Vector3(0f, 0f, z);
+			overlayObject.GetComponent<UI_Overlay>().show();
 		}
 	}
 
@@ -34,13 +33,12 @@ public class UI_Overlay : MonoBehaviour
 	/// </summary>
 	public static UI_Overlay add(Transform parent)
 	{
-		UnityEngine.Object original = Resources.Load("prefabs/UI/overlay");
-		GameObject gameObject = UnityEngine.Object.Instantiate(original) as GameObject;
-		gameObject.name = "overlay_bg";
-		gameObject.transform.parent = parent;
-		gameObject.transform.position = new Vector3(parent.position.x, parent.position.y, parent.position.z + 3f);
-		gameObject.GetComponent<UI_Overlay>().show();
-		return gameObject.GetComponent<UI_Overlay>();
+		GameObject overlayObject = Instantiate(Resources.Load("prefabs/UI/overlay")) as GameObject;
+		overlayObject.name = "overlay_bg";
+		overlayObject.transform.parent = parent;
+		overlayObject.transform.position = new Vector3(parent.position.x, parent.position.y, parent.position.z + 3f);
+		overlayObject.GetComponent<UI_Overlay>().show();
+		return overlayObject.GetComponent<UI_Overlay>();
 	}
 
 	public static void remove()
@@ -56,7 +54,7 @@ public class UI_Overlay : MonoBehaviour
 	{
 		isOverlay = false;
 		overlay = GetComponent<tk2dSprite>();
-		((BoxCollider)GetComponent<BoxCollider>()).enabled = true;
+		GetComponent<BoxCollider>().enabled = true;
 		// Restarting the coroutine by name lets a hide interrupt a fade-in still running, and the
 		// reverse.
 		StopCoroutine("OverlayAnimation");
@@ -101,15 +99,15 @@ public class UI_Overlay : MonoBehaviour
 			{
 				break;
 			}
-			yield return (object)Time.deltaTime;
+			yield return Time.deltaTime;
 		}
 		// The final color is set exactly because the last step can pass 0 or 1.
 		overlay.color = new Color(255f, 255f, 255f, targetAlpha);
 		if (isOverlay)
 		{
-			((BoxCollider)GetComponent<BoxCollider>()).enabled = false;
+			GetComponent<BoxCollider>().enabled = false;
 			isOverlay = false;
-			UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 		else
 		{

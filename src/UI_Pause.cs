@@ -45,12 +45,12 @@ public class UI_Pause : MonoBehaviour
 
 	private void hideInside()
 	{
-		inside.SetActive(value: false);
+		inside.SetActive(false);
 	}
 
 	private void showInside()
 	{
-		inside.SetActive(value: true);
+		inside.SetActive(true);
 	}
 
 	private void updateGraphicsButtonsSoundAndMusic()
@@ -80,9 +80,9 @@ public class UI_Pause : MonoBehaviour
 
 	private void switchMusic()
 	{
-		bool flag = !SavesManager.getI.getMusic();
-		Debug.Log(flag);
-		if (flag)
+		bool isMusicOn = !SavesManager.getI.getMusic();
+		Debug.Log(isMusicOn);
+		if (isMusicOn)
 		{
 			musicButton.gameObject.GetComponent<tk2dSprite>().SetSprite("btn_music_on_up");
 			musicButton.gameObject.GetComponent<UI_Button>().buttonName = "btn_music_on";
@@ -94,22 +94,22 @@ public class UI_Pause : MonoBehaviour
 		}
 		// The music controller is called only when the PlaylistController object exists; the
 		// setting is saved either way.
-		if ((bool)GameObject.Find("PlaylistController"))
+		if (GameObject.Find("PlaylistController"))
 		{
-			GameMusicController_new.GetI().switchMusicState(flag);
+			GameMusicController_new.GetI().switchMusicState(isMusicOn);
 		}
 		else
 		{
 			Debug.Log("Нет PlaylistController из Главного Меню");
 		}
-		SavesManager.getI.setMusic(flag);
+		SavesManager.getI.setMusic(isMusicOn);
 	}
 
 	private void switchSounds()
 	{
-		bool flag = !SavesManager.getI.getSounds();
-		Debug.Log(flag);
-		if (flag)
+		bool isSoundsOn = !SavesManager.getI.getSounds();
+		Debug.Log(isSoundsOn);
+		if (isSoundsOn)
 		{
 			soundsButton.gameObject.GetComponent<tk2dSprite>().SetSprite("btn_sound_on_up");
 			soundsButton.gameObject.GetComponent<UI_Button>().buttonName = "btn_sound_on";
@@ -119,7 +119,7 @@ public class UI_Pause : MonoBehaviour
 			soundsButton.gameObject.GetComponent<tk2dSprite>().SetSprite("btn_sound_off_up");
 			soundsButton.gameObject.GetComponent<UI_Button>().buttonName = "btn_sound_off";
 		}
-		SavesManager.getI.setSounds(flag);
+		SavesManager.getI.setSounds(isSoundsOn);
 	}
 
 	private void OnEnable()

@@ -21,7 +21,7 @@ public class UI_PromocodeInput : MonoBehaviour
 
 	private void Start()
 	{
-		pp = Camera.main.WorldToScreenPoint(base.transform.localPosition);
+		pp = Camera.main.WorldToScreenPoint(transform.localPosition);
 		posr = new Rect(200f, 200f, width, height);
 	}
 

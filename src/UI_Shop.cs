@@ -1,23 +1,29 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Xml;
+using UnityEngine;
+
 /// <summary>
 /// Wardrobe screen: lays out costumes six per page in a container that scrolls 5.6 units per page,
 /// switches the worn skin behind a curtain animation and sends locked costumes to purchase.
 /// </summary>
-public class UI_Shop : UnityEngine.MonoBehaviour {
+public class UI_Shop : MonoBehaviour {
 public tk2dUIItem closeButton;
 public tk2dUIItem rightBtn;
 public tk2dUIItem leftBtn;
 public tk2dTextMesh starsTxt;
 public SkeletonAnimation bob;
 public SkeletonAnimation curtain;
-public UnityEngine.GameObject skinsContainer;
-public UnityEngine.GameObject pagePoints;
+public GameObject skinsContainer;
+public GameObject pagePoints;
 public UI_ChooseRooms_Pointer pointer;
 public tk2dUIItem swipeCollider;
 public UI_About_Skin aboutSkin;
 public bool haveOwnScene;
 private RestartLayer restartLayer;
-private System.Xml.XmlNode skinsConfig;
-private System.Xml.XmlNode skinsSortedConfig;
+private XmlNode skinsConfig;
+private XmlNode skinsSortedConfig;
 private UnityEngine.Object skinPrefab;
 private UnityEngine.Object allOutfitsPrefab;
 private int currentSkinPage;
@@ -29,13 +35,13 @@ public tk2dUIItem rouletteBtn;
 private bool isRoulette;
 private bool isLockedMessage;
 private float beginSwipePositionX;
-private UnityEngine.Vector3 skinsContainerPosBeforTouch;
+private Vector3 skinsContainerPosBeforTouch;
 private bool swipeIsDown;
 private bool isSwipeBegin;
-[UnityEngine.HideInInspector]
+[HideInInspector]
 public bool isEnabled = true;
 private bool isNeedAnimation = true;
-private System.Collections.Generic.List<UnityEngine.GameObject> skins = new System.Collections.Generic.List<UnityEngine.GameObject>();
+private List<GameObject> skins = new List<GameObject>();
 
 private void goToPreviousScene(RestartLayer layer) {
 if (Game.lastLevelName != string.Empty) {
@@ -47,42 +53,42 @@ GlobalScenesManager.instance.loadLevelWithName(GlobalScenesManager.instance.curr
 }
 
 public UI_Shop() {}
-public event System.Action<UI_Shop> toClose_evnt;
+public event Action<UI_Shop> toClose_evnt;
 /// <summary>
 /// Reuses an existing object named "Shop" if present, otherwise instantiates the prefab; show runs
 /// before isRoulette is set, so Start (which reads isRoulette) must run after this returns.
 /// </summary>
-public static UI_Shop add(bool withAnimation = true, bool isTutorialMode_in = false, UnityEngine.Transform toContainer = null, string newSkinName = "", bool _isRoulette = false) {
-UnityEngine.GameObject newShopObject ;
+public static UI_Shop add(bool withAnimation = true, bool isTutorialMode_in = false, Transform toContainer = null, string newSkinName = "", bool _isRoulette = false) {
+GameObject newShopObject ;
 UI_Shop shopComponent ;
-if (UnityEngine.GameObject.Find("Shop") == null) {
-UnityEngine.Object shopPrefab = UnityEngine.Resources.Load("prefabs/UI/Shop");
-newShopObject = UnityEngine.Object.Instantiate(shopPrefab) as UnityEngine.GameObject;
+if (GameObject.Find("Shop") == null) {
+UnityEngine.Object shopPrefab = Resources.Load("prefabs/UI/Shop");
+newShopObject = Instantiate(shopPrefab) as GameObject;
 if (withAnimation) {
-UnityEngine.GameObject container = new UnityEngine.GameObject("Shop Container");
+GameObject container = new GameObject("Shop Container");
 newShopObject.transform.parent = container.transform;
 // This position is always overwritten by newPos below, whichever scene is loaded.
-if (UnityEngine.GameObject.Find("level_template") != null) {
-container.transform.position = new UnityEngine.Vector3(4.8f, 3.2f);
+if (GameObject.Find("level_template") != null) {
+container.transform.position = new Vector3(4.8f, 3.2f);
 } // if
 if (toContainer != null) {
 newShopObject.transform.parent = toContainer ;
 } // if
 // Z is placed 70 units in front of the tk2d camera so the shop renders over the scene.
-UnityEngine.Vector3 newPos = UnityEngine.Application.loadedLevelName.Contains("Level") ? new UnityEngine.Vector3(4.8f, 3.2f, tk2dCamera.Instance.transform.position.z + 70) : new UnityEngine.Vector3(0, 0, tk2dCamera.Instance.transform.position.z + 70);
+Vector3 newPos = Application.loadedLevelName.Contains("Level") ? new Vector3(4.8f, 3.2f, tk2dCamera.Instance.transform.position.z + 70) : new Vector3(0, 0, tk2dCamera.Instance.transform.position.z + 70);
 container.transform.position = newPos ;
 }
 else {
 // Without the animator the "show"/"hide" triggers never play, so isNeedAnimation must be false on
 // this path.
-newShopObject.GetComponent<UnityEngine.Animator>().enabled = false;
-newShopObject.transform.position = new UnityEngine.Vector3(tk2dCamera.Instance.transform.position.x, tk2dCamera.Instance.transform.position.y, tk2dCamera.Instance.transform.position.z + 70);
+newShopObject.GetComponent<Animator>().enabled = false;
+newShopObject.transform.position = new Vector3(tk2dCamera.Instance.transform.position.x, tk2dCamera.Instance.transform.position.y, tk2dCamera.Instance.transform.position.z + 70);
 } // if
 newShopObject.name = "Shop";
 shopComponent = newShopObject.GetComponent<UI_Shop>();
 }
 else {
-shopComponent = UnityEngine.GameObject.Find("Shop").GetComponent<UI_Shop>();
+shopComponent = GameObject.Find("Shop").GetComponent<UI_Shop>();
 shopComponent.isEnabled = true;
 } // if
 shopComponent.isNeedAnimation = withAnimation;
@@ -122,11 +128,11 @@ show(string.Empty) ;
 }
 
 private void configForTutorialMode() {
-UnityEngine.Object tutorialPrefab = UnityEngine.Resources.Load("prefabs/UI/Shop Tutorial");
-UnityEngine.GameObject tutorialObject = UnityEngine.Object.Instantiate(tutorialPrefab) as UnityEngine.GameObject;
+UnityEngine.Object tutorialPrefab = Resources.Load("prefabs/UI/Shop Tutorial");
+GameObject tutorialObject = Instantiate(tutorialPrefab) as GameObject;
 tutorialObject.name = "Shop Tutorial";
-tutorialObject.transform.parent = this.transform;
-tutorialObject.transform.localPosition = new UnityEngine.Vector3(0, 0, -10);
+tutorialObject.transform.parent = transform;
+tutorialObject.transform.localPosition = new Vector3(0, 0, -10);
 tutorialObject.transform.Find("bubble_container").Find("bubble").GetComponent<LevelBubbleHint>().forcedAnimate();
 tutorialObject.transform.Find("hint_select_skin").GetComponent<LevelHint>().forcedAnimate();
 }
@@ -136,10 +142,10 @@ public void show(string onSkinName = "") {
 if (!isEnabled) { return; }
 SoundsManager.getI().callAction("wardrobe_enter");
 if(isNeedAnimation){
-this.GetComponent<UnityEngine.Animator>().SetTrigger("show");
+GetComponent<Animator>().SetTrigger("show");
 } else {
-this.transform.localPosition = UnityEngine.Vector3.zero;
-this.gameObject.SetActive(true);
+transform.localPosition = Vector3.zero;
+gameObject.SetActive(true);
 } // if
 // Both configs must be loaded before resetSkinsInContainer, which reads them and sets
 // currentSkinPage and numOfSkinPages.
@@ -154,7 +160,7 @@ leftBorder = 0;
 // Rightmost drag limit: for example with 3 pages beyond the first, rightBorder = -16.8, i.e. three
 // page widths of 5.6.
 rightBorder = leftBorder - numOfSkinPages * 5.6f;
-skinsContainer.transform.localPosition = new UnityEngine.Vector3(getSkinsContainerXForPage(currentSkinPage), 0, -0.1f);
+skinsContainer.transform.localPosition = new Vector3(getSkinsContainerXForPage(currentSkinPage), 0, -0.1f);
 }
 
 private void OnDestroy() {
@@ -167,17 +173,17 @@ private void hide() {
 if (!isEnabled) { return; }
 isEnabled = false;
 if (isNeedAnimation) {
-this.GetComponent<UnityEngine.Animator>().SetTrigger("hide");
+GetComponent<Animator>().SetTrigger("hide");
 } else {
-this.gameObject.SetActive(false);
+gameObject.SetActive(false);
 } // if
 if (toClose_evnt != null) { toClose_evnt(this); }
 // Delayed so the skins stay visible while the hide animation plays.
-this.Invoke("clearSkinsContainer", 0.5f);
+Invoke("clearSkinsContainer", 0.5f);
 if (haveOwnScene) {
 // A shop with its own scene stays active so the restart layer can cover it and then load the
 // previous scene.
-this.gameObject.SetActive(true);
+gameObject.SetActive(true);
 restartLayer.show();
 restartLayer.onShowed_evnt += goToPreviousScene;
 } // if
@@ -189,25 +195,25 @@ skinsConfig = SavesManager.getI.getSkinsNewConfig();
 }
 
 private void loadSortedConfig() {
-UnityEngine.TextAsset configFile = UnityEngine.Resources.Load<UnityEngine.TextAsset>("costume_order");
+TextAsset configFile = Resources.Load<TextAsset>("costume_order");
 
-System.Xml.XmlDocument pataProperty = new System.Xml.XmlDocument();
+XmlDocument pataProperty = new XmlDocument();
 pataProperty.LoadXml(configFile.text);
 skinsSortedConfig = pataProperty.SelectSingleNode("//skins");
 }
 
 private void resetSkinsInContainer(string onSkinName = "", bool buy_costume = false ) {
 clearSkinsContainer();
-if (skinPrefab == null) { skinPrefab = UnityEngine.Resources.Load("prefabs/UI/Shop Skin"); }
-if (allOutfitsPrefab == null) { allOutfitsPrefab = UnityEngine.Resources.Load("prefabs/UI/unlock_all_outfits"); }
-System.Xml.XmlNodeList xmlSkins = skinsConfig.ChildNodes;
-System.Xml.XmlNodeList xmlSortedSkins = skinsSortedConfig.ChildNodes;
-System.Collections.ArrayList arrSortedSkins = new System.Collections.ArrayList();
+if (skinPrefab == null) { skinPrefab = Resources.Load("prefabs/UI/Shop Skin"); }
+if (allOutfitsPrefab == null) { allOutfitsPrefab = Resources.Load("prefabs/UI/unlock_all_outfits"); }
+XmlNodeList xmlSkins = skinsConfig.ChildNodes;
+XmlNodeList xmlSortedSkins = skinsSortedConfig.ChildNodes;
+ArrayList arrSortedSkins = new ArrayList();
 // Order comes from costume_order; entries with hide="true" are skipped and names missing from the
 // saved config produce nothing.
-foreach (System.Xml.XmlNode skin in xmlSortedSkins) {
-if (System.Convert.ToBoolean(skin.Attributes["hide"].Value)) { continue; }
-foreach (System.Xml.XmlNode s in xmlSkins) {
+foreach (XmlNode skin in xmlSortedSkins) {
+if (Convert.ToBoolean(skin.Attributes["hide"].Value)) { continue; }
+foreach (XmlNode s in xmlSkins) {
 if (s.Attributes["name"].Value == skin.Attributes["name"].Value) { arrSortedSkins.Add(s); }
 }
 }
@@ -221,34 +227,34 @@ int counterY = 0;
 int counterOffset = 0;
 for (int i = 0; i < arrSortedSkins.Count; i++) {
 if (isTutorialMode && i >= 6) { break ; }
-System.Xml.XmlNode skin = arrSortedSkins[i] as System.Xml.XmlNode;
+XmlNode skin = arrSortedSkins[i] as XmlNode;
 if (skin.Attributes["name"].Value == "unlock_all_outfits") {
-UnityEngine.GameObject skinObject = UnityEngine.Object.Instantiate(allOutfitsPrefab) as UnityEngine.GameObject;
+GameObject skinObject = Instantiate(allOutfitsPrefab) as GameObject;
 skinObject.transform.parent = skinsContainer.transform;
 skinObject.name = skin.Attributes["name"].Value;
 // Grid layout: three columns per offset step of 1.85 and two rows 2.48 apart; each six items
 // advance counterX by one page of 3 × 1.862.
-skinObject.transform.localPosition = new UnityEngine.Vector3(1 + (counterX * 1.862f * 3) + (1.85f * counterOffset), -1.14f - (counterY * 2.48f), 0);
+skinObject.transform.localPosition = new Vector3(1 + (counterX * 1.862f * 3) + (1.85f * counterOffset), -1.14f - (counterY * 2.48f), 0);
 skinObject.GetComponent<UI_UnlockAllOutfits>().configurate();
 skins.Add(skinObject);
 if (!SavesManager.getI.unlockAllOutfits) {
 skinObject.GetComponent<UI_UnlockAllOutfits>().onChoosed_evnt += onSkinOutfitsSelected;
 } // if
 }else{
-UnityEngine.GameObject skinObject = UnityEngine.Object.Instantiate(skinPrefab) as UnityEngine.GameObject;
+GameObject skinObject = Instantiate(skinPrefab) as GameObject;
 skinObject.transform.parent = skinsContainer.transform;
 skinObject.name = skin.Attributes["name"].Value;
-skinObject.transform.localPosition = new UnityEngine.Vector3(1 + (counterX * 1.862f * 3) + (1.85f * counterOffset), -1.14f - (counterY * 2.48f), 0);
+skinObject.transform.localPosition = new Vector3(1 + (counterX * 1.862f * 3) + (1.85f * counterOffset), -1.14f - (counterY * 2.48f), 0);
 UI_ShopSkin shopSkinView = skinObject.GetComponent<UI_ShopSkin>();
 bool isCurrentSkin = skinsConfig.Attributes["current_skin"].Value == skinObject.name;
-shopSkinView.configurate(isCurrentSkin, !System.Convert.ToBoolean(skin.Attributes["is_available"].Value), skin);
+shopSkinView.configurate(isCurrentSkin, !Convert.ToBoolean(skin.Attributes["is_available"].Value), skin);
 // In the tutorial every skin after the first two is shown as locked, regardless of saved
 // availability.
 if (isTutorialMode && i > 1) {
 shopSkinView.configurate(isCurrentSkin, true, skin);
 }
 else {
-shopSkinView.configurate(isCurrentSkin, !System.Convert.ToBoolean(skin.Attributes["is_available"].Value), skin);
+shopSkinView.configurate(isCurrentSkin, !Convert.ToBoolean(skin.Attributes["is_available"].Value), skin);
 } // if
 // Pages follow list order: item index i lands on page i / 6, so index 7 is on page 1.
 if (!buy_costume && isCurrentSkin && onSkinName == string.Empty){ currentSkinPage = i / 6; }
@@ -279,7 +285,7 @@ checkCursorCollidersForCurrentPage();
 private void checkCursorCollidersForCurrentPage() {
 for (var i = 0; i < skinsContainer.transform.childCount; i++) {
 // Only colliders on the visible page stay clickable, assuming children keep the list order.
-skinsContainer.transform.GetChild(i).GetComponent<UnityEngine.BoxCollider>().enabled = (i / 6) == currentSkinPage;
+skinsContainer.transform.GetChild(i).GetComponent<BoxCollider>().enabled = (i / 6) == currentSkinPage;
 }
 }
 
@@ -290,7 +296,7 @@ var childCount = skinsContainer.transform.childCount;
 for (int i = childCount-1; i >= 0; i--) {
 // DestroyImmediate so the rebuild that follows sees an empty container and child indices match the
 // new items.
-UnityEngine.Object.DestroyImmediate(skinsContainer.transform.GetChild(i).gameObject); ;
+DestroyImmediate(skinsContainer.transform.GetChild(i).gameObject); ;
 }
 } catch {}
 }
@@ -317,7 +323,7 @@ if(selectedSkin.isLocked){
 buyLockedSkin(selectedSkin) ;
 } else {
 if(selectedSkin.name == "easy" && isTutorialMode) {
-UnityEngine.GameObject.Find("Shop Tutorial").transform.Find("hint_select_skin").GetComponent<LevelHint>().hide(this);
+GameObject.Find("Shop Tutorial").transform.Find("hint_select_skin").GetComponent<LevelHint>().hide(this);
 Invoke("hide", 1.3f);
 } // if
 SoundsManager.getI().callAction("change_clothes");
@@ -336,7 +342,7 @@ curtain.state.Complete += curtainClosed;
 
 private void showLockedSkinInfo(UI_ShopSkin selectedSkin){
 isLockedMessage = true;
-System.Xml.XmlNode skinNode = selectedSkin.data ;
+XmlNode skinNode = selectedSkin.data ;
 string typeOfUnlocking = skinNode.Attributes["need_type"].Value;
 aboutSkin.gameObject.SetActive(true);
 SoundsManager.getI().callAction("item_locked");
@@ -348,7 +354,7 @@ aboutSkin.configurate(typeOfUnlocking, skinNode.Attributes["num_items_for_unlock
 }
 
 private void buyLockedSkin(UI_ShopSkin selectedSkin){
-System.Xml.XmlNode skinNode = selectedSkin.data ;
+XmlNode skinNode = selectedSkin.data ;
 string outfitName = skinNode.Attributes["name"].Value ;
 GameManagerStore.BuyCostumeByName(outfitName) ;
 }
@@ -373,21 +379,21 @@ curtain.AnimationName = "open";
 }
 
 private void resetScrollButtons() {
-rightBtn.GetComponent<UnityEngine.BoxCollider>().enabled = true;
+rightBtn.GetComponent<BoxCollider>().enabled = true;
 rightBtn.GetComponent<tk2dSprite>().SetSprite("btn_back_up");
 rightBtn.GetComponent<UI_Button>().isEnabled = true;
-leftBtn.GetComponent<UnityEngine.BoxCollider>().enabled = true;
+leftBtn.GetComponent<BoxCollider>().enabled = true;
 leftBtn.GetComponent<tk2dSprite>().SetSprite("btn_back_up");
 leftBtn.GetComponent<UI_Button>().isEnabled = true;
 if (currentSkinPage == 0 || isTutorialMode) {
 leftBtn.GetComponent<UI_Button>().isEnabled = false;
-leftBtn.GetComponent<UnityEngine.BoxCollider>().enabled = false;
+leftBtn.GetComponent<BoxCollider>().enabled = false;
 leftBtn.GetComponent<tk2dSprite>().SetSprite("btn_back_end");
 }
 // In tutorial mode both arrows are disabled.
 if (currentSkinPage == numOfSkinPages || isTutorialMode) {
 rightBtn.GetComponent<UI_Button>().isEnabled = false;
-rightBtn.GetComponent<UnityEngine.BoxCollider>().enabled = false;
+rightBtn.GetComponent<BoxCollider>().enabled = false;
 rightBtn.GetComponent<tk2dSprite>().SetSprite("btn_back_end");
 }
 if (!pointer.isReady) {
@@ -410,17 +416,17 @@ checkCursorCollidersForCurrentPage();
 resetScrollButtons();
 }
 
-private System.Collections.IEnumerator move(object value) {
-currentSkinPage -= System.Convert.ToInt32(value);
+private IEnumerator move(object value) {
+currentSkinPage -= Convert.ToInt32(value);
 // Arrow handlers are unsubscribed while moving so a click cannot start an overlapping scroll.
 setScrollButtonsActive(false);
-UnityEngine.Vector3 targetPosition = new UnityEngine.Vector3(-currentSkinPage * 5.6f, skinsContainer.transform.localPosition.y, skinsContainer.transform.localPosition.z);
+Vector3 targetPosition = new Vector3(-currentSkinPage * 5.6f, skinsContainer.transform.localPosition.y, skinsContainer.transform.localPosition.z);
 while (true) {
 // Moves at 20 units per second; stops only on exact equality, which MoveTowards reaches at the
 // target.
-skinsContainer.transform.localPosition = UnityEngine.Vector3.MoveTowards(skinsContainer.transform.localPosition, targetPosition, UnityEngine.Time.deltaTime * 20);
+skinsContainer.transform.localPosition = Vector3.MoveTowards(skinsContainer.transform.localPosition, targetPosition, Time.deltaTime * 20);
 if (skinsContainer.transform.localPosition == targetPosition) { break; }
-yield return new UnityEngine.WaitForSeconds(UnityEngine.Time.deltaTime);
+yield return new WaitForSeconds(Time.deltaTime);
 }
 setScrollButtonsActive(true);
 }
@@ -444,7 +450,7 @@ leftBtn.OnUp -= onButtonLeftClick;
 }
 
 private void onSwipeColliderDown(){
-beginSwipePositionX = tk2dCamera.Instance.GetComponent<UnityEngine.Camera>().ScreenToWorldPoint(UnityEngine.Input.mousePosition).x;
+beginSwipePositionX = tk2dCamera.Instance.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition).x;
 swipeIsDown = true;
 skinsContainerPosBeforTouch = skinsContainer.transform.position;
 }
@@ -455,12 +461,12 @@ skinsContainerPosBeforTouch = skinsContainer.transform.position;
 /// </summary>
 private void onSwipeColliderUp(){
 swipeIsDown = false;
-float endSwipePositionX = tk2dCamera.Instance.GetComponent<UnityEngine.Camera>().ScreenToWorldPoint(UnityEngine.Input.mousePosition).x;
+float endSwipePositionX = tk2dCamera.Instance.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition).x;
 float differenceX = endSwipePositionX - beginSwipePositionX;
-if(System.Math.Abs(differenceX) < 0.1f){
-UnityEngine.Ray vRay = tk2dCamera.Instance.GetComponent<UnityEngine.Camera>().ScreenPointToRay(UnityEngine.Input.mousePosition);
-UnityEngine.RaycastHit[] vHit = UnityEngine.Physics.RaycastAll(vRay);
-foreach(UnityEngine.RaycastHit ray in vHit){
+if(Math.Abs(differenceX) < 0.1f){
+Ray vRay = tk2dCamera.Instance.GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
+RaycastHit[] vHit = Physics.RaycastAll(vRay);
+foreach(RaycastHit ray in vHit){
 if(ray.collider.GetComponent<UI_ShopSkin>()){
 ray.collider.GetComponent<UI_ShopSkin>().onMouseUp();
 break;
@@ -481,7 +487,7 @@ onButtonRightClick();
 
 private void onRouletteBtnUp(){
 // Includes inactive objects, so an existing hidden restart layer is reused rather than duplicated.
-RestartLayer[] layers = UnityEngine.Resources.FindObjectsOfTypeAll<RestartLayer>();
+RestartLayer[] layers = Resources.FindObjectsOfTypeAll<RestartLayer>();
 if( layers.Length > 0 ){
 restartLayer = layers[0] ;
 restartLayer.gameObject.SetActive(true) ;
@@ -490,7 +496,7 @@ restartLayer = RestartLayer.add(true, false) ;
 } // if
 if( isNeedAnimation ){
 // Only the overlay shop records the scene to return to from the roulette.
-Game.lastSceneForRoulette = UnityEngine.Application.loadedLevelName ;
+Game.lastSceneForRoulette = Application.loadedLevelName ;
 } // if
 UnityAnalyticsIntegration.CustomStringEvent("Roulette_Button", "Scene", "UI_Shop");
 restartLayer.onShowed_evnt += restartLayerShowedRoulette ;
@@ -503,7 +509,7 @@ GlobalScenesManager.instance.toRouletteScene( this) ;
 }
 
 private void Update() {
-if(UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape)){
+if(Input.GetKeyDown(KeyCode.Escape)){
 if(isTutorialMode){return;}
 if(isLockedMessage){
 onLockedSkinInfoClosed(aboutSkin) ;
@@ -512,9 +518,9 @@ hide();
 } //if
 }
 if(swipeIsDown){
-float endSwipePositionX = tk2dCamera.Instance.GetComponent<UnityEngine.Camera>().ScreenToWorldPoint(UnityEngine.Input.mousePosition).x;
+float endSwipePositionX = tk2dCamera.Instance.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition).x;
 float differenceX = endSwipePositionX - beginSwipePositionX;
-if(System.Math.Abs(differenceX) > 0.1f){
+if(Math.Abs(differenceX) > 0.1f){
 isSwipeBegin = true;
 }
 }
@@ -524,15 +530,15 @@ followFinger();
 private void followFinger() {
 if(isTutorialMode){return;}
 if (!swipeIsDown) { return; }
-UnityEngine.Vector3 currentPos = tk2dCamera.Instance.GetComponent<UnityEngine.Camera>().ScreenToWorldPoint(UnityEngine.Input.mousePosition);
-if (!isSwipeBegin && UnityEngine.Mathf.Abs(currentPos.x - beginSwipePositionX) > 0.11f) {
+Vector3 currentPos = tk2dCamera.Instance.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
+if (!isSwipeBegin && Mathf.Abs(currentPos.x - beginSwipePositionX) > 0.11f) {
 isSwipeBegin = true;
 }
 if (isSwipeBegin) {
 // Past either border the drag moves at a third of the finger's distance as resistance.
-skinsContainer.transform.position = skinsContainerPosBeforTouch + new UnityEngine.Vector3(currentPos.x - beginSwipePositionX, 0);
+skinsContainer.transform.position = skinsContainerPosBeforTouch + new Vector3(currentPos.x - beginSwipePositionX, 0);
 if (skinsContainer.transform.localPosition.x > leftBorder || skinsContainer.transform.localPosition.x < rightBorder) {
-skinsContainer.transform.position = skinsContainerPosBeforTouch + new UnityEngine.Vector3(currentPos.x - beginSwipePositionX, 0) / 3;
+skinsContainer.transform.position = skinsContainerPosBeforTouch + new Vector3(currentPos.x - beginSwipePositionX, 0) / 3;
 }
 }
 }
@@ -549,15 +555,15 @@ starsTxt.Commit() ;
 
 private int GetCollectedOutfits() {
 int collectedSkins = 0 ;
-System.Xml.XmlNodeList xmlSkins = skinsConfig.ChildNodes;
-System.Xml.XmlNodeList xmlSortedSkins = skinsSortedConfig.ChildNodes;
+XmlNodeList xmlSkins = skinsConfig.ChildNodes;
+XmlNodeList xmlSortedSkins = skinsSortedConfig.ChildNodes;
 
-foreach (System.Xml.XmlNode skin in xmlSortedSkins) {
-if (System.Convert.ToBoolean(skin.Attributes["hide"].Value)) { continue; }
+foreach (XmlNode skin in xmlSortedSkins) {
+if (Convert.ToBoolean(skin.Attributes["hide"].Value)) { continue; }
 if (skin.Attributes["name"].Value == "unlock_all_outfits") { continue; }
-foreach (System.Xml.XmlNode s in xmlSkins) {
+foreach (XmlNode s in xmlSkins) {
 if (s.Attributes["name"].Value == skin.Attributes["name"].Value) {
-if (System.Convert.ToBoolean(s.Attributes["is_available"].Value))
+if (Convert.ToBoolean(s.Attributes["is_available"].Value))
 collectedSkins++ ;
 }
 }
@@ -568,11 +574,11 @@ return collectedSkins;
 
 private int GetNumOfTotalOutfits() {
 int allSkins = 0 ;
-System.Xml.XmlNodeList xmlSortedSkins = skinsSortedConfig.ChildNodes;
+XmlNodeList xmlSortedSkins = skinsSortedConfig.ChildNodes;
 
-foreach (System.Xml.XmlNode skin in xmlSortedSkins) {
+foreach (XmlNode skin in xmlSortedSkins) {
 if (skin.Attributes["name"].Value == "unlock_all_outfits") { continue; }
-if (System.Convert.ToBoolean(skin.Attributes["hide"].Value)) { continue; }
+if (Convert.ToBoolean(skin.Attributes["hide"].Value)) { continue; }
 allSkins ++;
 }
 return allSkins;

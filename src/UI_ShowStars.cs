@@ -1,4 +1,6 @@
-public class UI_ShowStars : UnityEngine.MonoBehaviour {
+using UnityEngine;
+
+public class UI_ShowStars : MonoBehaviour {
 /// <summary>
 /// Button that, after a rewarded ad, reveals every hidden star and the puzzle piece in the scene.
 /// </summary>
@@ -18,7 +20,7 @@ Free2PlayManager.instance.InitInterstitialAd();
 
 private void Button_OnUp() {
 UI_LockedMessage panel = UI_LockedMessage.add(UI_LockedMessage.LockedMessageType.lockedShowStars, 0, 0);
-panel.gameObject.transform.parent.transform.position = new UnityEngine.Vector3(4.5f, 3.5f, tk2dCamera.Instance.transform.position.z + 70);
+panel.gameObject.transform.parent.transform.position = new Vector3(4.5f, 3.5f, tk2dCamera.Instance.transform.position.z + 70);
 // Subscribes on every tap and never unsubscribes, so repeated taps add duplicate handlers.
 UI_LockedMessage.WatchADs += ShowADByPanel;
 }
@@ -40,12 +42,12 @@ Invoke("delayShowStarAndPuzzle", 1.5f);
 }
 
 private void delayShowStarAndPuzzle() {
-stars = UnityEngine.Object.FindObjectsOfType<LevelCollectableStar>();
+stars = FindObjectsOfType<LevelCollectableStar>();
 foreach (var star in stars) {
 star.showHiddenStar();
 }
 
-LevelCollectablePuzzle puzzle = UnityEngine.Object.FindObjectOfType<LevelCollectablePuzzle>();
+LevelCollectablePuzzle puzzle = FindObjectOfType<LevelCollectablePuzzle>();
 if (puzzle != null) {
 puzzle.showHiddenPuzzle();
 }

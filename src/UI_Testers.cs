@@ -1,8 +1,11 @@
+using System;
+using UnityEngine;
+
 /// <summary>
 /// Testers panel; close only raises toClose_evnt and leaves hiding to the subscriber.
 /// </summary>
-public class UI_Testers : UnityEngine.MonoBehaviour {
-[UnityEngine.HideInInspector]
+public class UI_Testers : MonoBehaviour {
+[HideInInspector]
 public bool isEnabled;
 public tk2dUIItem closeButton;
 
@@ -14,5 +17,5 @@ if (!isEnabled) { return; }
 if (toClose_evnt != null) { toClose_evnt(this); }
 }
 
-public event System.Action<UI_Testers> toClose_evnt;
+public event Action<UI_Testers> toClose_evnt;
 }
