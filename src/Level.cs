@@ -144,11 +144,11 @@ public class Level : MonoBehaviour
 	/// </summary>
 	private string getL ()
 	{
-		int num = Game.getI.currentLevel;
-		if (num < 10)
-			return "0" + num.ToString ();
+		int level = Game.getI.currentLevel;
+		if (level < 10)
+			return "0" + level.ToString ();
 		else
-			return num.ToString ();
+			return level.ToString ();
 	}
 
 	void Update ()

@@ -79,10 +79,10 @@ public class LevelAngle : LevelObject
 		while (isRotating)
 		{
 			// Turns at speed*100 degrees per second (2 gives 200), in -z when rotateToLeft.
-			base.transform.Rotate(new Vector3(0f, 0f, (rotateToLeft ? -1f : 1f) * Time.deltaTime * (float)(speed * 100)));
+			transform.Rotate(new Vector3(0f, 0f, (rotateToLeft ? -1f : 1f) * Time.deltaTime * (float)(speed * 100)));
 			// The 4 degree window must exceed one frame's step, or the target is passed and the
 			// turn goes on round.
-			if (Mathf.Abs(base.transform.localEulerAngles.z - rotation.z) < 4f)
+			if (Mathf.Abs(transform.localEulerAngles.z - rotation.z) < 4f)
 			{
 				isRotating = false;
 			}
@@ -91,11 +91,11 @@ public class LevelAngle : LevelObject
 		// Snaps to the exact angle to clear the error left by the window.
 		if (num_turn == 0)
 		{
-			base.transform.rotation = Quaternion.identity;
+			transform.rotation = Quaternion.identity;
 		}
 		else
 		{
-			base.transform.Rotate(0f, 0f, rotation.z - base.transform.localEulerAngles.z);
+			transform.Rotate(0f, 0f, rotation.z - transform.localEulerAngles.z);
 		}
 		if (rotateToLeft)
 		{
@@ -121,6 +121,6 @@ public class LevelAngle : LevelObject
 		// Stopping by name does not end a coroutine started from an IEnumerator, so the Destroy is
 		// what halts the turn.
 		StopCoroutine("Rotate");
-		Object.Destroy(this);
+		Destroy(this);
 	}
 }

@@ -22,7 +22,7 @@ public class LevelBreakingBridge : LevelObject
 		colliderExtension = GetComponent<ColliderExtension>();
 		colliderExtension.onColliderEnter_evnt += onColliderEnter;
 		colliderExtension.onColliderExit_evnt += onColliderExit;
-		graphix = base.transform.Find("graphics").GetComponent<SkeletonAnimation>();
+		graphix = transform.Find("graphics").GetComponent<SkeletonAnimation>();
 	}
 
 	private void onColliderEnter(Collider2D collider_in)
@@ -53,7 +53,7 @@ public class LevelBreakingBridge : LevelObject
 		graphix.state.Complete += removeBridge;
 		// Disabling the walkable collider here lets the hero fall while the break animation plays;
 		// the object itself is destroyed only when that animation completes.
-		base.transform.Find("colliders").GetChild(0).gameObject.SetActive(false);
+		transform.Find("colliders").GetChild(0).gameObject.SetActive(false);
 		// Unsubscribing stops a later exit or re-entry from calling breakNow a second time and
 		// stacking another Complete handler.
 		colliderExtension.onColliderEnter_evnt -= onColliderEnter;
@@ -62,6 +62,6 @@ public class LevelBreakingBridge : LevelObject
 
 	private void removeBridge(Spine.AnimationState state, int trackIndex, int loopCount)
 	{
-		Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 }

@@ -49,12 +49,12 @@ public class LevelBubbleHint : LevelObject
 		hideOffsetY /= 100f;
 		// The bubble starts offsetY above its rest point and fadeInAnim slides it back down by the
 		// same amount.
-		base.transform.position += new Vector3(0f, offsetY);
-		graphics = base.transform.Find("graphics").GetComponent<tk2dSprite>();
+		transform.position += new Vector3(0f, offsetY);
+		graphics = transform.Find("graphics").GetComponent<tk2dSprite>();
 		graphics.gameObject.SetActive(false);
 		if (customLocKit == null)
 		{
-			hintText = base.transform.Find("hint_text").GetComponent<tk2dTextMesh>();
+			hintText = transform.Find("hint_text").GetComponent<tk2dTextMesh>();
 			hintText.gameObject.SetActive(false);
 			// Localized strings hold a literal backslash-n, turned here into a real line break.
 			hintText.text = LanguageManager.Instance.GetTextValue(localizationKey).Replace("\\n", "\n");
@@ -121,18 +121,18 @@ public class LevelBubbleHint : LevelObject
 	{
 		moveSpeed = Mathf.Abs(offsetY / showTime);
 		alphaSpeed = 1f / showTime;
-		Vector3 targetPosition = base.transform.position + new Vector3(0f, 0f - offsetY);
+		Vector3 targetPosition = transform.position + new Vector3(0f, 0f - offsetY);
 		graphics.gameObject.SetActive(true);
 		// tk2d colors use 0..1 channels, so 255 just clamps to white; only alpha varies.
 		graphics.color = new Color(255f, 255f, 255f, 0f);
 		while (true)
 		{
-			base.transform.position = Vector3.MoveTowards(base.transform.position, targetPosition, moveSpeed * Time.deltaTime);
+			transform.position = Vector3.MoveTowards(transform.position, targetPosition, moveSpeed * Time.deltaTime);
 			graphics.color = new Color(255f, 255f, 255f, graphics.color.a + alphaSpeed * Time.deltaTime);
 			yield return Time.deltaTime;
 			// Both conditions must hold, so the loop keeps running until the slide and the fade
 			// are both done.
-			if (graphics.color.a >= 1f && base.transform.position == targetPosition)
+			if (graphics.color.a >= 1f && transform.position == targetPosition)
 			{
 				break;
 			}
@@ -173,11 +173,11 @@ public class LevelBubbleHint : LevelObject
 	{
 		moveSpeed = Mathf.Abs(hideOffsetY / hideTime);
 		alphaSpeed = 1f / hideTime;
-		Vector3 targetPosition = base.transform.position + new Vector3(0f, hideOffsetY);
+		Vector3 targetPosition = transform.position + new Vector3(0f, hideOffsetY);
 		graphics.color = new Color(255f, 255f, 255f, 1f);
 		while (true)
 		{
-			base.transform.position = Vector3.MoveTowards(base.transform.position, targetPosition, moveSpeed * Time.deltaTime);
+			transform.position = Vector3.MoveTowards(transform.position, targetPosition, moveSpeed * Time.deltaTime);
 			graphics.color = new Color(255f, 255f, 255f, graphics.color.a - alphaSpeed * Time.deltaTime);
 			yield return Time.deltaTime;
 			if (graphics.color.a <= 0f)
@@ -186,7 +186,7 @@ public class LevelBubbleHint : LevelObject
 			}
 		}
 		// Destruction follows the sprite fade only; the text coroutine is stopped with the object.
-		Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 	private IEnumerator fadeOutTextAnim()

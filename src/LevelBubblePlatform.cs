@@ -20,9 +20,9 @@ public class LevelBubblePlatform : LevelObject
 	public override void configurate()
 	{
 		base.configurate();
-		colliderExtension = base.transform.Find("colliders").GetChild(0).GetComponent<ColliderExtension>();
+		colliderExtension = transform.Find("colliders").GetChild(0).GetComponent<ColliderExtension>();
 		colliderExtension.onColliderEnter_evnt += onColliderEnter;
-		graphix = base.transform.Find("graphics").GetComponent<SkeletonAnimation>();
+		graphix = transform.Find("graphics").GetComponent<SkeletonAnimation>();
 	}
 
 	private void onColliderEnter(Collider2D collider_in)
@@ -42,7 +42,7 @@ public class LevelBubblePlatform : LevelObject
 	private IEnumerator moveBobToBubblePlatform()
 	{
 		// Only x is aligned; the hero keeps its height and depth.
-		Vector3 targetPoint = new Vector3(base.transform.position.x, bob.transform.position.y, bob.transform.position.z);
+		Vector3 targetPoint = new Vector3(transform.position.x, bob.transform.position.y, bob.transform.position.z);
 		while (true)
 		{
 			// Moves at one unit per second, so the catch time grows with the horizontal distance.
@@ -76,7 +76,7 @@ public class LevelBubblePlatform : LevelObject
 		{
 			return;
 		}
-		Vector3 platformPosition = new Vector3(base.transform.position.x, 0f);
+		Vector3 platformPosition = new Vector3(transform.position.x, 0f);
 		Vector3 bobPosition = new Vector3(collider_in.transform.parent.position.x, 0f);
 		// Triggers only when the hero is within 0.1 units of the platform's x.
 		if (!(Vector3.Distance(platformPosition, bobPosition) <= 0.1f))

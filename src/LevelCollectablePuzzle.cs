@@ -29,7 +29,7 @@ public class LevelCollectablePuzzle : LevelObject
 	public override void configurate()
 	{
 		base.configurate();
-		anims = base.transform.Find("anims").GetComponent<SkeletonAnimation>();
+		anims = transform.Find("anims").GetComponent<SkeletonAnimation>();
 		// The collider gates taps, so an inactive piece gets no presses.
 		GetComponent<BoxCollider>().enabled = isActive;
 		GetComponent<tk2dUIItem>().OnDown += pressed;
@@ -91,14 +91,14 @@ public class LevelCollectablePuzzle : LevelObject
 	private void collectedAnimation()
 	{
 		// Rotating the whole object by angle sets the orientation of the take animation.
-		base.transform.Rotate(new Vector3(0f, 0f, angle));
-		if ((bool)base.transform.Find("show_hidden_puzzle_anim(Clone)"))
+		transform.Rotate(new Vector3(0f, 0f, angle));
+		if (transform.Find("show_hidden_puzzle_anim(Clone)"))
 		{
-			base.transform.Find("show_hidden_puzzle_anim(Clone)").gameObject.SetActive(false);
+			transform.Find("show_hidden_puzzle_anim(Clone)").gameObject.SetActive(false);
 		}
 		// Moves 5 toward the camera so the take animation draws over the level.
-		base.transform.position += new Vector3(0f, 0f, -5f);
-		base.transform.Find("graphics").gameObject.SetActive(false);
+		transform.position += new Vector3(0f, 0f, -5f);
+		transform.Find("graphics").gameObject.SetActive(false);
 		anims.gameObject.SetActive(true);
 		anims.state.Complete += puzzleTakeAnimIsEnded;
 	}
@@ -119,17 +119,17 @@ public class LevelCollectablePuzzle : LevelObject
 		}
 		GameObject uiLevelStars = GameObject.Find("level_stars");
 		// Kept 5 in front of the star display in depth while flying over the UI.
-		base.transform.position = new Vector3(base.transform.position.x, base.transform.position.y, uiLevelStars.transform.position.z - 5f);
+		transform.position = new Vector3(transform.position.x, transform.position.y, uiLevelStars.transform.position.z - 5f);
 		// The offset of 2.42 right and 0.4 down from "level_stars" is the landing spot the piece
 		// flies to.
-		Vector3 targetPoint = new Vector3(uiLevelStars.transform.position.x + 2.42f, uiLevelStars.transform.position.y - 0.4f, base.transform.position.z);
+		Vector3 targetPoint = new Vector3(uiLevelStars.transform.position.x + 2.42f, uiLevelStars.transform.position.y - 0.4f, transform.position.z);
 		while (true)
 		{
 			// 15 units per second; each full 360 degree rotation leaves the pose unchanged.
-			base.transform.position = Vector3.MoveTowards(base.transform.position, targetPoint, 15f * Time.deltaTime);
-			base.transform.Rotate(new Vector3(0f, 0f, 360f));
+			transform.position = Vector3.MoveTowards(transform.position, targetPoint, 15f * Time.deltaTime);
+			transform.Rotate(new Vector3(0f, 0f, 360f));
 			yield return Time.deltaTime;
-			if (base.transform.position == targetPoint)
+			if (transform.position == targetPoint)
 			{
 				break;
 			}
@@ -143,16 +143,15 @@ public class LevelCollectablePuzzle : LevelObject
 
 	public void showHiddenPuzzle()
 	{
-		GameObject gameObject = Object.Instantiate(Resources.Load("prefabs/UI/show_hidden_puzzle_anim"), Vector3.zero, Quaternion.identity) as GameObject;
-		gameObject.transform.parent = anims.gameObject.transform.parent.transform;
+		GameObject hiddenPuzzleAnim = Instantiate(Resources.Load("prefabs/UI/show_hidden_puzzle_anim"), Vector3.zero, Quaternion.identity) as GameObject;
+		hiddenPuzzleAnim.transform.parent = anims.gameObject.transform.parent.transform;
 		Vector3 position = anims.gameObject.transform.parent.transform.position;
-		gameObject.transform.localPosition = new Vector3(0f, 0f, -3f);
+		hiddenPuzzleAnim.transform.localPosition = new Vector3(0f, 0f, -3f);
 		toActive(this);
-		base.transform.Find("graphics").gameObject.SetActive(false);
+		transform.Find("graphics").gameObject.SetActive(false);
 		// Puts the piece 85 in front of the tk2d camera depth so it shows above the level.
-		base.transform.position = new Vector3(position.x, position.y, tk2dCamera.Instance.transform.position.z + 85f);
-		SkeletonAnimation component = gameObject.GetComponent<SkeletonAnimation>();
-		component.state.Complete += State_Complete;
+		transform.position = new Vector3(position.x, position.y, tk2dCamera.Instance.transform.position.z + 85f);
+		hiddenPuzzleAnim.GetComponent<SkeletonAnimation>().state.Complete += State_Complete;
 	}
 
 	private void State_Complete(Spine.AnimationState state, int trackIndex, int loopCount)
@@ -163,6 +162,6 @@ public class LevelCollectablePuzzle : LevelObject
 	private void destroyPuzzle(Spine.AnimationState state, int trackIndex, int loopCount)
 	{
 		anims.state.Complete -= destroyPuzzle;
-		Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 }

@@ -57,7 +57,7 @@ public class LevelDoor : LevelObject
 		base.configurate();
 		openPosition = new Vector2(openPositionX, openPositionY);
 		closePosition = new Vector2(closePositionX, closePositionY);
-		door = base.transform.Find("door").gameObject;
+		door = transform.Find("door").gameObject;
 	}
 
 	public override void addEventsToNotificationCenter()
@@ -96,7 +96,7 @@ public class LevelDoor : LevelObject
 			isOpened = true;
 			// Z comes from this object, not the door child, so the door keeps its depth only when
 			// both share the same local z.
-			targetPosition = new Vector3(openPosition.x, openPosition.y, base.transform.localPosition.z);
+			targetPosition = new Vector3(openPosition.x, openPosition.y, transform.localPosition.z);
 			// Speed is set from the current distance so each move lasts completeTime: 4 units at 1
 			// s gives 4 units per second.
 			speed = Vector3.Distance(door.transform.localPosition, targetPosition) / completeTime;
@@ -111,7 +111,7 @@ public class LevelDoor : LevelObject
 		if (isOpened)
 		{
 			isOpened = false;
-			targetPosition = new Vector3(closePosition.x, closePosition.y, base.transform.localPosition.z);
+			targetPosition = new Vector3(closePosition.x, closePosition.y, transform.localPosition.z);
 			speed = Vector3.Distance(door.transform.localPosition, targetPosition) / completeTime;
 			// A move the other way still running is stopped, so one coroutine moves the door.
 			StopAllCoroutines();
@@ -130,7 +130,7 @@ public class LevelDoor : LevelObject
 				break;
 			}
 			door.transform.localPosition = Vector3.MoveTowards(door.transform.localPosition, targetPosition, speed * Time.deltaTime);
-			yield return (object)Time.deltaTime;
+			yield return Time.deltaTime;
 		}
 	}
 }

@@ -135,7 +135,7 @@ public class LevelInteractiveAnimation : LevelObject {
 		// The sound plays only once per object, no matter how many times the animation is
 		// triggered.
 		if(playedsound == false) {
-			if(base.name.Contains("snow_on_cube(Clone)") || GetSnowAnim()) {
+			if(name.Contains("snow_on_cube(Clone)") || GetSnowAnim()) {
 				// Next(0, 2) returns 0 or 1, so each snow sound is chosen half of the time.
 				if(new System.Random().Next(0, 2) >= 1) {
 					SoundName = "SnowIsRemoved";

@@ -60,7 +60,7 @@ public class LevelRotatatedUI : LevelObject
 
     private void follow()
     {
-        Vector3 mouse_pos = ((tk2dCamera)tk2dCamera.Instance).GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
+        Vector3 mouse_pos = tk2dCamera.Instance.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
 
         // This local shadows the field and holds the angle before this frame's rotation, for the
         // change check below.

@@ -22,14 +22,14 @@ public class LevelTicketGenerator : LevelObject {
 	{
 		base.configurate();
 
-		graphix = base.transform.Find("graphics").GetComponent<SkeletonAnimation>();
-		trigger = base.transform.Find("colliders").Find("trigger").GetComponent<ColliderExtension>();
+		graphix = transform.Find("graphics").GetComponent<SkeletonAnimation>();
+		trigger = transform.Find("colliders").Find("trigger").GetComponent<ColliderExtension>();
 		trigger.onColliderEnter_evnt += onTriggerEnter;
-		button = base.transform.Find("button").GetComponent<BaseUIItem>();
+		button = transform.Find("button").GetComponent<BaseUIItem>();
 		button.onPressed_evnt += addTicket;
 		ticket = GameObject.Find("ticket");
 
-		returnPosition = base.transform.Find("generation_point").position;
+		returnPosition = transform.Find("generation_point").position;
 		// The ticket is parked at the generation point right away, so the first ticket is ready
 		// without pressing anything.
 		generateTicket();

@@ -75,11 +75,11 @@ public class LevelTiledDoor : LevelObject
 		base.configurate();
 		dimensionsOpen = new Vector2(dimensionsOpenX, dimensionsOpenY);
 		dimensionsClose = new Vector2(dimensionsCloseX, dimensionsCloseY);
-		door = base.transform.Find("door").gameObject;
-		tiledSprite = base.transform.Find("door").Find("graphics").GetComponent<tk2dTiledSprite>();
+		door = transform.Find("door").gameObject;
+		tiledSprite = transform.Find("door").Find("graphics").GetComponent<tk2dTiledSprite>();
 		// The sprite starts at the size matching isOpened.
 		tiledSprite.dimensions = (isOpened ? dimensionsOpen : dimensionsClose);
-		doorCollider = base.transform.Find("door").Find("colliders").GetChild(0).GetComponent<BoxCollider2D>();
+		doorCollider = transform.Find("door").Find("colliders").GetChild(0).GetComponent<BoxCollider2D>();
 		if (isOpened)
 		{
 			doorCollider.gameObject.SetActive(false);
@@ -177,8 +177,7 @@ public class LevelTiledDoor : LevelObject
 			StopAllCoroutines();
 			isOpened = false;
 			// Both steps are signed and later subtracted, so the height too moves toward the close size.
-			float num = dimensionsOpen.y - dimensionsClose.y;
-			speed = new Vector2((dimensionsOpen.x - dimensionsClose.x) / completeTime, num / completeTime);
+			speed = new Vector2((dimensionsOpen.x - dimensionsClose.x) / completeTime, (dimensionsOpen.y - dimensionsClose.y) / completeTime);
 			if (isAnimateCollider)
 			{
 				colliderSpeed = new Vector2(colliderCloseWidth / completeTime, 0f);
@@ -213,7 +212,7 @@ public class LevelTiledDoor : LevelObject
 					debugSprite.scale = new Vector3(doorCollider.size.x, doorCollider.size.y, 1f);
 				}
 			}
-			yield return (object)Time.deltaTime;
+			yield return Time.deltaTime;
 		}
 		if (isAnimateCollider)
 		{
@@ -250,7 +249,7 @@ public class LevelTiledDoor : LevelObject
 				}
 			}
 			tiledSprite.dimensions -= speed * Time.deltaTime;
-			yield return (object)Time.deltaTime;
+			yield return Time.deltaTime;
 		}
 		if (isAnimateCollider)
 		{
