@@ -31,8 +31,8 @@ public class LevelBumblebee : LevelMovablePlatform
 		// detection.
 		isDetectObjects = false;
 		base.configurate();
-		graphix = base.transform.Find("graphics").GetComponent<SkeletonAnimation>();
-		bobDetector = base.transform.Find("colliders").GetChild(0).GetComponent<ColliderExtension>();
+		graphix = transform.Find("graphics").GetComponent<SkeletonAnimation>();
+		bobDetector = transform.Find("colliders").GetChild(0).GetComponent<ColliderExtension>();
 		bobDetector.onColliderEnter_evnt += onColliderEnter;
 		if (isReversed)
 		{
@@ -76,19 +76,19 @@ public class LevelBumblebee : LevelMovablePlatform
 			bobDetector.onColliderEnter_evnt -= onColliderEnter;
 			StopCoroutine("movePlatform");
 			CancelInvoke("startMove");
-			base.transform.Find("colliders").GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+			transform.Find("colliders").GetComponent<Rigidbody2D>().velocity = Vector2.zero;
 			bob = collider_in.transform.parent.GetComponent<BobController>();
 			bob.IsKinematic = true;
 			setState("attack", isLoop_in: false);
 			// Flips the sprite so the bee faces the hero when the hero is on the side opposite its
 			// travel direction.
-			if (base.transform.position.x > bob.transform.position.x != !isReversed)
+			if (transform.position.x > bob.transform.position.x != !isReversed)
 			{
 				graphix.skeleton.flipX = !graphix.skeleton.flipX;
 			}
 			Invoke("eatBob", 0.3f);
 			// Placing the bee 0.01 in front of the hero in depth draws the attack over the hero.
-			base.transform.position = new Vector3(base.transform.position.x, base.transform.position.y, bob.transform.position.z - 0.01f);
+			transform.position = new Vector3(transform.position.x, transform.position.y, bob.transform.position.z - 0.01f);
 		}
 	}
 
@@ -127,7 +127,7 @@ public class LevelBumblebee : LevelMovablePlatform
 
 	protected override void checkForEveryPoint()
 	{
-		if (((Vector3)nextPoint["point"]).x > base.transform.position.x && !isReversed || ((Vector3)nextPoint["point"]).x < base.transform.position.x && isReversed)
+		if (((Vector3)nextPoint["point"]).x > transform.position.x && !isReversed || ((Vector3)nextPoint["point"]).x < transform.position.x && isReversed)
 		{
 			toReverse();
 		}
@@ -137,12 +137,12 @@ public class LevelBumblebee : LevelMovablePlatform
 	{
 		if (toRemoveOnEndPath)
 		{
-			if (this.onRemoveOnEndPath != null)
+			if (onRemoveOnEndPath != null)
 			{
-				this.onRemoveOnEndPath(this);
+				onRemoveOnEndPath(this);
 			}
 			// Destroys the parent, so removal takes the whole path rig and not just the bee.
-			Object.Destroy(base.transform.parent.gameObject);
+			Destroy(transform.parent.gameObject);
 		}
 		// At either end a circular path jumps the index past the end so the base walk continues in
 		// the same direction; otherwise it waits pointPause seconds.
@@ -201,7 +201,7 @@ public class LevelBumblebee : LevelMovablePlatform
 		bobDetector.onColliderEnter_evnt -= onColliderEnter;
 		StopCoroutine("movePlatform");
 		CancelInvoke("startMove");
-		base.transform.Find("colliders").GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+		transform.Find("colliders").GetComponent<Rigidbody2D>().velocity = Vector2.zero;
 		PlaySound("Bumblebee_Burn");
 		setState("fire", isLoop_in: false);
 		bobDetector.gameObject.SetActive(false);
@@ -212,7 +212,7 @@ public class LevelBumblebee : LevelMovablePlatform
 	private void remove(Spine.AnimationState state, int trackIndex)
 	{
 		graphix.state.End -= remove;
-		Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 	/// <summary>

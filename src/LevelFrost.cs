@@ -33,9 +33,9 @@ public class LevelFrost : MonoBehaviour
 		bob.onFrostBegin ();
 		// Each freeze adds one to the "New_Ace_Age" achievement counter.
 		AchievementsManager.instance.CounterToAchievements ("New_Ace_Age");
-		var obj = GetComponent <LevelObject> ();
-		obj.PlaySound ("Freezer");
+		var levelObject = GetComponent <LevelObject> ();
+		levelObject.PlaySound ("Freezer");
 		// The frozen sound follows the freezer sound by one second.
-		obj.DelayPlaySound ("BobIsFrozen", 1f);
+		levelObject.DelayPlaySound ("BobIsFrozen", 1f);
 	}
 }

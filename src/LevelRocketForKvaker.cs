@@ -41,13 +41,13 @@ public class LevelRocketForKvaker : LevelObject {
 		// The name is looked up once here, so the boss must already exist in the scene when
 		// configurate runs.
 		boss = GameObject.Find("boss_kvaker");
-		trigger = base.transform.Find("colliders").Find("trigger").GetComponent<ColliderExtension>();
+		trigger = transform.Find("colliders").Find("trigger").GetComponent<ColliderExtension>();
 		trigger.onColliderEnter_evnt += onTriggerEnter;
 
-		graphix = base.transform.Find("graphics").GetComponent<SkeletonAnimation>();
+		graphix = transform.Find("graphics").GetComponent<SkeletonAnimation>();
 
 		// The shadow is a sibling under the same parent and stays hidden until showShadow.
-		base.transform.parent.Find("shadow").gameObject.SetActive(false);
+		transform.parent.Find("shadow").gameObject.SetActive(false);
 	}
 
 	public override void addEventsToNotificationCenter()
@@ -85,12 +85,12 @@ public class LevelRocketForKvaker : LevelObject {
 	private void showShadow()
 	{
 		PlaySound("Shadow_Show");
-		shadow = base.transform.parent.Find("shadow").gameObject.GetComponent<tk2dSprite>();
+		shadow = transform.parent.Find("shadow").gameObject.GetComponent<tk2dSprite>();
 		shadow.color = new Color(0, 0, 0, 0);
 		shadow.gameObject.SetActive(true);
 		// Fades in by 0.05 alpha per frame, which is about 20 frames to full, then hands over to
 		// the pulsing loop.
-		base.StartCoroutine("showShadowIterator");
+		StartCoroutine("showShadowIterator");
 	}
 
 	void fallDown()
@@ -102,10 +102,10 @@ public class LevelRocketForKvaker : LevelObject {
 
 	private void hideShadow()
 	{
-		shadow = base.transform.parent.Find("shadow").gameObject.GetComponent<tk2dSprite>();
+		shadow = transform.parent.Find("shadow").gameObject.GetComponent<tk2dSprite>();
 		shadow.color = new Color(0, 0, 0, 1);
 		shadow.gameObject.SetActive(true);
-		base.StartCoroutine("hideShadowIterator");
+		StartCoroutine("hideShadowIterator");
 	}
 
 	IEnumerator showShadowIterator()
@@ -119,7 +119,7 @@ public class LevelRocketForKvaker : LevelObject {
 			}
 			yield return Time.deltaTime;
 		}
-		base.StartCoroutine("attentionIterator");
+		StartCoroutine("attentionIterator");
 	}
 
 	IEnumerator hideShadowIterator()
@@ -195,7 +195,7 @@ public class LevelRocketForKvaker : LevelObject {
 	void detectGround()
 	{
 		IsKinematic = true;
-		base.transform.parent.Find("shadow").gameObject.SetActive(false);
+		transform.parent.Find("shadow").gameObject.SetActive(false);
 		isLanding = true;
 		PlaySound("Stop_Rocket_Fall_Down");
 		GetComponent<Rigidbody2D>().velocity = Vector2.zero;
@@ -214,15 +214,15 @@ public class LevelRocketForKvaker : LevelObject {
 			{
 				NotificationCenter.getI.postNotification(levelItem.sendEvents[EVENT_ON_CRASHED], this);
 			}
-			Destroy(base.transform.parent.gameObject);
+			Destroy(transform.parent.gameObject);
 		}
 		else
 		{
 			IsKinematic = true;
-			base.transform.parent.Find("shadow").gameObject.SetActive(false);
+			transform.parent.Find("shadow").gameObject.SetActive(false);
 			// Removes the physics collider so the exploding rocket no longer pushes the boss while
 			// "bang" plays.
-			Destroy(base.transform.Find("colliders").Find("physics").gameObject);
+			Destroy(transform.Find("colliders").Find("physics").gameObject);
 			trigger.onColliderEnter_evnt -= onTriggerEnter;
 			GetComponent<Rigidbody2D>().velocity = Vector2.zero;
 			setState("bang", false);
@@ -251,7 +251,7 @@ public class LevelRocketForKvaker : LevelObject {
 		{
 			NotificationCenter.getI.postNotification(levelItem.sendEvents[EVENT_ON_CRASHED], this);
 		}
-		Destroy(base.transform.parent.gameObject);
+		Destroy(transform.parent.gameObject);
 	}
 
 	public void setState(string name_in, bool isLoop_in = true, bool isHard = false) {

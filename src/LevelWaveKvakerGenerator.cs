@@ -97,14 +97,14 @@ public class LevelWaveKvakerGenerator : MonoBehaviour {
 			if (mask[i] != 0) 
 			{
 				Vector3 positionVector = new Vector3(waypoints[i], 0.91f, -3);
-				GameObject obj = GameObject.Instantiate(fireball, positionVector, Quaternion.identity) as GameObject;
-				obj.transform.parent = GameObject.Find("level_container").transform;
-				obj.SetActive(true);
+				GameObject fireballObject = GameObject.Instantiate(fireball, positionVector, Quaternion.identity) as GameObject;
+				fireballObject.transform.parent = GameObject.Find("level_container").transform;
+				fireballObject.SetActive(true);
 				// Spawning is staggered by index. Slot 3 shows its shadow at 0.5 s and falls at
 				// 4.5 s.
 				float timeBeforeShadow = i * 1f/6f;
 				// Меняем порядок Z для того, чтобы вспышки фейрверка были под текущим объектом
-				GameObject objectWithAnimation = obj.transform.Find("goFireball").gameObject;
+				GameObject objectWithAnimation = fireballObject.transform.Find("goFireball").gameObject;
 				objectWithAnimation.transform.position = new Vector3(objectWithAnimation.transform.position.x, 7.5f, -11.5f);
 				objectWithAnimation.GetComponent<LevelFireballWithShadow>().timeBeforeShadow = timeBeforeShadow;
 				objectWithAnimation.GetComponent<LevelFireballWithShadow>().timeBeforeFalling = timeBeforeShadow + 4;
@@ -129,24 +129,24 @@ public class LevelWaveKvakerGenerator : MonoBehaviour {
 	{
 		// The slot is rolled again once if it hits Bob or the boss. If it still hits Bob, it moves
 		// one slot right, and slot 5 turns into 4.
-		int a = Random.Range(0, 6);
-		if ((a == checkPointBob()) || (a == boss.GetComponent<LevelKvakerBoss>().GetPos))
+		int slot = Random.Range(0, 6);
+		if ((slot == checkPointBob()) || (slot == boss.GetComponent<LevelKvakerBoss>().GetPos))
 		{
-			a = Random.Range(0, 6);
+			slot = Random.Range(0, 6);
 		}
-		if (a == checkPointBob())
+		if (slot == checkPointBob())
 		{
-			a += 1;
-			if (a >= 6)
+			slot += 1;
+			if (slot >= 6)
 			{
-				a -= 2;
+				slot -= 2;
 			}
-			else if (a <= 0)
+			else if (slot <= 0)
 			{
-				a += 2;
+				slot += 2;
 			}
 		}
-		return a;
+		return slot;
 	}
 	/// <summary>
 	/// Checks the numpoint bob.
