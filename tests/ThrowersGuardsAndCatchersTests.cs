@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static LevelHost;
 
-public class EnemiesTests2
+public class ThrowersAndGuardsTests
 {
 	static BobController Bob { get { return LevelHost.Bob.GetComponent<BobController>(); } }
 
