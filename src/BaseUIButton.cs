@@ -15,14 +15,14 @@ public class BaseUIButton : MonoBehaviour {
 	/// language not in the list gives -1, which steps to index 0.
 	/// </summary>
 	void changeLang(){
-		int num=LanguageManager.Instance.AvailableLanguages.IndexOf(LanguageManager.Instance.language);
-		if (num==LanguageManager.Instance.AvailableLanguages.Count-1){
-			num=0;	
+		int languageIndex=LanguageManager.Instance.AvailableLanguages.IndexOf(LanguageManager.Instance.language);
+		if (languageIndex==LanguageManager.Instance.AvailableLanguages.Count-1){
+			languageIndex=0;	
 		}else{
-			num++;
+			languageIndex++;
 		}
-		Debug.Log(LanguageManager.Instance.AvailableLanguages[num].ToString());
-		LanguageManager.Instance.ChangeLanguage(LanguageManager.Instance.AvailableLanguages[num].ToString());
+		Debug.Log(LanguageManager.Instance.AvailableLanguages[languageIndex].ToString());
+		LanguageManager.Instance.ChangeLanguage(LanguageManager.Instance.AvailableLanguages[languageIndex].ToString());
 	}
 	
 	void testCallback(Object testOwner){
