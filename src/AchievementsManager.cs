@@ -25,14 +25,14 @@ public class AchievementsManager {
 	/// login_atempt gates sign-in: 0 or 1 allows Init, 2 (after a failure) blocks it. Passing true
 	/// resets it to 0 to force a retry.
 	/// </summary>
-	public void Authenticate (bool v = false){
+	public void Authenticate (bool forceRetry = false){
 		Debug.Log ("Authenticate " + GameServices.IsInitialized());
-		int s = SavesManager.getI.login_atempt;
-		if (v)
-			s = 0;
+		int loginAttempt = SavesManager.getI.login_atempt;
+		if (forceRetry)
+			loginAttempt = 0;
 
 		if (!GameServices.IsInitialized ()) {
-			if (s == 0 || s == 1) {
+			if (loginAttempt == 0 || loginAttempt == 1) {
 				// Each handler removes both subscriptions, so a later Authenticate call adds a
 				// single fresh pair instead of stacking duplicates.
 				GameServices.UserLoginSucceeded += OnUserLoginSucceeded;

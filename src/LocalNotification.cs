@@ -95,9 +95,9 @@ public class LocalNotification : MonoBehaviour
         else
             notificationType = TypeNotification.Tutorial;
 
-        var text = string.Empty;
-        var text2 = string.Empty;
-        var text3 = string.Empty;
+        var twoDaysBody = string.Empty;
+        var fourDaysBody = string.Empty;
+        var sevenDaysBody = string.Empty;
         string title = string.Empty;
 
         // Russian and Ukrainian locales get the Russian texts; every other language gets English.
@@ -107,31 +107,31 @@ public class LocalNotification : MonoBehaviour
 
             if (notificationType == TypeNotification.Tutorial)
             {
-                text = "Я так хочу отправиться в приключения! Но без вашей помощи я не смогу...";
-                text2 = "Я уверен, что нас ждут увлекательные приключения! Но мне не обойтись без вашей помощи...";
-                text3 = "Неужели мои приключения так и не начнутся? Пожалуйста, дайте мне шанс!";
+                twoDaysBody = "Я так хочу отправиться в приключения! Но без вашей помощи я не смогу...";
+                fourDaysBody = "Я уверен, что нас ждут увлекательные приключения! Но мне не обойтись без вашей помощи...";
+                sevenDaysBody = "Неужели мои приключения так и не начнутся? Пожалуйста, дайте мне шанс!";
             }
             else if (notificationType == TypeNotification.Love)
             {
-                text = "В моем домике так уютно... Вот бы вернуться туда поскорей! Поможете мне?";
-                text2 = "Мне так хочется выбраться из леса и поскорей вернуться домой. Но без вашей помощи я не справлюсь!";
-                text3 = "Семь дней один в лесу, вдали от дома... Не могли бы вы мне помочь?";
+                twoDaysBody = "В моем домике так уютно... Вот бы вернуться туда поскорей! Поможете мне?";
+                fourDaysBody = "Мне так хочется выбраться из леса и поскорей вернуться домой. Но без вашей помощи я не справлюсь!";
+                sevenDaysBody = "Семь дней один в лесу, вдали от дома... Не могли бы вы мне помочь?";
             }
             else if (notificationType == TypeNotification.Castle)
             {
-                text = "Этот замок полон ловушек! Мне очень нужна твоя помощь!";
-                text2 = "Мне нужно скорей победить Дракона в этом замке! Но без вашей помощи я не справлюсь!";
-                text3 = "Семь дней в замке, полном приведений! Я уже хочу домой! Помогите мне вернуться!";
+                twoDaysBody = "Этот замок полон ловушек! Мне очень нужна твоя помощь!";
+                fourDaysBody = "Мне нужно скорей победить Дракона в этом замке! Но без вашей помощи я не справлюсь!";
+                sevenDaysBody = "Семь дней в замке, полном приведений! Я уже хочу домой! Помогите мне вернуться!";
             }
             else if (notificationType == TypeNotification.Island)
             {
-                text = "На этом острове совсем нет еды! Пожалуйста, помогите мне выбраться!";
-                text2 = "Этот остров совсем небезопасен для улиток. Пожалуйста, помогите мне выбраться!";
-                text3 = "Я не хочу остаться на этом острове навсегда... Пожалуйста, помогите мне выбраться!";
+                twoDaysBody = "На этом острове совсем нет еды! Пожалуйста, помогите мне выбраться!";
+                fourDaysBody = "Этот остров совсем небезопасен для улиток. Пожалуйста, помогите мне выбраться!";
+                sevenDaysBody = "Я не хочу остаться на этом острове навсегда... Пожалуйста, помогите мне выбраться!";
             }
             else if (notificationType == TypeNotification.GameComplete)
             {
-                text = "Я еще не собрал все звездочки в игре. Поможете мне?";
+                twoDaysBody = "Я еще не собрал все звездочки в игре. Поможете мне?";
             }
         }
         else
@@ -140,35 +140,35 @@ public class LocalNotification : MonoBehaviour
 
             if (notificationType == TypeNotification.Tutorial)
             {
-                text = "I really want to start my adventures! But I can't start without your help...";
-                text2 = "I'm sure we will have incredible adventures! But I can't start without your help...";
-                text3 = "I can't believe my adventures never start. Please, give me a chance!";
+                twoDaysBody = "I really want to start my adventures! But I can't start without your help...";
+                fourDaysBody = "I'm sure we will have incredible adventures! But I can't start without your help...";
+                sevenDaysBody = "I can't believe my adventures never start. Please, give me a chance!";
             }
             else if (notificationType == TypeNotification.Love)
             {
-                text = "It's so cosy in my home... I wish return there as soon as possible! Can you help me please?";
-                text2 = "I really want to escape this forest and come back home. Can you help me please?"; 
-                text3 = "Seven days alone in the forest, far away from my home... Can you help me please to come back home?";
+                twoDaysBody = "It's so cosy in my home... I wish return there as soon as possible! Can you help me please?";
+                fourDaysBody = "I really want to escape this forest and come back home. Can you help me please?"; 
+                sevenDaysBody = "Seven days alone in the forest, far away from my home... Can you help me please to come back home?";
             }
             else if (notificationType == TypeNotification.Castle)
             {
-                text = "This castle is full of traps! I really need your help!";
-                text2 = "I must defeat the Dragon as soon as possible! Can you help me please?";
-                text3 = "Seven days in the castle full of ghosts! I already want to back home! Can you help me, please?";
+                twoDaysBody = "This castle is full of traps! I really need your help!";
+                fourDaysBody = "I must defeat the Dragon as soon as possible! Can you help me please?";
+                sevenDaysBody = "Seven days in the castle full of ghosts! I already want to back home! Can you help me, please?";
             }
             else if (notificationType == TypeNotification.Island)
             {
-                text = "There is no food on this island! Can you help me to escape, please?";
-                text2 = "This island is a very dangerous place for snails. Can you help me to escape, please?";
-                text3 = "I don't want to stay on this island forever... Can you help me to escape, please?";
+                twoDaysBody = "There is no food on this island! Can you help me to escape, please?";
+                fourDaysBody = "This island is a very dangerous place for snails. Can you help me to escape, please?";
+                sevenDaysBody = "I don't want to stay on this island forever... Can you help me to escape, please?";
             }
             else if (notificationType == TypeNotification.GameComplete)
             {
-                text = "I have not collected all the stars in the game. Can you help me please?";
+                twoDaysBody = "I have not collected all the stars in the game. Can you help me please?";
             }
             else if (notificationType == TypeNotification.RestoreLife)
             {
-                text = "Restore life!";
+                twoDaysBody = "Restore life!";
             }
         }
 
@@ -176,14 +176,14 @@ public class LocalNotification : MonoBehaviour
 
         // oneDay is 86400 s, so the reminders fall 172800, 345600 and 604800 s from now.
         var oneDay = 24.0f * 60 * 60;      // hours*minutes*seconds
-        var oneDay1 = 2 * oneDay;
+        var twoDays = 2 * oneDay;
         var fourDays = 4 * oneDay;
         var sevenDays = 7 * oneDay;
 
         NotificationContent content0 = new NotificationContent();
-        var timeFromNow = System.DateTime.Now.AddSeconds(oneDay1);
+        var timeFromNow = DateTime.Now.AddSeconds(twoDays);
         content0.title = title;
-        content0.body = text;
+        content0.body = twoDaysBody;
         EasyMobile.Notifications.ScheduleLocalNotification(timeFromNow, content0);
 
         Debug.Log(notificationType + " " + DateTime.Now + " " + timeFromNow);
@@ -193,14 +193,14 @@ public class LocalNotification : MonoBehaviour
             return;
 
         NotificationContent content1 = new NotificationContent();
-        timeFromNow = System.DateTime.Now.AddSeconds(fourDays);
+        timeFromNow = DateTime.Now.AddSeconds(fourDays);
         content1.title = title;
-        content1.body = text2;
+        content1.body = fourDaysBody;
         EasyMobile.Notifications.ScheduleLocalNotification(timeFromNow, content1);
         NotificationContent content2 = new NotificationContent();
-        timeFromNow = System.DateTime.Now.AddSeconds(sevenDays);
+        timeFromNow = DateTime.Now.AddSeconds(sevenDays);
         content2.title = title;
-        content2.body = text3;
+        content2.body = sevenDaysBody;
         EasyMobile.Notifications.ScheduleLocalNotification(timeFromNow, content2);
 
     }
@@ -221,7 +221,7 @@ public class LocalNotification : MonoBehaviour
         // passed.
         var timer = SavesManager.getI.GetStartedLastTimerData().Subtract(DateTime.Now);
         notificationType = TypeNotification.RestoreLife;
-        var text = string.Empty;
+        var body = string.Empty;
         string title = string.Empty;
 
         if (SavesManager.getI.getCurrentLang() == "ru" || SavesManager.getI.getCurrentLang() == "uk")
@@ -230,7 +230,7 @@ public class LocalNotification : MonoBehaviour
 
             if (notificationType == TypeNotification.RestoreLife)
             {
-                text = "Жизни восстановились!";
+                body = "Жизни восстановились!";
             }
         }
         else
@@ -239,17 +239,17 @@ public class LocalNotification : MonoBehaviour
 
             if (notificationType == TypeNotification.RestoreLife)
             {
-                text = "Lives are restored!";
+                body = "Lives are restored!";
             }
         }
 
         // Delay in seconds with a minute of margin. For 4 min 30 s left: 4*60 + 30 + 60 = 330 s.
-        double oneDay = timer.Minutes * 60 + timer.Seconds + 60;
+        double delay = timer.Minutes * 60 + timer.Seconds + 60;
 
         NotificationContent content0 = new NotificationContent();
-        var timeFromNow = System.DateTime.Now.AddSeconds(oneDay);
+        var timeFromNow = DateTime.Now.AddSeconds(delay);
         content0.title = title;
-        content0.body = text;
+        content0.body = body;
         // The returned id is kept so the next call can cancel this notification.
         restoreNotific = EasyMobile.Notifications.ScheduleLocalNotification(timeFromNow, content0);
 

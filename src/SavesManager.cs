@@ -189,8 +189,8 @@ public class SavesManager
             }
             else
             {
-                TextAsset f2pstpl = Resources.Load<TextAsset>("costume_saves");
-                costumeXML.LoadXml(f2pstpl.text);
+                TextAsset costumeSaves = Resources.Load<TextAsset>("costume_saves");
+                costumeXML.LoadXml(costumeSaves.text);
             }
         }
         else
@@ -882,11 +882,10 @@ public class SavesManager
     /// </summary>
     public void buyCosume(string costume_name)
     {
-        string temp = costume_name;
         XmlNode skins_config = getSkinsNewConfig();
         foreach(XmlNode skin in skins_config.ChildNodes)
         {
-            if(temp == skin.Attributes["name"].Value)
+            if(costume_name == skin.Attributes["name"].Value)
             {
                 skin.Attributes["is_available"].Value = "true";
             }
@@ -896,27 +895,27 @@ public class SavesManager
     
     public void setAvailableCosume(string costume_name, bool slice = true)
     {
-        string temp;
+        string skinName;
         if (slice)
         {
             // Drops the first 8 characters. A name shorter than 8 characters throws here before
             // the empty check is reached.
-            temp = costume_name.Remove(0, 8); // remove 'chicken_'
+            skinName = costume_name.Remove(0, 8); // remove 'chicken_'
         }
         else {
-            temp = costume_name;
+            skinName = costume_name;
         }
         // An empty or null name falls back to the "easy" skin.
-        if (temp == string.Empty || temp == null)
+        if (skinName == string.Empty || skinName == null)
         {
-            temp = "easy";
+            skinName = "easy";
         }
         // Unlike buyCosume, this does not call save(). The change reaches disk only with the next
         // save().
         XmlNode skins_config = getSkinsNewConfig();
         foreach (XmlNode skin in skins_config.ChildNodes)
         {
-            if (temp == skin.Attributes["name"].Value)
+            if (skinName == skin.Attributes["name"].Value)
             {
                 skin.Attributes["is_available"].Value = "true";
             }

@@ -436,7 +436,7 @@ public class UI_MainMenu : MonoBehaviour
 	{
 		if (!AchievementsManager.instance.GetAuthenticated())
 		{
-			AchievementsManager.instance.Authenticate(v: true);
+			AchievementsManager.instance.Authenticate(forceRetry: true);
 		}
 		else
 		{
