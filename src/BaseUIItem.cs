@@ -45,11 +45,11 @@ public class BaseUIItem : LevelObject {
 	
 	public override void addEventsToNotificationCenter() {
 		// Index 0 of the own events activates the button, index 1 deactivates it.
-		if (levelItem.ownEventsEnable[0]) {
-			NotificationCenter.getI.addCallback(levelItem.ownEvents[0], toActive);
+		if (levelItem.ownEventsEnable[EVENT_TO_ACTIVE]) {
+			NotificationCenter.getI.addCallback(levelItem.ownEvents[EVENT_TO_ACTIVE], toActive);
 		}
-		if (levelItem.ownEventsEnable[1]) {
-			NotificationCenter.getI.addCallback(levelItem.ownEvents[1], toUnactive);
+		if (levelItem.ownEventsEnable[EVENT_TO_UNACTIVE]) {
+			NotificationCenter.getI.addCallback(levelItem.ownEvents[EVENT_TO_UNACTIVE], toUnactive);
 		}
 	}
 
@@ -61,11 +61,11 @@ public class BaseUIItem : LevelObject {
 			return;
 		}
 		
-		if (levelItem.ownEventsEnable[0]) {
-			NotificationCenter.getI.removeCallback(levelItem.ownEvents[0], toActive);
+		if (levelItem.ownEventsEnable[EVENT_TO_ACTIVE]) {
+			NotificationCenter.getI.removeCallback(levelItem.ownEvents[EVENT_TO_ACTIVE], toActive);
 		}
-		if (levelItem.ownEventsEnable[1]) {
-			NotificationCenter.getI.removeCallback(levelItem.ownEvents[1], toUnactive);
+		if (levelItem.ownEventsEnable[EVENT_TO_UNACTIVE]) {
+			NotificationCenter.getI.removeCallback(levelItem.ownEvents[EVENT_TO_UNACTIVE], toUnactive);
 		}
 	}
 
@@ -75,10 +75,10 @@ public class BaseUIItem : LevelObject {
 			onPressed_evnt (this);
 		}
 
-		// Sound and event 0 are sent only when sendEvents slot 0 is enabled.
-		if (levelItem.sendEventsEnable [0]) {
+		// The sound and the pressed event go only when the pressed event is enabled.
+		if (levelItem.sendEventsEnable [EVENT_BUTTON_IS_PRESSED]) {
 			PlaySound("ButtonUser_Down");
-			NotificationCenter.getI.postNotification (levelItem.sendEvents[0], this);
+			NotificationCenter.getI.postNotification (levelItem.sendEvents[EVENT_BUTTON_IS_PRESSED], this);
 		}
 
 		if (isAnimated) {
@@ -105,8 +105,8 @@ public class BaseUIItem : LevelObject {
 	}
 
 	void unpressed () {
-		if (levelItem.sendEventsEnable [1]) {
-			NotificationCenter.getI.postNotification (levelItem.sendEvents[1], this);
+		if (levelItem.sendEventsEnable [EVENT_BUTTON_IS_UNPRESSED]) {
+			NotificationCenter.getI.postNotification (levelItem.sendEvents[EVENT_BUTTON_IS_UNPRESSED], this);
 		}
 
 		GetComponent<tk2dUIItem>().OnUp -= unpressed;
