@@ -86,8 +86,8 @@ public class LevelPangolin : LevelObject, ILevelEnemy{
 			// point.
 			if(!IsEventActive && distance < 1){
 				IsEventActive = true;
-				if (levelItem.sendEventsEnable[1]){
-					NotificationCenter.getI.postNotification(levelItem.sendEvents[1], this);
+				if (levelItem.sendEventsEnable[EVENT_IS_BOB_DEAD]){
+					NotificationCenter.getI.postNotification(levelItem.sendEvents[EVENT_IS_BOB_DEAD], this);
 				}
 			}
 			// Exact equality works because MoveTowards lands exactly on the target on its last
@@ -129,8 +129,8 @@ public class LevelPangolin : LevelObject, ILevelEnemy{
 		isActive = false;
 		PlaySound("Lizard_Hiding");
 		Invoke("showConnected", 1f);
-		if (levelItem.sendEventsEnable[0]){
-			NotificationCenter.getI.postNotification(levelItem.sendEvents[0], this);
+		if (levelItem.sendEventsEnable[EVENT_IS_PRESSED]){
+			NotificationCenter.getI.postNotification(levelItem.sendEvents[EVENT_IS_PRESSED], this);
 		}
 	}
 	private void show(){
