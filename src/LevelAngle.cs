@@ -45,9 +45,9 @@ public class LevelAngle : LevelObject
 		base.addEventsToNotificationCenter();
 		NotificationCenter.getI.addCallback("level_completed", onLevelEnded);
 		NotificationCenter.getI.addCallback("levelFailed", onLevelEnded);
-		if (levelItem.ownEventsEnable[0])
+		if (levelItem.ownEventsEnable[EVENT_ACTION])
 		{
-			NotificationCenter.getI.addCallback(levelItem.ownEvents[0], action);
+			NotificationCenter.getI.addCallback(levelItem.ownEvents[EVENT_ACTION], action);
 		}
 	}
 
@@ -56,9 +56,9 @@ public class LevelAngle : LevelObject
 		base.removeEventsFromNotificationCenter();
 		NotificationCenter.getI.removeCallback("level_completed", onLevelEnded);
 		NotificationCenter.getI.removeCallback("levelFailed", onLevelEnded);
-		if (levelItem.ownEventsEnable[0])
+		if (levelItem.ownEventsEnable[EVENT_ACTION])
 		{
-			NotificationCenter.getI.removeCallback(levelItem.ownEvents[0], action);
+			NotificationCenter.getI.removeCallback(levelItem.ownEvents[EVENT_ACTION], action);
 		}
 	}
 

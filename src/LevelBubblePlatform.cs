@@ -58,9 +58,9 @@ public class LevelBubblePlatform : LevelObject
 
 	private void enableBubble()
 	{
-		if (levelItem.sendEventsEnable[0])
+		if (levelItem.sendEventsEnable[EVENT_BOB_HERE])
 		{
-			NotificationCenter.getI.postNotification(levelItem.sendEvents[0], this);
+			NotificationCenter.getI.postNotification(levelItem.sendEvents[EVENT_BOB_HERE], this);
 		}
 		PlaySound("Bubble_CatchingBob");
 		bob.onBubbleBegin();
@@ -83,9 +83,9 @@ public class LevelBubblePlatform : LevelObject
 		{
 			return;
 		}
-		if (levelItem.sendEventsEnable[0])
+		if (levelItem.sendEventsEnable[EVENT_BOB_HERE])
 		{
-			NotificationCenter.getI.postNotification(levelItem.sendEvents[0], this);
+			NotificationCenter.getI.postNotification(levelItem.sendEvents[EVENT_BOB_HERE], this);
 		}
 		collider_in.transform.parent.GetComponent<BobController>().onBubbleBegin();
 		graphix.loop = false;

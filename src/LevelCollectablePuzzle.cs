@@ -38,26 +38,26 @@ public class LevelCollectablePuzzle : LevelObject
 	public override void addEventsToNotificationCenter()
 	{
 		base.addEventsToNotificationCenter();
-		if (levelItem.ownEventsEnable[0])
+		if (levelItem.ownEventsEnable[EVENT_TO_ACTIVE])
 		{
-			NotificationCenter.getI.addCallback(levelItem.ownEvents[0], toActive);
+			NotificationCenter.getI.addCallback(levelItem.ownEvents[EVENT_TO_ACTIVE], toActive);
 		}
-		if (levelItem.ownEventsEnable[1])
+		if (levelItem.ownEventsEnable[EVENT_TO_UNACTIVE])
 		{
-			NotificationCenter.getI.addCallback(levelItem.ownEvents[1], toUnactive);
+			NotificationCenter.getI.addCallback(levelItem.ownEvents[EVENT_TO_UNACTIVE], toUnactive);
 		}
 	}
 
 	protected override void removeEventsFromNotificationCenter()
 	{
 		base.removeEventsFromNotificationCenter();
-		if (levelItem.ownEventsEnable[0])
+		if (levelItem.ownEventsEnable[EVENT_TO_ACTIVE])
 		{
-			NotificationCenter.getI.removeCallback(levelItem.ownEvents[0], toActive);
+			NotificationCenter.getI.removeCallback(levelItem.ownEvents[EVENT_TO_ACTIVE], toActive);
 		}
-		if (levelItem.ownEventsEnable[1])
+		if (levelItem.ownEventsEnable[EVENT_TO_UNACTIVE])
 		{
-			NotificationCenter.getI.removeCallback(levelItem.ownEvents[1], toUnactive);
+			NotificationCenter.getI.removeCallback(levelItem.ownEvents[EVENT_TO_UNACTIVE], toUnactive);
 		}
 	}
 
@@ -69,9 +69,9 @@ public class LevelCollectablePuzzle : LevelObject
 			isActive = false;
 			collectedAnimation();
 			PlaySound("puzzle_find");
-			if (levelItem.sendEventsEnable[0])
+			if (levelItem.sendEventsEnable[EVENT_PUZZLE_IS_TOUCHED])
 			{
-				NotificationCenter.getI.postNotification(levelItem.sendEvents[0], this);
+				NotificationCenter.getI.postNotification(levelItem.sendEvents[EVENT_PUZZLE_IS_TOUCHED], this);
 			}
 		}
 	}
@@ -113,9 +113,9 @@ public class LevelCollectablePuzzle : LevelObject
 
 	private IEnumerator moveToUI()
 	{
-		if (levelItem.sendEventsEnable[2])
+		if (levelItem.sendEventsEnable[EVENT_PUZZLE_TAKEN])
 		{
-			NotificationCenter.getI.postNotification(levelItem.sendEvents[2], this);
+			NotificationCenter.getI.postNotification(levelItem.sendEvents[EVENT_PUZZLE_TAKEN], this);
 		}
 		GameObject uiLevelStars = GameObject.Find("level_stars");
 		// Kept 5 in front of the star display in depth while flying over the UI.
@@ -134,8 +134,8 @@ public class LevelCollectablePuzzle : LevelObject
 				break;
 			}
 		}
-		// Sent without checking sendEventsEnable[1], unlike the other send events.
-		NotificationCenter.getI.postNotification(levelItem.sendEvents[1], this);
+		// Sent without checking sendEventsEnable[EVENT_PUZZLE_IS_COMES_TO_UI], unlike the other send events.
+		NotificationCenter.getI.postNotification(levelItem.sendEvents[EVENT_PUZZLE_IS_COMES_TO_UI], this);
 		anims.loop = false;
 		anims.AnimationName = "fade_in_place";
 		anims.state.Complete += destroyPuzzle;

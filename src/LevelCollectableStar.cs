@@ -177,9 +177,9 @@ public class LevelCollectableStar : LevelObject
 	private IEnumerator moveToUI()
 	{
 		// Index 2 is EVENT_STAR_TAKEN, posted when the flight begins.
-		if (levelItem.sendEventsEnable[2])
+		if (levelItem.sendEventsEnable[EVENT_STAR_TAKEN])
 		{
-			NotificationCenter.getI.postNotification(levelItem.sendEvents[2], this);
+			NotificationCenter.getI.postNotification(levelItem.sendEvents[EVENT_STAR_TAKEN], this);
 		}
 
 		GameObject uiLevelStars = GameObject.Find("level_stars");
@@ -217,8 +217,8 @@ public class LevelCollectableStar : LevelObject
 			}
 		}
 		
-		// Index 1 is EVENT_STAR_IS_COMES_TO_UI; it is posted without checking sendEventsEnable.
-		NotificationCenter.getI.postNotification(levelItem.sendEvents[1], this);
+		// Posted without checking sendEventsEnable, unlike the other send events.
+		NotificationCenter.getI.postNotification(levelItem.sendEvents[EVENT_STAR_IS_COMES_TO_UI], this);
 
 		// переходим к анимации исчезновения звезды
 		anims.loop   = false;

@@ -121,8 +121,8 @@ public class LevelIcecube : LevelObject
 	private void removeIcecube(Spine.AnimationState state, int trackIndex, int loopCount){
 
 		// Sends event 0 when the break animation finishes, before destroying itself.
-		if(levelItem.sendEventsEnable[0] == true){
-			NotificationCenter.getI.postNotification(levelItem.sendEvents[0], this);
+		if(levelItem.sendEventsEnable[EVENT_TO_SEND] == true){
+			NotificationCenter.getI.postNotification(levelItem.sendEvents[EVENT_TO_SEND], this);
 		}
 
 		skeletonGraphics.state.Complete -= removeIcecube;

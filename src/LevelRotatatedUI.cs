@@ -112,7 +112,7 @@ public class LevelRotatatedUI : LevelObject
         this.lastAngle = transform.eulerAngles.z;
 
         // The event fires only when the angle actually changed this frame.
-        if (lastAngle != this.lastAngle && this.levelItem.sendEventsEnable[0])
-            NotificationCenter.getI.postNotification(this.levelItem.sendEvents[0], this);
+        if (lastAngle != this.lastAngle && this.levelItem.sendEventsEnable[EVENT_CHANGED])
+            NotificationCenter.getI.postNotification(this.levelItem.sendEvents[EVENT_CHANGED], this);
     }
 }

@@ -107,8 +107,8 @@ public class LevelSwitchElectricity : LevelObject
 	private void toSwitch(object sender)
 	{
 		// The switch event is posted before the swap, so listeners see the states as they were.
-		if(levelItem.sendEventsEnable[0])
-			NotificationCenter.getI.postNotification(levelItem.sendEvents[0], this);
+		if(levelItem.sendEventsEnable[EVENT_IS_SWITCHED])
+			NotificationCenter.getI.postNotification(levelItem.sendEvents[EVENT_IS_SWITCHED], this);
 		
 		if(isOn)
 		{
@@ -142,8 +142,8 @@ public class LevelSwitchElectricity : LevelObject
 		// and removes its own handler.
 		graphix.state.End += appeared;
 
-		if(levelItem.sendEventsEnable[1])
-			NotificationCenter.getI.postNotification(levelItem.sendEvents[1], this);
+		if(levelItem.sendEventsEnable[EVENT_IS_ON])
+			NotificationCenter.getI.postNotification(levelItem.sendEvents[EVENT_IS_ON], this);
 	}
 
 	private void appeared(AnimationState state, int trackIndex)
@@ -167,8 +167,8 @@ public class LevelSwitchElectricity : LevelObject
 
 		graphix.state.End += disappeared;
 		
-		if(levelItem.sendEventsEnable[2])
-			NotificationCenter.getI.postNotification(levelItem.sendEvents[2], this);
+		if(levelItem.sendEventsEnable[EVENT_IS_OFF])
+			NotificationCenter.getI.postNotification(levelItem.sendEvents[EVENT_IS_OFF], this);
 	}
 
 	private void disappeared(AnimationState state, int trackIndex)

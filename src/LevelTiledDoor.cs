@@ -121,26 +121,26 @@ public class LevelTiledDoor : LevelObject
 	public override void addEventsToNotificationCenter()
 	{
 		base.addEventsToNotificationCenter();
-		if (levelItem.ownEventsEnable[0])
+		if (levelItem.ownEventsEnable[EVENT_OPEN_DOOR])
 		{
-			NotificationCenter.getI.addCallback(levelItem.ownEvents[0], openDoor);
+			NotificationCenter.getI.addCallback(levelItem.ownEvents[EVENT_OPEN_DOOR], openDoor);
 		}
-		if (levelItem.ownEventsEnable[1])
+		if (levelItem.ownEventsEnable[EVENT_CLOSE_DOOR])
 		{
-			NotificationCenter.getI.addCallback(levelItem.ownEvents[1], closeDoor);
+			NotificationCenter.getI.addCallback(levelItem.ownEvents[EVENT_CLOSE_DOOR], closeDoor);
 		}
 	}
 
 	protected override void removeEventsFromNotificationCenter()
 	{
 		base.removeEventsFromNotificationCenter();
-		if (levelItem.ownEventsEnable[0])
+		if (levelItem.ownEventsEnable[EVENT_OPEN_DOOR])
 		{
-			NotificationCenter.getI.removeCallback(levelItem.ownEvents[0], openDoor);
+			NotificationCenter.getI.removeCallback(levelItem.ownEvents[EVENT_OPEN_DOOR], openDoor);
 		}
-		if (levelItem.ownEventsEnable[1])
+		if (levelItem.ownEventsEnable[EVENT_CLOSE_DOOR])
 		{
-			NotificationCenter.getI.removeCallback(levelItem.ownEvents[1], closeDoor);
+			NotificationCenter.getI.removeCallback(levelItem.ownEvents[EVENT_CLOSE_DOOR], closeDoor);
 		}
 	}
 

@@ -30,12 +30,12 @@ public class LevelTiledDoorSwitch : LevelTiledDoor
 	/// </summary>
 	public override void addEventsToNotificationCenter()
 	{
-		NotificationCenter.getI.addCallback(levelItem.ownEvents[0], switchDoor);
+		NotificationCenter.getI.addCallback(levelItem.ownEvents[EVENT_SWITCH_DOOR], switchDoor);
 	}
 
 	protected override void removeEventsFromNotificationCenter()
 	{
-		NotificationCenter.getI.removeCallback(levelItem.ownEvents[0], switchDoor);
+		NotificationCenter.getI.removeCallback(levelItem.ownEvents[EVENT_SWITCH_DOOR], switchDoor);
 	}
 
 	public void switchDoor(Object sender_in)
