@@ -72,17 +72,17 @@ public class LevelBubbleHint : LevelObject
 	public override void addEventsToNotificationCenter()
 	{
 		base.addEventsToNotificationCenter();
-		if (levelItem.ownEventsEnable[0])
+		if (levelItem.ownEventsEnable[TO_ANIMATE])
 		{
-			NotificationCenter.getI.addCallback(levelItem.ownEvents[0], animate);
+			NotificationCenter.getI.addCallback(levelItem.ownEvents[TO_ANIMATE], animate);
 		}
-		if (levelItem.ownEventsEnable[1])
+		if (levelItem.ownEventsEnable[TO_HIDE])
 		{
-			NotificationCenter.getI.addCallback(levelItem.ownEvents[1], hide);
+			NotificationCenter.getI.addCallback(levelItem.ownEvents[TO_HIDE], hide);
 		}
-		if (levelItem.ownEventsEnable[2])
+		if (levelItem.ownEventsEnable[TO_HIDE_AGAIN])
 		{
-			NotificationCenter.getI.addCallback(levelItem.ownEvents[2], hide);
+			NotificationCenter.getI.addCallback(levelItem.ownEvents[TO_HIDE_AGAIN], hide);
 		}
 	}
 
@@ -91,15 +91,15 @@ public class LevelBubbleHint : LevelObject
 		base.removeEventsFromNotificationCenter();
 		// Removed unconditionally; removing a callback that was never added is assumed harmless
 		// here.
-		NotificationCenter.getI.removeCallback(levelItem.ownEvents[0], animate);
-		NotificationCenter.getI.removeCallback(levelItem.ownEvents[1], hide);
-		NotificationCenter.getI.removeCallback(levelItem.ownEvents[2], hide);
+		NotificationCenter.getI.removeCallback(levelItem.ownEvents[TO_ANIMATE], animate);
+		NotificationCenter.getI.removeCallback(levelItem.ownEvents[TO_HIDE], hide);
+		NotificationCenter.getI.removeCallback(levelItem.ownEvents[TO_HIDE_AGAIN], hide);
 	}
 
 	private void animate(object sender)
 	{
 		// Show only once even if the trigger event is posted again.
-		NotificationCenter.getI.removeCallback(levelItem.ownEvents[0], animate);
+		NotificationCenter.getI.removeCallback(levelItem.ownEvents[TO_ANIMATE], animate);
 		isShowed = true;
 		StartCoroutine("fadeInAnim");
 		StartCoroutine("fadeInTextAnim");

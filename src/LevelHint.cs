@@ -57,18 +57,18 @@ public class LevelHint : LevelObject
 		base.addEventsToNotificationCenter ();
 
 		// Анимировать подсказку
-		if(levelItem.ownEventsEnable[0] == true){
-			NotificationCenter.getI.addCallback(levelItem.ownEvents[0], animate);
+		if(levelItem.ownEventsEnable[TO_ANIMATE] == true){
+			NotificationCenter.getI.addCallback(levelItem.ownEvents[TO_ANIMATE], animate);
 		}
 
 		// Скрыть подсказку
-		if(levelItem.ownEventsEnable[1] == true){
-			NotificationCenter.getI.addCallback(levelItem.ownEvents[1], hide);
+		if(levelItem.ownEventsEnable[TO_HIDE] == true){
+			NotificationCenter.getI.addCallback(levelItem.ownEvents[TO_HIDE], hide);
 		}
 
 		// Скрыть подсказку
-		if(levelItem.ownEventsEnable[2] == true){
-			NotificationCenter.getI.addCallback(levelItem.ownEvents[2], hide);
+		if(levelItem.ownEventsEnable[TO_HIDE2] == true){
+			NotificationCenter.getI.addCallback(levelItem.ownEvents[TO_HIDE2], hide);
 		}
 	}
 
@@ -77,25 +77,25 @@ public class LevelHint : LevelObject
 		base.removeEventsFromNotificationCenter ();
 
 		// Анимировать подсказку
-		if(levelItem.ownEventsEnable[0] == true){
-			NotificationCenter.getI.removeCallback(levelItem.ownEvents[0], animate);
+		if(levelItem.ownEventsEnable[TO_ANIMATE] == true){
+			NotificationCenter.getI.removeCallback(levelItem.ownEvents[TO_ANIMATE], animate);
 		}
 
 		// Скрыть подсказку
-		if(levelItem.ownEventsEnable[1] == true){
-			NotificationCenter.getI.removeCallback(levelItem.ownEvents[1], hide);
+		if(levelItem.ownEventsEnable[TO_HIDE] == true){
+			NotificationCenter.getI.removeCallback(levelItem.ownEvents[TO_HIDE], hide);
 		}
 
 		// Скрыть подсказку
-		if(levelItem.ownEventsEnable[2] == true){
-			NotificationCenter.getI.removeCallback(levelItem.ownEvents[2], hide);
+		if(levelItem.ownEventsEnable[TO_HIDE2] == true){
+			NotificationCenter.getI.removeCallback(levelItem.ownEvents[TO_HIDE2], hide);
 		}
 	}
 
 
 	private void animate(object sender){
 		// Show runs only once: the callback removes itself.
-		NotificationCenter.getI.removeCallback(levelItem.ownEvents[0], animate);
+		NotificationCenter.getI.removeCallback(levelItem.ownEvents[TO_ANIMATE], animate);
 		isShowed = true;
 
 		if(!isBubble)
