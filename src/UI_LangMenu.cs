@@ -72,9 +72,9 @@ public class UI_LangMenu : MonoBehaviour {
 		// loses its collider so it cannot be picked again.
 		langs.Find(LanguageManager.Instance.language).Find("selected").gameObject.SetActive(true);
 		langs.Find(LanguageManager.Instance.language).GetComponent<Collider>().enabled = false;
-		var _x = langs.Find(LanguageManager.Instance.language).localPosition.x;
+		var langX = langs.Find(LanguageManager.Instance.language).localPosition.x;
 		// Languages with local x below 5 are on the first page.
-		if(_x < 5f){
+		if(langX < 5f){
 			moveLeft();
 		}else{
 			moveRight();
