@@ -284,13 +284,13 @@ public class LevelInteractiveAnimation : LevelObject {
 	}
 
 	private void setState(string name_in, bool isLoop_in = true, bool isHard = false) {
-		string test_name = name_in;
+		string animationName = name_in;
 		if(isEmptySkins){
-			test_name = graphix.skeleton.Skin.name.Substring(6) + "_" + test_name;
+			animationName = graphix.skeleton.Skin.name.Substring(6) + "_" + animationName;
 		}
 
 		// The same animation is not restarted unless isHard is set.
-		if(graphix.AnimationName == test_name && !isHard){
+		if(graphix.AnimationName == animationName && !isHard){
 			return;
 		}
 
@@ -302,7 +302,7 @@ public class LevelInteractiveAnimation : LevelObject {
 		graphix.loop = isLoop_in;
 		graphix.state.Event += onAnimationEvent;
 		
-		graphix.AnimationName = test_name;
+		graphix.AnimationName = animationName;
 		graphix.Reset(); //если поменять 2 строки местами, то будет флиттер
 		graphix.state.Event += onAnimationEvent;
 		
