@@ -238,10 +238,10 @@ public class GameManagerStore : MonoBehaviour
 
         try
         {
-            UI_Shop tmpShop = FindObjectOfType<UI_Shop>();
-            if (tmpShop != null)
+            UI_Shop shop = FindObjectOfType<UI_Shop>();
+            if (shop != null)
             {
-                tmpShop.updateAfterBuy(null);
+                shop.updateAfterBuy(null);
             }
         }
         catch (Exception e)
@@ -259,10 +259,10 @@ public class GameManagerStore : MonoBehaviour
         {
              Debug.Log("==5==");
 
-            UI_LockedMessage tmpMesg = FindObjectOfType<UI_LockedMessage>();
-            if (tmpMesg != null)
+            UI_LockedMessage lockedMessage = FindObjectOfType<UI_LockedMessage>();
+            if (lockedMessage != null)
             {
-                tmpMesg.HideMessage();
+                lockedMessage.HideMessage();
             }
         }
         catch (Exception e)
