@@ -273,12 +273,11 @@ public class UI_Roulette : MonoBehaviour
 		{
 			return 0.0f;
 		}
-		float ret = 0.0f;
-		ret = UnityEngine.Random.Range(0f, iRange);
+		float ret = UnityEngine.Random.Range(0f, iRange);
 
 		ret = ret % iRange;
 
-		return (float)ret;
+		return ret;
 	}
 
 	void loadCostumeConfig()
