@@ -67,7 +67,7 @@ public class LevelHive : LevelObject
 		// One wasp per child of wasp_positions; if there are no children, none spawn.
 		for(int i = 0; i < waspPositions.transform.childCount; i++)
 		{
-			GameObject wasp_inst = (GameObject) Instantiate(wasp);
+			GameObject wasp_inst = Instantiate(wasp);
 
 			wasp_inst.transform.parent = GameObject.Find("level_container").transform;
 			wasp_inst.transform.position = waspPositions.transform.GetChild(i).position;
