@@ -79,7 +79,7 @@ public class LevelAngle : LevelObject
 		while (isRotating)
 		{
 			// Turns at speed*100 degrees per second (2 gives 200), in -z when rotateToLeft.
-			transform.Rotate(new Vector3(0f, 0f, (rotateToLeft ? -1f : 1f) * Time.deltaTime * (float)(speed * 100)));
+			transform.Rotate(new Vector3(0f, 0f, (rotateToLeft ? -1f : 1f) * Time.deltaTime * (speed * 100)));
 			// The 4 degree window must exceed one frame's step, or the target is passed and the
 			// turn goes on round.
 			if (Mathf.Abs(transform.localEulerAngles.z - rotation.z) < 4f)
