@@ -88,7 +88,7 @@ public class AchievementsManager {
 		
 			// A success marks the local node (the counter's name, when a counter reports) validated and,
 			// at 100 percent, complete; updateAchievementXML saves the file.
-			Social.ReportProgress (achievementID, (double)percents, (bool success) => {
+			Social.ReportProgress (achievementID, percents, (bool success) => {
 				if (success) {
 					Debug.Log ("Successfully reported progress");
 					string node = localName ?? achievementID;
