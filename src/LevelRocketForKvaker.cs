@@ -30,10 +30,6 @@ public class LevelRocketForKvaker : LevelObject {
 	public bool toBoss = false;
 	private GameObject boss;
 
-	public LevelRocketForKvaker()
-	{
-	}
-
 	public override void configurate()
 	{
 		base.configurate();
