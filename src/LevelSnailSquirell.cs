@@ -4,10 +4,6 @@ using Spine;
 
 public class LevelSnailSquirell : LevelInteractiveAnimation {
 	
-	public LevelSnailSquirell()
-	{
-	}
-
 	public override void configurate()
 	{
 		base.configurate();

@@ -5,10 +5,6 @@ public class LevelTutorialJuice : LevelObject {
 	private ColliderExtension trigger;
 	private SkeletonAnimation graphix;
 
-	public LevelTutorialJuice()
-	{
-	}
-
 	public override void configurate()
 	{
 		base.configurate();

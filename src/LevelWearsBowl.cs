@@ -10,10 +10,6 @@ public class LevelWearsBowl : LevelObject {
 	private LevelTrigger vacuumoff_trigg;
 
 
-	public LevelWearsBowl()
-	{
-	}
-
 	public override void configurate()
 	{
 		base.configurate();
